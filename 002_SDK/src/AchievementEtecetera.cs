@@ -266,9 +266,8 @@ public static class AchievementEtecetera {
 				if(mskl == null) {
 					continue;
 				}
-				// Only non-active skills are counted here, so using active skills does not stop
-				// this trophy; killing any musket unit does.
-				if(mskl.type == MasterSkill.SkillType.ACTIVE) {
+				// Skills of no known type are not counted; using any other skill stops this trophy.
+				if(mskl.type == SkillType.INVALID) {
 					continue;
 				}
 

@@ -233,6 +233,7 @@ public class AmazonIAPKit : MonoBehaviour
 	/// </summary>
 	public enum Result {
 		INITIALIZE,
+		WAIT = INITIALIZE,
 		SUCCESS,
 		ERROR,
 		CANCEL,

@@ -95,19 +95,19 @@ public static class App
 	/// Base folder for patch downloads. The list and hash URLs below sit under the same folder and
 	/// must move with it.
 	/// </summary>
-	public const string URL_DOWNLOAD_BASE                       = "http://patch.game.example/patch/android/";
+	public static string URL_DOWNLOAD_BASE                      = "http://patch.game.example/patch/android/";
 
 	/// <summary>
 	/// パッチリスト
 	/// </summary>
-	public const string URL_DOWNLOAD_LIST                       = "http://patch.game.example/patch/android/original.txt";
+	public static string URL_DOWNLOAD_LIST                      = "http://patch.game.example/patch/android/original.txt";
 
 	/// <summary>
 	/// パッチリストハッシュ値
 	/// </summary>
-	public const string URL_DOWNLOAD_HASH                       = "http://patch.game.example/patch/android/original.sha";
+	public static string URL_DOWNLOAD_HASH                      = "http://patch.game.example/patch/android/original.sha";
 
-	public const string URL_NEWSFEED                            = "http://patch.game.example/res/";
+	public static string URL_NEWSFEED                           = "http://patch.game.example/res/";
 
 	/// <summary>
 	/// The patch cache shares the "save/" folder with the save files, so FILE_PATCHCACHE must keep
@@ -1766,7 +1766,7 @@ public static class App
 		//------------------------------------------
 
 		//------------------------------------------
-		App.publisherType						=	PublisherType.LANVIMEX;
+		App.publisherType						=	PublisherType.LINKKIT;
 
 		// Both market fields are set to INVALID before the build's market is assigned.
 		App.marketType	=	MarketType.INVALID;

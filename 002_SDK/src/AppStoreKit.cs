@@ -9,6 +9,7 @@ public class AppStoreKit : MonoBehaviour
 	public enum Result
 	{
 		INITIALIZE=0,
+		WAIT = INITIALIZE,
 		SUCCESS,
 		ERROR,
 		CANCEL,

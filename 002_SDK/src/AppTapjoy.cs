@@ -332,7 +332,7 @@ public class AppTapjoy : MonoBehaviour, ITapjoyEvent {
 		IsOpeningFullScreenAd = false; 
 		
 		//  [AutoPresent] 表示を完了 
-		if (proceedShowOffer && viewType == TapjoyViewType.TapjoyOffersView) { 
+		if (proceedShowOffer && viewType == TapjoyViewType.OFFERWALL) { 
 			proceedShowOffer = false; 
 			error = null; 
 			isDone = true; 

@@ -19,23 +19,23 @@ public class AppTwitter : MonoBehaviour {
 		Cancel, 
 		Error, 
 	} 
-	private AppTwitterAndroidEventListener twit = null; 
+	private AppTwitterEventListener twit = null; 
 	
-	public static event Action<AppTwitterAndroidEventListener> OnDidLoginCompleteEvent = null; 
+	public static event Action<AppTwitterEventListener> OnDidLoginCompleteEvent = null; 
 	public bool isDone{ get; private set; } 
 	public Result result{ get; private set; } 
 	public string resultMessage{ get; private set; } 
-	public static bool IsInitialize { get { return AppTwitterAndroidEventListener.IsInitialize; } } 
+	public static bool IsInitialize { get { return AppTwitterEventListener.IsInitialize; } } 
 
 	void Awake () { 
 		DontDestroyOnLoad(this.gameObject); 
 		OnDidLoginCompleteEvent = null; 
-		twit = gameObject.GetComponent<AppTwitterAndroidEventListener>(); 
+		twit = gameObject.GetComponent<AppTwitterEventListener>(); 
 	} 
 
 	// 初期化処理
 	public static void Initialize(string consumerkey, string consumersecret) { 
-		AppTwitterAndroidEventListener.Initialize(consumerkey, consumersecret); 
+		AppTwitterEventListener.Initialize(consumerkey, consumersecret); 
 	} 
 	
 	// ログイン処理

@@ -163,7 +163,7 @@ public class ButtonFlowBase : MonoBehaviour
 			animation.PlayQueued("TransformIdentifier");
 		}
 		// SE鳴らす
-		if( TouchMenuSound == MenuSE.NONE ) return;	//SE指定なしは無視
+		if( TouchMenuSound == MenuSE.SILENT ) return;	//SE指定なしは無視
 		
 		SoundSE se = SoundSE.GetMenuSEObjectInScene();
 		if(se != null){

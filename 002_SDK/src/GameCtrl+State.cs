@@ -23,7 +23,7 @@ public partial class GameCtrl : MonoBehaviour
         //この状態でボタンが押されたら終了...
         yield return null;
         //　=== ゲームオーバーなカットイン ===
-        bgm.PlauSubSound((int)BGMSound.GAMEOVER_01);
+        bgm.PlauSubSound((int)BGMIndex.ME_GAMEOVER);
         Coroutine cutin = StartCoroutine(viewCutinMovie("gameover", "gameover_ssa", false));
         SsSprite[] fire1 = new SsSprite[refGameOverFire1.Length];
         SsSprite[] fire2 = new SsSprite[refGameOverFire2.Length];
@@ -71,7 +71,7 @@ public partial class GameCtrl : MonoBehaviour
         }
         //　=== ゲームオーバーなカットイン ===
         yield return cutin;
-        AdvertiseView.Begin((int)AdvertiseView.EventType.ClosedTimesLimit);
+        AdvertiseView.Begin(App.AdWindowIndex_Game);
         //　=== 所持Gzが足りてたら、続ける？ ===
         if (pl.money.hardCurrency >= App.GAME_CONTINUE_HARDCURRENCY_COST)
         {
@@ -194,7 +194,7 @@ public partial class GameCtrl : MonoBehaviour
                     for (int j = lst.Count-1; j >= 0; j--)
                     {
                         GameUnit unit = lst[j];
-                        if (unit.collisionMode != UnitCollisionType.ENEMY) continue; //敵
+                        if (unit.collisionMode != UnitCollisionMode.NORMAL) continue; //敵
                         //出現待機
                         if (unit.currentAI == UnitAIPattern.DEATH) continue;
                         if (unit.masterEnemy.attribute != UnitAttributeType.NORMAL) continue;
@@ -320,7 +320,7 @@ public partial class GameCtrl : MonoBehaviour
         {
             if (!isPause && !isPauseChange)
             {   //ポーズ解除、ポーズの遷移中は反応なし
-                AdvertiseView.Begin((int)AdvertiseView.EventType.ClosedTimesLimit);
+                AdvertiseView.Begin(App.AdWindowIndex_Game);
                 isPauseChange = true;
             }
         }
@@ -878,11 +878,11 @@ public partial class GameCtrl : MonoBehaviour
 
         if (gs.bossMaster != null)
         {
-            bgm.Load((int)BGMSound.MAP02, true, true);
+            bgm.Load((int)BGMIndex.BGM_BOSS, true, true);
         }
         else
         {
-            bgm.Load((int)BGMSound.MAP01, true, true);
+            bgm.Load((int)BGMIndex.BGM_GAME, true, true);
         }
 
         GameTimeStatisticsManager.WithGameTime = true;

@@ -89,7 +89,7 @@ public partial class GameCtrl : MonoBehaviour {
     private bool gamemain_boss_zanzonheigari_action(GameSession gs, GameUnit unit)
     {
         // Runs only while no boss skill is in use.
-        if ((int)unit.boss.contAI != (int)BossSkillState.NOT_USING) return false;
+        if ((int)unit.boss.contAI != (int)ComplexAIType.NONE) return false;
         return gamemain_boss_zanzonheigari_delegate(gs, unit);
     }
     
@@ -159,7 +159,7 @@ public partial class GameCtrl : MonoBehaviour {
                     if(p.collisionMode == UnitCollisionMode.NORMAL)
                     {
                         if(p.masterSoldier.weaponType == WeaponType.BULLET
-                        || p.masterSoldier.weaponType == WeaponType.NONE)
+                        || p.masterSoldier.weaponType == WeaponType.INVALID)
                         {
                             if(maxpos < p.position.x)
                             {
@@ -206,7 +206,7 @@ public partial class GameCtrl : MonoBehaviour {
                 if (u.collisionMode == UnitCollisionMode.NORMAL)
                 {
                     if (u.masterSoldier.weaponType == WeaponType.BULLET
-                        || u.masterSoldier.weaponType == WeaponType.NONE)
+                        || u.masterSoldier.weaponType == WeaponType.INVALID)
                     {
                         if (rng.Intersects(u.collision))
                         {
@@ -772,7 +772,7 @@ public partial class GameCtrl : MonoBehaviour {
                         unit.aiWorkPos = unit.position;
                         unit.aiContTime = 0;
                         
-                        string anim1 = unit.masterEnemy.animation[(int)UnitAnimationPattern.COMEBACK];
+                        string anim1 = unit.masterEnemy.animation[(int)UnitAnimationType.ESCAPE];
                         if (anim1 != null) {
                             unit.ChangeAnimation(anim1, 1);
                         }
@@ -829,7 +829,7 @@ public partial class GameCtrl : MonoBehaviour {
                 // animation.
                 if (unit.ssSprite.IsAnimationFinished() == true) return;
 
-                string anim2 = unit.masterEnemy.animation[(int)UnitAnimationPattern.MOVE];
+                string anim2 = unit.masterEnemy.animation[(int)UnitAnimationType.WALK1];
                 if (anim2 != null) {
                     unit.ChangeAnimation(anim2, 1);
                 }

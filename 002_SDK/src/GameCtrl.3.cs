@@ -156,7 +156,7 @@ public partial class GameCtrl : MonoBehaviour
             }
             break;
         case UnitAIPattern.ATTACK_LONG:
-            if (unit.masterEnemy.attribute == AttributeType.NORMAL &&
+            if (unit.masterEnemy.attribute == UnitAttributeType.NORMAL &&
                 unit.position.x <= posLongRangeAnchor [unit.formationCol].x) {
                 return true;
             }
@@ -191,7 +191,7 @@ public partial class GameCtrl : MonoBehaviour
         case UnitAIPattern.ACCUMULATE:
             break;
         case UnitAIPattern.BACK:
-            if (unit.masterEnemy.attribute == AttributeType.NORMAL) {
+            if (unit.masterEnemy.attribute == UnitAttributeType.NORMAL) {
                 return false;
             }
             break;

@@ -199,7 +199,7 @@ public partial class GameCtrl : MonoBehaviour
 	}
 	// 雉雄伏感平行イベント
 	void gamemain_bossskill_kibagun_stormparallel( GameSession gs, GameUnit unit, BossAIParam.ParallelMode mode ) {
-		if( mode == BossAIParam.ParallelMode.ALIVE ) {
+		if( mode == BossAIParam.ParallelMode.NORMAL ) {
 			// 雷雨終了
 			unit.boss.parallelWorkTime -= gs.deltaTime;
 			// When the time runs out, the clouds are released and the parallel process is cleared
@@ -214,7 +214,7 @@ public partial class GameCtrl : MonoBehaviour
 				GameArrow arrow = node.Value;
 				LinkedListNode<GameArrow> nextnode = node.Next;
 				// 誰かをヒットしていない
-				if( arrow.state == GameArrow.State.READY && arrow.weaponType >= WeaponType.FIREARROW && arrow.weaponType != WeaponType.SHURIKEN && arrow.position.x > posTakedaStormLine.x ) {
+				if( arrow.state == GameArrow.State.NORMAL && arrow.weaponType >= WeaponType.FIREARROW && arrow.weaponType != WeaponType.SHURIKEN && arrow.position.x > posTakedaStormLine.x ) {
 					arrow.state = GameArrow.State.STORM_REFLECT;
 				}
 				

@@ -97,8 +97,8 @@ public partial class GameCtrl : MonoBehaviour
 										}
 										releaseArrow = true;
 										int damage;
-										if( arrow.typeParent == UnitType.ARCHER ) {
-											// Only ARCHER-fired arrows scale with the session
+										if( arrow.typeParent == UnitType.PLAYER ) {
+											// Only archer-fired (PLAYER) arrows scale with the session
 											// attack rate. For example, attack 20, rate 1.5 and
 											// skill 10 give round(20*1.5*1.1)=33, minus
 											// formationDefense.
@@ -210,7 +210,7 @@ public partial class GameCtrl : MonoBehaviour
 		GameArrow arrow = GObject.GameArrow();
 		Vector3 offset = App.ENEMY_ARROW_POPOFFSET;
 
-		arrow.Setup( UnitType.ENEMY_ARROW );
+		arrow.Setup( UnitType.ENEMY_ARROW, null );
 		arrow.typeParent = UnitType.ENEMY_UNIT;
 		arrow.pauseIgnore = unit.pauseIgnore;
 
@@ -550,7 +550,7 @@ public partial class GameCtrl : MonoBehaviour
 				}
 				if( collision.Intersects( unit.collision ) ) {
 					unit.damage += arrow.attack;
-					this.gamemain_skill_ai_damageprocess( gs, unit );
+					this.gamemain_skill_ai_damageprocess( gs, unit, -1 );
 				}
 			}
 		}

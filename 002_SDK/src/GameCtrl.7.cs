@@ -320,7 +320,7 @@ public partial class GameCtrl : MonoBehaviour
 			break;
 		case UnitAIPattern.ATTACK_SHORT:	// 白兵攻撃が可能かどうかチェック
 			MasterSoldier ms = unit.masterSoldier;	// -- 抜刀 槍 --
-			if(ms.weaponType==WeaponType.NONE) return false;
+			if(ms.weaponType==WeaponType.INVALID) return false;
 			// Melee needs a sword or spear and an enemy nearby; ranged is allowed for any other
 			// weapon whether or not a target is in range.
 			if(ms.weaponType!=WeaponType.KEN && ms.weaponType!=WeaponType.YARI) return false;
@@ -328,7 +328,7 @@ public partial class GameCtrl : MonoBehaviour
 			break;
 		case UnitAIPattern.ATTACK_LONG:	// 射撃攻撃が可能かどうかチェック
 			ms = unit.masterSoldier;
-			if(ms.weaponType==WeaponType.NONE) return false;
+			if(ms.weaponType==WeaponType.INVALID) return false;
 			if(ms.weaponType==WeaponType.KEN || ms.weaponType==WeaponType.YARI) return false;
 			return true;
 		default:

@@ -71,7 +71,7 @@ public partial class GameCtrl : MonoBehaviour
         
         
         case SkillStatusGeneral.INTERUPT_CANCEL:
-            sds.status = (int)SkillStatusGeneral.IDLE;
+            sds.status = -1;
             sds.procTime = 0;
             sds.units[0].StopAnimation();
             exit_skillmode(sds);
@@ -178,13 +178,13 @@ public partial class GameCtrl : MonoBehaviour
             gunit.position = posUnitKunoichiStart[i];
             gunit.abillity = dataSoldier.abillity;
             gunit.hp = gunit.abillity.hp;
-            if (dataSoldier.animation[(int)GamePlayerAnimation.SKILL_1] != null)
+            if (dataSoldier.animation[(int)UnitAnimationType.POP] != null)
             {
-                gunit.ChangeAnimation(dataSoldier.animation[(int)GamePlayerAnimation.SKILL_1], 0);
+                gunit.ChangeAnimation(dataSoldier.animation[(int)UnitAnimationType.POP], 0);
             }
             else
             {
-                gunit.ChangeAnimation(dataSoldier.animation[(int)GamePlayerAnimation.IDLE], 0);
+                gunit.ChangeAnimation(dataSoldier.animation[(int)UnitAnimationType.READY], 0);
             }
             sds.units.Add(gunit);
         }
@@ -292,9 +292,9 @@ public partial class GameCtrl : MonoBehaviour
             {
                 sds.procTime = 0f;
                 sds.workCount++;
-                if (sds.workCount >= sds.skillAbillity[(int)SkillAbillityIndex.FREQUENCY])
+                if (sds.workCount >= sds.skillAbillity[(int)SkillAbillityType.KUNAI])
                 {
-                    // Once the volley count reaches FREQUENCY, no more kunai are thrown. The skill
+                    // Once the volley count reaches KUNAI, no more kunai are thrown. The skill
                     // leaves PERFORMANCE only after every kunai in flight has landed.
                     if (skill_kunoichi_kunai.Count <= 0)
                     {
@@ -378,14 +378,14 @@ public partial class GameCtrl : MonoBehaviour
                 arrow.collision = new Bounds(arrow.position, App.ARCHER_ARROW_NEAR_COLLISIONBOUNDS);
                 arrow.weaponType = WeaponType.KUNAI;
                 arrow.transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg);
-                sds.units[i].ChangeAnimation(dataSoldier.animation[(int)GamePlayerAnimation.ATTACK], 0);
+                sds.units[i].ChangeAnimation(dataSoldier.animation[(int)UnitAnimationType.ATTACK_SHORT], 0);
             }
             else
             {
                 arrow.smSprite.PlayAnim("kunaiL");
                 arrow.collision = new Bounds(arrow.position, App.ARCHER_ARROW_NEAR_COLLISIONBOUNDS);
                 arrow.transform.localRotation = Quaternion.Euler(0, 0, Mathf.Atan2(-direction.y, -direction.x) * Mathf.Rad2Deg);
-                sds.units[i].ChangeAnimation(dataSoldier.animation[(int)GamePlayerAnimation.ATTACK_LONG], 0);
+                sds.units[i].ChangeAnimation(dataSoldier.animation[(int)UnitAnimationType.ATTACK_LONG], 0);
             }
             arrow.direction = direction;
             arrow.collisionRay = new Ray(Vector3.zero, new Vector3(direction.x, direction.y, 0));
@@ -450,7 +450,7 @@ public partial class GameCtrl : MonoBehaviour
                             i = 1;
                         }
                         gu.damage += i;
-                        gu.AddPoisonCondition(i, sds.skillAbillity[(int)SkillAbillityIndex.POISON]);
+                        gu.AddPoisonCondition(i, sds.skillAbillity[(int)SkillAbillityType.POISON_TIME]);
                         if (gu.type == UnitType.ENEMY_UNIT_BOSS)
                         {
                             gamemain_boss_ai_damageprocess(gs, gu, true, 0);
@@ -514,8 +514,8 @@ public partial class GameCtrl : MonoBehaviour
             gunit.abillity = dataSoldier.abillity;
             // The skill's HP and attack bonuses are added to the ability taken from the master
             // data.
-            gunit.abillity.hp += sds.skillAbillity[(int)SkillAbillityIndex.HP];
-            gunit.abillity.attack += sds.skillAbillity[(int)SkillAbillityIndex.ATTACK];
+            gunit.abillity.hp += sds.skillAbillity[(int)SkillAbillityType.HP];
+            gunit.abillity.attack += sds.skillAbillity[(int)SkillAbillityType.POWER];
             gunit.hp = gunit.abillity.hp;
             gunit.orderZ = ssa.dataIndex;
             //ユニット初期配置：X=起点付近の配置列延長（ゼロ配置の位置が境界だった時など）ではみ出るようなら列の起点に移動する、Y=境界スキャンから、Z=順位による前後と現行Z座標
@@ -536,13 +536,13 @@ public partial class GameCtrl : MonoBehaviour
             // point.
             sds.posWork1[i] = gunit.position - (gunit.position - startoffset);
             sds.posWork2[i] = gunit.position;
-            if (dataSoldier.animation[(int)GamePlayerAnimation.SKILL_1] != null)
+            if (dataSoldier.animation[(int)UnitAnimationType.POP] != null)
             {
-                gunit.ChangeAnimation(dataSoldier.animation[(int)GamePlayerAnimation.SKILL_1], anmloop);
+                gunit.ChangeAnimation(dataSoldier.animation[(int)UnitAnimationType.POP], anmloop);
             }
             else
             {
-                gunit.ChangeAnimation(dataSoldier.animation[(int)GamePlayerAnimation.IDLE], anmloop);
+                gunit.ChangeAnimation(dataSoldier.animation[(int)UnitAnimationType.READY], anmloop);
             }
             sds.units.Add(gunit);
             //誤配置防止columnのやり繰りと残りの処理
@@ -622,7 +622,7 @@ public partial class GameCtrl : MonoBehaviour
                     gunit = sds.units[i];
                     gunit.position = sds.posWork2[i];
                     gunit.pauseIgnore = false;
-                    gunit.ChangeAnimation(gunit.masterSoldier.animation[(int)GamePlayerAnimation.IDLE], 0);
+                    gunit.ChangeAnimation(gunit.masterSoldier.animation[(int)UnitAnimationType.READY], 0);
                     gamemain_skill_ai_initialize(UnitAIPattern.WALK, gunit);
                     // Units join the field line only on landing, so ordinary field logic never
                     // sees them mid-flight.
@@ -813,7 +813,7 @@ public partial class GameCtrl : MonoBehaviour
         }
         
         Coroutine cutin = StartCoroutine(viewCutinMovie("stage_clear", "stage_clear_ssa", false));
-        this.bgm.Load((int)GameBGM.BGM_RESULT, false, false);
+        this.bgm.Load((int)BGMIndex.ME_STAGE_CLEAR, false, false);
         SSAResource ssa = getSSA(App.ARCHER_RESOURCEID);
         SsAnimation anm = ssa.GetAnimation(App.ARCHER_JOYANIMATION);
         for (int i = 0; i < gs.archerCorps; i++)

@@ -359,7 +359,7 @@ public sealed class GameUnit
 		formationMode = true;
 		for (int i=0; i<bonus.Length; i++)
 		{
-			if (bonus[i].type == FormationBonusType.ATTACK) {
+			if (bonus[i].type == FormationBonusType.POWER) {
 				this.formationAttack += bonus[i].value;
 			}
 			else if (bonus[i].type == FormationBonusType.SPEED) {
@@ -426,30 +426,30 @@ public sealed class GameUnit
 			if (this.type == UnitType.ENEMY_UNIT_BOSS)
 			{			
 				// The boss branch needs boss to be non-null, because the gauge is read here.
-				if (aiWorkPercent[ (int)UnitAIPattern.ATTACK_SKILL ] > 0)
+				if (aiWorkPercent[ (int)UnitAIPattern.ATTACK_SPECIAL ] > 0)
 				{			// スキルを持っている場合のみ
-					aiWorkPercent[ (int)UnitAIPattern.ATTACK_SKILL ] = aiWorkPercent[ (int)UnitAIPattern.ATTACK_SKILL ] + Mathf.Min(stage / App.AI_CALCPER_SKILL_MIN_STAGEDIV, App.AI_CALCPER_SKILL_MAX);
+					aiWorkPercent[ (int)UnitAIPattern.ATTACK_SPECIAL ] = aiWorkPercent[ (int)UnitAIPattern.ATTACK_SPECIAL ] + (int)Mathf.Min(stage / App.AI_CALCPER_SKILL_MIN_STAGEDIV, App.AI_CALCPER_SKILL_MAX);
 
 					if ( boss.bossSkillGauge >= App.AI_BOSS_SKILLGAUGE_LIMIT )
 					{
-						aiWorkPercent[ (int)UnitAIPattern.ATTACK_SKILL ] += App.AI_BOSS_SKILLGAUGE_PERADD;
+						aiWorkPercent[ (int)UnitAIPattern.ATTACK_SPECIAL ] += App.AI_BOSS_SKILLGAUGE_PERADD;
 					}
 				}
 				if (aiWorkPercent[ (int)UnitAIPattern.ATTACK_SHORT ] > 0)
 				{
-					aiWorkPercent[ (int)UnitAIPattern.ATTACK_SHORT ] = aiWorkPercent[ (int)UnitAIPattern.ATTACK_SHORT ] + Mathf.Min(stage / App.AI_CALCPER_ATTACKSHORT_MIN_STAGEDIV, App.AI_CALCPER_ATTACKSHORT_MAX);
+					aiWorkPercent[ (int)UnitAIPattern.ATTACK_SHORT ] = aiWorkPercent[ (int)UnitAIPattern.ATTACK_SHORT ] + (int)Mathf.Min(stage / App.AI_CALCPER_ATTACKSHORT_MIN_STAGEDIV, App.AI_CALCPER_ATTACKSHORT_MAX);
 				}
 				if (aiWorkPercent[ (int)UnitAIPattern.ATTACK_LONG ] > 0)
 				{
-					aiWorkPercent[ (int)UnitAIPattern.ATTACK_LONG ] = aiWorkPercent[ (int)UnitAIPattern.ATTACK_LONG ] + Mathf.Min(stage / App.AI_CALCPER_ATTACKLONG_MIN_STAGEDIV, App.AI_CALCPER_ATTACKLONG_MAX);
+					aiWorkPercent[ (int)UnitAIPattern.ATTACK_LONG ] = aiWorkPercent[ (int)UnitAIPattern.ATTACK_LONG ] + (int)Mathf.Min(stage / App.AI_CALCPER_ATTACKLONG_MIN_STAGEDIV, App.AI_CALCPER_ATTACKLONG_MAX);
 				}
 				if (aiWorkPercent[ (int)UnitAIPattern.DEFENSE ] > 0)
 				{			// 防御システムのある場合のみ
-					aiWorkPercent[ (int)UnitAIPattern.DEFENSE ] = aiWorkPercent[ (int)UnitAIPattern.DEFENSE ] + Mathf.Min(stage / App.AI_CALCPER_DEFENSE_MIN_STAGEDIV, App.AI_CALCPER_DEFENSE_MAX);
+					aiWorkPercent[ (int)UnitAIPattern.DEFENSE ] = aiWorkPercent[ (int)UnitAIPattern.DEFENSE ] + (int)Mathf.Min(stage / App.AI_CALCPER_DEFENSE_MIN_STAGEDIV, App.AI_CALCPER_DEFENSE_MAX);
 				}
 				if (aiWorkPercent[ (int)UnitAIPattern.ESCAPE ] > 0)
 				{			// 逃走システムのある場合のみ
-					aiWorkPercent[ (int)UnitAIPattern.ESCAPE ] = aiWorkPercent[ (int)UnitAIPattern.ESCAPE ] + Mathf.Min(stage / App.AI_CALCPER_ESCAPE_MIN_STAGEDIV, App.AI_CALCPER_ESCAPE_MAX);
+					aiWorkPercent[ (int)UnitAIPattern.ESCAPE ] = aiWorkPercent[ (int)UnitAIPattern.ESCAPE ] + (int)Mathf.Min(stage / App.AI_CALCPER_ESCAPE_MIN_STAGEDIV, App.AI_CALCPER_ESCAPE_MAX);
 				}
 			}
 			if (this.type == UnitType.ENEMY_UNIT_FORMATIONBOSS || this.type == UnitType.ENEMY_UNIT_BOSS)

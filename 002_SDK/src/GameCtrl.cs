@@ -204,8 +204,6 @@ public partial class GameCtrl : MonoBehaviour
 
 	private Vector3 posSkillArtilleryman_targetpos;
 
-	private List<SkillKunoichiScore> skill_kunoichi_score;
-	private LinkedList<SkillKunoichiKunai> skill_kunoichi_kunai;
 	
 	private void Awake()
 	{

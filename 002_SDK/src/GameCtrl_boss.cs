@@ -137,8 +137,8 @@ public partial class GameCtrl : MonoBehaviour {
 				gs.statistics.defeatUnitPoison ++;
 				gs.defeatBossWeaponType = WeaponType.POISON;
 			} else {
-				// Weapon types from MANNAKA upward all count as archer kills.
-				if ( unit.lastDamageWeapon >= WeaponType.MANNAKA ) {
+				// Weapon types from ARROW upward all count as archer kills.
+				if ( unit.lastDamageWeapon >= WeaponType.ARROW ) {
 					gs.statistics.defeatUnitArcher ++;
 				} else if ( unit.lastDamageWeapon == WeaponType.BULLET ) {
 					gs.statistics.defeatUnitTeppou ++;

@@ -305,7 +305,7 @@ public class GameStatusSprite : MonoBehaviour
 			// エネルギー全回復elements用
 			case Mode.Shop_EnergyChargeCurrencyType:
 			{
-				int energyFulChargeId = App.GAME_ENERGYFULLCHARGE_SERVERNOTIFY_ITEMID;
+				string energyFulChargeId = App.GAME_ENERGYFULLCHARGE_SERVERNOTIFY_ITEMID;
 				MasterItem mi = MasterItem.Get(energyFulChargeId);
 
 				//課金タイプを、装飾用画像と紐付け
@@ -329,7 +329,7 @@ public class GameStatusSprite : MonoBehaviour
 			// 経験値コンプ用
 			case Mode.Shop_ExpChargeCurrencyType:
 			{
-				int expId = App.GAME_EXPCHARGE_ITEMID;
+				string expId = App.GAME_EXPCHARGE_ITEMID;
 				MasterItem mi = MasterItem.Get(expId);
 
 				//課金タイプを、装飾用画像と紐付け
@@ -758,7 +758,7 @@ public class GameStatusSprite : MonoBehaviour
 			case Mode.SocialPlatformIcon:
 			{
 				// gamecenter
-				if (App.marketType == MarketType.GAMECENTER)
+				if (App.marketType == MarketType.APPSTORE)
 				{
 					anim_name = "GameCenter";
 				}

@@ -458,6 +458,7 @@ public class GameStatusText : MonoBehaviour
 			}
 			break;
 		case Mode.Shop_Title:
+		{
 			// For shop modes value is the shop position, not a count.
 			int shopPosition=value;
 			MasterCurrencyShop master=MasterCurrencyShop.GetFromShopPositon(shopPosition);
@@ -469,6 +470,7 @@ public class GameStatusText : MonoBehaviour
 				str=Text.Get(master.description);
 			}
 		break;
+		}
 		case  Mode.Shop_RealPrice:
 			int shopPosition2=value;
 			MasterCurrencyShop master2=MasterCurrencyShop.GetFromShopPositon(shopPosition2);

@@ -8,6 +8,7 @@ public class GenericDialog : MonoBehaviour
 	/// wait ends.
 	/// </summary>
 	public const int BLOCKGROUP=3;
+	public static class ButtonType { public const int First = 0; }	// lastButton of the first button
 
 	private UIPanelManager pmanager;
 	private SoundSE se;

@@ -260,7 +260,7 @@ public class InApplicationCharge : MonoBehaviour {
 		
 		//購入処理へ
 		storeBridge.Purchase(bsts);
-		while(bsts.transactionProcess == BillingStatus.BillingProcess.Continue) {
+		while(bsts.transactionProcess == BillingStatus.BillingProcess.Process) {
 			yield return null;
 		}
 		yield return null; //一フレーム待つ

@@ -63,8 +63,8 @@ public sealed class MasterSkill
 		public
 		MasterSkill()
 		{
-				// One slot per CharAction; actions with an empty column stay null.
-				animation = new string[ (int)CharAction.MAX ];
+				// One slot per UnitAnimationType; actions with an empty column stay null.
+				animation = new string[ (int)UnitAnimationType.MAX ];
 		}
 
 		//===========================================================
@@ -147,35 +147,35 @@ public sealed class MasterSkill
 						if ( str != null && 0 < str.Length ) {
 								// The suffix is added to every non-empty name; for a column "walk"
 								// the slot becomes "walk_ssa".
-								mtm.animation[ (int)CharAction.WALK1 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.WALK1 ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_walk2 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.WALK2 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.WALK2 ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_ready );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.READY ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.READY ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_damage );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.DAMAGE ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.DAMAGE ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_attack1 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.ATTACK1 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.ATTACK_SHORT ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_attack2 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.ATTACK2 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.ATTACK_LONG ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_death );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.DEATH ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.DEATH ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_pop );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.POP ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.POP ] = str + tail_anm;
 						}
 						// A duplicate skill_id makes Dictionary.Add throw.
 						dic.Add( mtm.skill_id, mtm );

@@ -84,7 +84,7 @@ public sealed class MasterSoldier
 		public
 		MasterSoldier()
 		{
-				animation = new string[ (int)CharAction.MAX ];
+				animation = new string[ (int)UnitAnimationType.MAX ];
 		}
 
 		//===========================================================
@@ -170,35 +170,35 @@ public sealed class MasterSoldier
 
 						str = parser.String( (int)CIdx.anm_walk1 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.WALK1 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.WALK1 ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_walk2 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.WALK2 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.WALK2 ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_ready );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.READY ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.READY ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_damage );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.DAMAGE ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.DAMAGE ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_attack1 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.ATTACK1 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.ATTACK_SHORT ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_attack2 );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.ATTACK2 ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.ATTACK_LONG ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_death );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.DEATH ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.DEATH ] = str + tail_anm;
 						}
 						str = parser.String( (int)CIdx.anm_pop );
 						if ( str != null && 0 < str.Length ) {
-								mtm.animation[ (int)CharAction.POP ] = str + tail_anm;
+								mtm.animation[ (int)UnitAnimationType.POP ] = str + tail_anm;
 						}
 						// INVALID stays when the weapon column is empty.
 						mtm.weaponType = WeaponType.INVALID;

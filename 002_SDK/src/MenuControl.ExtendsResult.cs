@@ -260,8 +260,8 @@ public partial class MenuControl : MonoBehaviour {
 				// The ad flow clears isDenyResumeAction, so it is set again to keep back and
 				// resume off until the result screen is done.
 				isDenyResumeAction = true;
-			} else if (App.ALBERIO_ENABLE && gs.sessionStatus == GameSession.SessionStatus.Result) {
-				if (((UnityEngine.Random.Range(0, 100) <= App.ALBERIO_RESULT_COUPON_PERCENT) ||
+			} else if (App.WAKUWAKU_ENABLE && gs.sessionStatus == GameSession.SessionStatus.Result) {
+				if (((UnityEngine.Random.Range(0, 100) <= App.WAKUWAKU_RESULT_COUPON_PERCENT) ||
 					(gs.achievementList != null)) ||
 					(gs.upLevel > 0) ||
 					(gs.IsAvailableBoss == true)) {

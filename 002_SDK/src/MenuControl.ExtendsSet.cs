@@ -274,7 +274,7 @@ public partial class MenuControl : MonoBehaviour {
 
 		if (genericDialog.lastButton == 0) {
 			AppGoogleAnalytics.SendEvent("計略", "計略とは？", skillid, App.currentPlayer.level);
-			if (App.publisherType == PublisherType.ALBERIO) {
+			if (App.publisherType == PublisherType.WAKUWAKU) {
 				Application.OpenURL(Text.Get(MiscSettings.SkillHelpURL[idx]) + "_ALBERIO");
 			} else {
 				Application.OpenURL(Text.Get(MiscSettings.SkillHelpURL[idx]));

@@ -37,9 +37,9 @@ public partial class MenuControl : MonoBehaviour {
 			StartCoroutine(tapjoy_offerwall_freecurrency());
 		} else if (uiname == "btnShopShikinkessai") {
 			AppGoogleAnalytics.SendEvent("店", "特定商取引法", string.Empty, 0);
-			if (App.publisherType == PublisherType.DEBUG) {
+			if (App.publisherType == PublisherType.LINKKIT) {
 				Application.OpenURL(Text.Get("URL_SHIKINKESSAI"));
-			} else if (App.publisherType == PublisherType.ALBERIO) {
+			} else if (App.publisherType == PublisherType.WAKUWAKU) {
 				Application.OpenURL(Text.Get("URL_SHIKINKESSAI_ALBERIO"));
 			}
 		} else if (uiname == "btnShopPageR") {

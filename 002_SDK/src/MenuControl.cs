@@ -1298,7 +1298,7 @@ public partial class MenuControl : MonoBehaviour {
 		yield return null;
 
 		AppGoogleAnalytics.SendEvent("ALBERIO", "クーポン", "リクエスト", 0);
-		++App.statistics.alberioCount;
+		++App.statistics.wakuwakuCount;
 		yield return null;
 
 		bool ret = AlbeRioBinding.Open();
@@ -1306,7 +1306,7 @@ public partial class MenuControl : MonoBehaviour {
 
 		if (ret) {
 			AppGoogleAnalytics.SendEvent("ALBERIO", "クーポン", "表示完了", 0);
-			++App.statistics.alberioAction;
+			++App.statistics.wakuwakuAction;
 		} else {
 			AppGoogleAnalytics.SendEvent("ALBERIO", "クーポン", "キャンセル", 0);
 		}

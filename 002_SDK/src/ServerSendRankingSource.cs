@@ -28,7 +28,7 @@ public class ServerSendRankingSource : BaseProtocol
 	{
     	MiniJsonHashtable ht_json = new MiniJsonHashtable();
 		switch (type) {
-		case RankingType.Rank:
+		case RankingType.SCORE:
 			ht_json.Add("type", "rank");
 			ht_json.Add("value", value.ToString());
 			break;

@@ -31,7 +31,7 @@ public class ServerSrvTime : BaseProtocol {
 	}
 
 	IEnumerator server_progress() {
-		sc.StartWWW("srvtime");
+		sc.StartWWW("srvtime", null);
 		while(!sc.isDone) {
 			yield return null;
 		}
@@ -222,7 +222,7 @@ public class ServerVersion : BaseProtocol {
 	}
 
 	IEnumerator server_progress(bool versioncheck) {
-		sc.StartWWW("version");
+		sc.StartWWW("version", null);
 		while(!sc.isDone) {
 			yield return null;
 		}

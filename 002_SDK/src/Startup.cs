@@ -48,9 +48,9 @@ public class Startup : MonoBehaviour {
 		// Only the listed store builds show the logo. Every other market goes straight to the
 		// patch download.
 		int logotype = -1;
-		if (App.subMarketType == MarketType.ALBERIO_AMAZONAPPSTORE ||
-		    App.subMarketType == MarketType.ALBERIO_APPSTORE ||
-		    App.subMarketType == MarketType.ALBERIO_WINDOWSSTORE) {
+		if (App.subMarketType == MarketType.WAKUWAKU_AMAZONAPPSTORE ||
+		    App.subMarketType == MarketType.WAKUWAKU_APPSTORE ||
+		    App.subMarketType == MarketType.WAKUWAKU_WINDOWSSTORE) {
 			logotype = 0;
 		}
 		if (logotype >= 0) {

@@ -83,7 +83,7 @@ public class StartupDownload : MonoBehaviour
 		pmDownload.BringIn("ListDownloading");
 
 		if(firstflag != 0){
-			patchListController.BeginPatchHash("http://patch.example/patch/android/original.sha");
+			patchListController.BeginPatchHash(App.URL_DOWNLOAD_HASH);
 			while(!patchListController.isDone){
 				yield return null;
 			}
@@ -129,7 +129,7 @@ public class StartupDownload : MonoBehaviour
 		}
 
 		RETRY_LISTDOWNLOAD:
-		patchListController.BeginPatchList("http://patch.example/patch/android/original.txt");
+		patchListController.BeginPatchList(App.URL_DOWNLOAD_LIST);
 		while(!patchListController.isDone){
 			yield return null;
 		}
@@ -310,7 +310,7 @@ public class StartupDownload : MonoBehaviour
 		// 取得のためににURL加工
 		string fn = file.filename.Replace(" ", "%20");
 		//取得開始
-		wwwdl.StartWWW("http://patch.example/patch/android/" + fn);
+		wwwdl.StartWWW(App.URL_DOWNLOAD_BASE + fn);
 		
 		
 		while(!wwwdl.isDone){

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Text;
 using UnityEngine;
-using AldeRex.WSAInAppBilling;
+using static AldeRex.WSAInAppBilling;
 
 /// <summary>
 /// This class picks the store kit for App.marketType and runs its operations as coroutines. Callers

@@ -126,7 +126,7 @@ public class TitleControl : MonoBehaviour
         pmCampaign.Dismiss();
         
         string cul = ABPath.GetIntegratedLanguageResource(App.loginPlayer.codeLanguage, App.loginPlayer.codeRegion);
-        string url = string.Format("{0}/MasterTelop_{1}.txt", "http://patch.example/res/", cul);
+        string url = string.Format("{0}/MasterTelop_{1}.txt", App.URL_NEWSFEED, cul);
         
         FileDownload dl = GetComponent<FileDownload>();
         
@@ -166,7 +166,7 @@ public class TitleControl : MonoBehaviour
             switch(mnf.newsType){
             
                 case MasterNewsFeed.NewsType.NEWS:
-                    pmCampaign.BringIn("News", UIPanelManager.MENU_DIRECTION.FORWARD);
+                    pmCampaign.BringIn("News", UIPanelManager.MENU_DIRECTION.Forwards);
                     updateLinkURLButton(pmCampaign.gameObject, mnf);
                     {
                         CampaignDialogUI cdui = pmCampaign.CurrentPanel.GetComponent<CampaignDialogUI>();
@@ -183,7 +183,7 @@ public class TitleControl : MonoBehaviour
                     break;
                 
                 case MasterNewsFeed.NewsType.NEWS_PLUSITEM:
-                    pmCampaign.BringIn("NewsPlusItem", UIPanelManager.MENU_DIRECTION.FORWARD);
+                    pmCampaign.BringIn("NewsPlusItem", UIPanelManager.MENU_DIRECTION.Forwards);
                     updateLinkURLButton(pmCampaign.gameObject, mnf);
                     {
                         CampaignDialogUI cdui = pmCampaign.CurrentPanel.GetComponent<CampaignDialogUI>();
@@ -204,7 +204,7 @@ public class TitleControl : MonoBehaviour
                     break;
                 
                 case MasterNewsFeed.NewsType.SALE:
-                    pmCampaign.BringIn("Sale", UIPanelManager.MENU_DIRECTION.FORWARD);
+                    pmCampaign.BringIn("Sale", UIPanelManager.MENU_DIRECTION.Forwards);
                     updateLinkURLButton(pmCampaign.gameObject, mnf);
                     {
                         CampaignDialogUI cdui = pmCampaign.CurrentPanel.GetComponent<CampaignDialogUI>();
@@ -416,7 +416,7 @@ while_srvtime:;
         
 while_kbdmake:{
         
-        pmStart.BringIn("NameInput", UIPanelManager.MENU_DIRECTION.FORWARD);
+        pmStart.BringIn("NameInput", UIPanelManager.MENU_DIRECTION.Forwards);
         
         make_player_name = string.Empty;
         icMakePlayerName.SetText(make_player_name);
@@ -478,7 +478,7 @@ while_decide:
             
         }else if (guiIndex == 2){
            
-            pmStart.BringIn("MigrationInput", UIPanelManager.MENU_DIRECTION.FORWARD);
+            pmStart.BringIn("MigrationInput", UIPanelManager.MENU_DIRECTION.Forwards);
 
             make_migrationcode = string.Empty;
             
@@ -947,7 +947,7 @@ while_getpostitemlist:
 
     private void viewTitleBack()
     {
-        pmStart.BringIn("TitleBack", UIPanelManager.MENU_DIRECTION.FORWARD);
+        pmStart.BringIn("TitleBack", UIPanelManager.MENU_DIRECTION.Forwards);
         
         viewInviteButton();
         
@@ -1670,7 +1670,7 @@ do{
     
     private void socialplatform_softwareshow()
     {
-        if (App.marketType == MarketType.APPLE_APPSTORE || App.marketType == MarketType.GOOGLEPLAY || App.marketType == MarketType.AMAZONAPPSTORE){
+        if (App.marketType == MarketType.APPSTORE || App.marketType == MarketType.GOOGLEPLAY || App.marketType == MarketType.AMAZONAPPSTORE){
             btnSocial.SetActive(true);
         }else{
             btnSocial.SetActive(false);
@@ -1722,7 +1722,7 @@ do{
             App.loginPlayer.marketUserID = string.Empty;
         }
         
-        if (App.marketType == MarketType.APPLE_APPSTORE){//GameCenterは継承元マーケット問わず固定.
+        if (App.marketType == MarketType.APPSTORE){//GameCenterは継承元マーケット問わず固定.
             App.loginPlayer.GameCenterID = App.loginPlayer.marketUserID;
         }else if(App.marketType == MarketType.GOOGLEPLAY){
             App.loginPlayer.GooglePlusID = App.loginPlayer.marketUserID;

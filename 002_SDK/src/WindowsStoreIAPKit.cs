@@ -15,6 +15,7 @@ public class WindowsStoreIAPKit : MonoBehaviour {
 	
 	public enum Result { 
 		INITIALIZE, 
+		WAIT = INITIALIZE,
 		SUCCESS, 
 		ERROR, 
 		CANCEL, 

@@ -32,8 +32,6 @@ public enum BossSkillType : int
     LIGHT_ARROW,
     INVALID,
 }
-public delegate void ButtonFlowEvent(string uiname, int groupIndex, ButtonFlowBase ui);
-public delegate bool ButtonFlowPreCheckEvent(string uiname, ButtonFlowBase ui);
 public enum ComplexAIType : int
 {
     NONE = 0,
@@ -132,6 +130,7 @@ public enum MarketType : int
     WAKUWAKU_APPSTORE,
     WAKUWAKU_AMAZONAPPSTORE,
     WAKUWAKU_WINDOWSSTORE,
+    DEBUG,                  // a development build's market
     /// <summary>
     /// INVALID is -1, outside the 0-based range of the stores above.
     /// </summary>

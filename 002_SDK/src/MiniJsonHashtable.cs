@@ -1,0 +1,12 @@
+using System.Collections;
+
+/// <summary>
+/// JSON object as read and written by LKMiniJsonExtensions.
+/// </summary>
+public class MiniJsonHashtable : Hashtable
+{
+	public string toJson()
+	{
+		return LKMiniJsonExtensions.toJson(this);
+	}
+}

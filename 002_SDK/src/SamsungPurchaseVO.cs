@@ -1,0 +1,5 @@
+// A purchase reported by SamsungIAPKit.
+public class SamsungPurchaseVO
+{
+	public string mPurchaseId;
+}
