@@ -223,7 +223,7 @@ namespace UnityEngine {
 			foreach (Coroutine w in coroutines.ToArray()) if (!w.done && w.wait == c) Step(w);
 		}
 		internal static void StopAll(MonoBehaviour b) {
-			List<Coroutine> mine = coroutines.FindAll(c => c.owner == b && !c.done);
+			List<Coroutine> mine = coroutines.FindAll(c => ReferenceEquals(c.owner, b) && !c.done);
 			foreach (Coroutine c in mine) c.done = true;
 			foreach (Coroutine c in mine) foreach (Coroutine w in coroutines.ToArray()) if (!w.done && w.wait == c) Step(w);
 		}

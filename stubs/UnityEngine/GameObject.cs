@@ -49,8 +49,7 @@ namespace UnityEngine {
 		// Adds the [RequireComponent] types first; Awake and OnEnable come at once when the object is active.
 		public Component AddComponent(Type type) {
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (Type need in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (need != null && !need.IsAbstract && GetComponent(need) == null) AddComponent(need);
+				if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			Component c = Attach(type);
 			Engine.Refresh(this, c);
 			return c;
@@ -135,7 +134,7 @@ namespace UnityEngine {
 			Engine.Step(c);
 			return c;
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null && c.owner == this) Engine.Stop(c); }
+		public void StopCoroutine(Coroutine c) { if (c != null && ReferenceEquals(c.owner, this)) Engine.Stop(c); }
 		public void StopAllCoroutines() { Engine.StopAll(this); }
 	}
 

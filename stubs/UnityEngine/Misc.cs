@@ -21,7 +21,6 @@ namespace UnityEngine {
 		public static string streamingAssetsPath { get { return Path.Combine(Path.GetDirectoryName(Path.GetFullPath(Engine.PersistentDataPath)), "StreamingAssets"); } }
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string loadedLevelName { get { return Engine.levelName; } }
-		public static int loadedLevel { get { return Engine.levelIndex; } }
 		public static int targetFrameRate { get; set; } = -1;
 		// Takes effect at the end of the frame.
 		public static void LoadLevel(string name) { Engine.pendingLevel = name; }
@@ -34,7 +33,6 @@ namespace UnityEngine {
 		public static float deltaTime { get { return 1f / 60f; } }
 		public static float time { get { return (float)Engine.now; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.now; } }
-		public static int frameCount { get { return Engine.frame; } }
 	}
 
 	public static class Screen {
@@ -207,7 +205,21 @@ namespace UnityEngine {
 			if (!Directory.Exists(dir)) return new Object[0];
 			string[] files = Directory.GetFiles(dir);
 			Array.Sort(files, StringComparer.Ordinal);
-			return Array.ConvertAll(files, f => (Object)ReadText(f));
+			return Array.ConvertAll(files, Asset);
+		}
+		// Blank art in a Resources folder: a .mat file is a blank Material, a .png a blank Texture2D, a .asset a
+		// blank ScriptableObject of the type that its text names; any other file is a TextAsset.
+		static Object Asset(string file) {
+			string ext = Path.GetExtension(file);
+			Type t = ext == ".mat" ? typeof(Material) : ext == ".png" ? typeof(Texture2D) : null;
+			if (ext == ".asset") {
+				string tn = File.ReadAllText(file).Trim();
+				foreach (var a in AppDomain.CurrentDomain.GetAssemblies()) t = t ?? a.GetType(tn);
+			}
+			if (t == null) return ReadText(file);
+			var o = (Object)Activator.CreateInstance(t, true);
+			o.name = Path.GetFileNameWithoutExtension(file);
+			return o;
 		}
 		static TextAsset ReadText(string file) {
 			return new TextAsset { name = Path.GetFileNameWithoutExtension(file), bytes = File.ReadAllBytes(file) };
@@ -278,9 +290,8 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
 	}
 }
 

@@ -46,10 +46,7 @@ namespace UnityEngine {
 			Transform t = Source(original).transform;
 			return Copy(original, t.position, t.rotation);
 		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Source(original);
-			return Copy(original, position, rotation);
-		}
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Copy(original, position, rotation); }
 
 		static GameObject Source(Object original) {
 			if (Dead(original)) throw new ArgumentException("The thing you want to instantiate is null.");

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+static partial class Scenes
+{
+	static void Menu()
+	{
+		Kit.Common("Menu");
+	}
+}

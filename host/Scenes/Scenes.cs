@@ -1,0 +1,14 @@
+// The five scenes, in build order; each builder makes what that scene's scripts read (shared/scenes.md).
+using UnityEngine;
+
+static partial class Scenes
+{
+	public static void Register()
+	{
+		Engine.RegisterScene("Startup", Startup);
+		Engine.RegisterScene("Initialize", Initialize);
+		Engine.RegisterScene("Title", Title);
+		Engine.RegisterScene("Menu", Menu);
+		Engine.RegisterScene("Game", Game);
+	}
+}

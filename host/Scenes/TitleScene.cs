@@ -1,0 +1,9 @@
+using UnityEngine;
+
+static partial class Scenes
+{
+	static void Title()
+	{
+		Kit.Common("Title");
+	}
+}
