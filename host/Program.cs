@@ -2,7 +2,9 @@
 // settings at it, registers the five scene builders, loads "Startup" and runs frames. Typed commands, one a line,
 // stand in for the player's fingers and eyes:
 //   wait S | tap NAME | type TEXT | touch X Y | drag NAME X Y | key escape | screen | quit
-// Usage: dotnet run --project host [-- DATAFOLDER]   (default: ./gamedata; a second launch on it reuses it)
+// Usage: dotnet run --project host [-- DATAFOLDER [--maintenance] [--damage FILE]]
+//   DATAFOLDER (default ./gamedata) holds the device's files and the server's state; a second launch reuses it.
+//   --maintenance starts the server stand-in in maintenance; --damage serves that patch file damaged once.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,10 +15,12 @@ public class Host : IDisposable
 {
 	public readonly GameServer Server;
 
-	public Host(string dataFolder)
+	public Host(string dataFolder, bool maintenance, string damage)
 	{
 		Directory.CreateDirectory(dataFolder);
 		Server = new GameServer(Path.Combine(AppContext.BaseDirectory, "patch"), Path.Combine(dataFolder, "server.json"));
+		Server.Maintenance = maintenance;
+		Server.DamageOnce = damage;
 		Server.Start();
 		App.URL_SERVER_BASE = Server.ApiUrl;
 		App.URL_DOWNLOAD_BASE = Server.PatchUrl;
@@ -103,7 +107,16 @@ public class Host : IDisposable
 
 	static int Main(string[] args)
 	{
-		using (Host host = new Host(args.Length > 0 ? args[0] : "gamedata")) {
+		List<string> a = new List<string>(args);
+		int m = a.IndexOf("--maintenance");
+		if (m >= 0) a.RemoveAt(m);
+		int d = a.IndexOf("--damage");
+		string damage = null;
+		if (d >= 0 && d + 1 < a.Count) {
+			damage = a[d + 1];
+			a.RemoveRange(d, 2);
+		}
+		using (Host host = new Host(a.Count > 0 ? a[0] : "gamedata", m >= 0, damage)) {
 			host.Run(Console.In);
 		}
 		return 0;

@@ -21,6 +21,8 @@ public partial class GameServer : IDisposable
 	// the newsfeed folder: <patch folder>/res/MasterTelop_<lang>.txt
 	public string NewsUrl { get { return PatchUrl + "res/"; } }
 	public bool Maintenance { get; set; }
+	// A test's switch: the next download of this patch file arrives damaged (its last byte changed).
+	public string DamageOnce { get; set; }
 
 	public GameServer(string patchFolder, string stateFile = null)
 	{
@@ -121,7 +123,12 @@ public partial class GameServer : IDisposable
 		if (!full.StartsWith(root + Path.DirectorySeparatorChar, StringComparison.Ordinal) || !File.Exists(full)) {
 			return null;
 		}
-		return File.ReadAllBytes(full);
+		byte[] data = File.ReadAllBytes(full);
+		if (rel == DamageOnce && data.Length > 0) {
+			DamageOnce = null;
+			data[data.Length - 1] ^= 0xFF;
+		}
+		return data;
 	}
 
 	// one line per file: name TAB size TAB date(yyyyMMddHHmmss) TAB sha1, CRLF (PatchListController's regex)

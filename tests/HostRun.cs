@@ -1,0 +1,36 @@
+using System.Diagnostics;
+using System.IO;
+
+// Drives the program's start as the player does: the start command (the Host program) on a data folder, the typed
+// commands piped into it, what it prints read back. Each run is a new launch of the app.
+public static class HostRun
+{
+	public static string NewFolder()
+	{
+		return Directory.CreateTempSubdirectory("game").FullName;
+	}
+
+	public static string Run(string folder, string commands, params string[] options)
+	{
+		ProcessStartInfo psi = new ProcessStartInfo("dotnet") {
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		psi.ArgumentList.Add(typeof(Host).Assembly.Location);
+		psi.ArgumentList.Add(folder);
+		foreach (string o in options) psi.ArgumentList.Add(o);
+		using (Process p = Process.Start(psi)) {
+			p.StandardInput.Write(commands.Replace(';', '\n') + "\n");
+			p.StandardInput.Close();
+			p.ErrorDataReceived += (s, e) => { };
+			p.BeginErrorReadLine();
+			string output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit(120000);
+			return output;
+		}
+	}
+
+	// A first launch: the download consent, the download and Initialize, up to the Title.
+	public const string FirstStart = "wait 1;tap btnDownloadStart;wait 8";
+}
