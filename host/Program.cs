@@ -2,9 +2,10 @@
 // settings at it, registers the five scene builders, loads "Startup" and runs frames. Typed commands, one a line,
 // stand in for the player's fingers and eyes:
 //   wait S | tap NAME | type TEXT | touch X Y | drag NAME X Y | key escape | screen | quit
-// Usage: dotnet run --project host [-- DATAFOLDER [--maintenance] [--damage FILE]]
+// Usage: dotnet run --project host [-- DATAFOLDER [--maintenance] [--damage FILE] [--post ITEM]]
 //   DATAFOLDER (default ./gamedata) holds the device's files and the server's state; a second launch reuses it.
-//   --maintenance starts the server stand-in in maintenance; --damage serves that patch file damaged once.
+//   --maintenance starts the server stand-in in maintenance; --damage serves that patch file damaged once;
+//   --post puts that item (a MasterItem id) in the post box of every player registered.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,12 +16,13 @@ public class Host : IDisposable
 {
 	public readonly GameServer Server;
 
-	public Host(string dataFolder, bool maintenance, string damage)
+	public Host(string dataFolder, bool maintenance, string damage, string post)
 	{
 		Directory.CreateDirectory(dataFolder);
 		Server = new GameServer(Path.Combine(AppContext.BaseDirectory, "patch"), Path.Combine(dataFolder, "server.json"));
 		Server.Maintenance = maintenance;
 		Server.DamageOnce = damage;
+		Server.PostOnRegister = post;
 		Server.Start();
 		App.URL_SERVER_BASE = Server.ApiUrl;
 		App.URL_DOWNLOAD_BASE = Server.PatchUrl;
@@ -116,7 +118,13 @@ public class Host : IDisposable
 			damage = a[d + 1];
 			a.RemoveRange(d, 2);
 		}
-		using (Host host = new Host(a.Count > 0 ? a[0] : "gamedata", m >= 0, damage)) {
+		int g = a.IndexOf("--post");
+		string post = null;
+		if (g >= 0 && g + 1 < a.Count) {
+			post = a[g + 1];
+			a.RemoveRange(g, 2);
+		}
+		using (Host host = new Host(a.Count > 0 ? a[0] : "gamedata", m >= 0, damage, post)) {
 			host.Run(Console.In);
 		}
 		return 0;

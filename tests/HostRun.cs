@@ -33,4 +33,7 @@ public static class HostRun
 
 	// A first launch: the download consent, the download and Initialize, up to the Title.
 	public const string FirstStart = "wait 1;tap btnDownloadStart;wait 8";
+
+	// A first launch on to the Menu: Start, the name entry (Hero), the campaign news closed.
+	public const string ToMenu = FirstStart + ";tap btnStart;wait 1;tap btnNIField;type Hero;wait 0.5;tap btnNISubmit;wait 2;tap btnCampaignClose;wait 2";
 }

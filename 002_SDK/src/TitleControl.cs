@@ -1727,7 +1727,7 @@ do{
         }else if(App.marketType == MarketType.GOOGLEPLAY){
             App.loginPlayer.GooglePlusID = App.loginPlayer.marketUserID;
         } else if(App.marketType == MarketType.AMAZONAPPSTORE) {
-            App.loginPlayer.GameCenterID = App.loginPlayer.marketUserID;
+            App.loginPlayer.AmazonUserID = App.loginPlayer.marketUserID;
         }else if (App.IsPlayPhonePlatform){
             App.loginPlayer.PlayPhoneID = App.loginPlayer.marketUserID;
         }

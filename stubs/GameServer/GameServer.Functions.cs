@@ -109,6 +109,7 @@ public partial class GameServer
 			t.market = Str(q, "markettype");
 			t.last[func] = q;
 			r["pid"] = t.pid;
+			if (PostOnRegister != null) AddPost(t.pid, PostOnRegister, 1, null);
 			r["session_id"] = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 			return;
 		case "getpersonalid":

@@ -23,6 +23,8 @@ public partial class GameServer : IDisposable
 	public bool Maintenance { get; set; }
 	// A test's switch: the next download of this patch file arrives damaged (its last byte changed).
 	public string DamageOnce { get; set; }
+	// The start's switch: every player registered from now on finds this item (a MasterItem id) in the post box.
+	public string PostOnRegister { get; set; }
 
 	public GameServer(string patchFolder, string stateFile = null)
 	{
