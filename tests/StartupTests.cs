@@ -12,7 +12,7 @@ public class StartupTests
 		string shown = HostRun.Run(folder, "wait 1;screen;tap btnDownloadStart;wait 0.3;screen;wait 8;screen");
 		Assert.Contains("panel FirstDownload", shown);
 		Assert.Contains("panel Patch", shown);
-		Assert.EndsWith("scene Title", shown.Split("> screen")[3].Trim().Split('\n')[0]);
+		Assert.Contains("scene Title\n  panel TitleBack", shown.Split("> screen")[3]);
 		string data = Path.Combine(folder, "device", "data", "MasterItem.txt");
 		Assert.True(File.Exists(Path.Combine(folder, "device", "files", "save", "appv2.dat")));
 		File.SetLastWriteTimeUtc(data, new DateTime(2001, 1, 1));
