@@ -10,9 +10,9 @@ public partial class GameCtrl : MonoBehaviour {
 	  */
 	bool gamemain_boss_ai_is_actionchange( GameSession gs, UnitAIPattern aipt, GameUnit unit ) {
 		// 行動判定リスト参照
-		if ( aipt < UnitAIPattern.DEATH && unit.aiWorkPercent[(int)aipt] <= 0 ) {
-			// A pattern whose percent is zero or less is never chosen. DEATH and any pattern above
-			// it skip this table lookup.
+		if ( aipt < UnitAIPattern.PERCENT_MAX && unit.aiWorkPercent[(int)aipt] <= 0 ) {
+			// A pattern whose percent is zero or less is never chosen. Patterns from PERCENT_MAX
+			// up have no entry in the table and skip this lookup.
 			return false;
 		}
 

@@ -4,7 +4,7 @@ static partial class Scenes
 {
 	// Game: GameCtrl plays the stage. Game space is world space less refGameWorldOrigin; with the cameras at
 	// the world origin a game position is the screen pixel (960x640): the castle gate at x 160 on the left,
-	// 13 lanes from y 560 (lane 0) down to y 80, the enemies enter at x 980.
+	// 13 lanes from y 560 (lane 0) down to y 80, the enemies enter at x 980. Colliders stand in front (z > 0).
 	const int GuiLayer = 8, SkillLayer = 9;
 
 	static void Game()
@@ -23,8 +23,6 @@ static partial class Scenes
 
 		gc.camera2d = root.GetComponentInChildren<Camera>();
 		GameObject cam = Kit.GO("cameraGame", root);
-		cam.transform.position = new Vector3(0, 0, -100);
-		gc.camera2d.transform.position = cam.transform.position;
 		gc.cameraGame = cam.AddComponent<Camera>();
 		gc.cameraTransition = cam.AddComponent<CameraTransition>();
 		gc.guiLayer = 1 << GuiLayer;
@@ -106,7 +104,7 @@ static partial class Scenes
 		gc.refObjects = Kit.GO("refObjects", root);
 		GameObject status = Kit.Panel("pnStatus", gc.refObjects, true);
 		gc.ezspStatus = status.AddComponent<EZScreenPlacement>();
-		gc.ezspStatus.screenPos = new Vector3(480, 320, 100);
+		gc.ezspStatus.screenPos = new Vector3(480, 320, 0);
 		gc.barHP = Bar("barHP", status, GameStatusProgress.Mode.Game_GaugeHP);
 		gc.barMP = Bar("barMP", status, GameStatusProgress.Mode.Game_GaugeMP);
 		gc.txtHP = Hud("txtHP", status, GameStatusText.Mode.GameScene_HP);
@@ -182,7 +180,7 @@ static partial class Scenes
 	static void Gui(GameObject go, float x, float y)
 	{
 		go.layer = GuiLayer;
-		go.transform.position = new Vector3(x - 480, y - 320, -10);
+		go.transform.position = new Vector3(x - 480, y - 320, 5);
 		go.AddComponent<BoxCollider>().size = new Vector3(80, 80, 1);
 	}
 
@@ -191,7 +189,7 @@ static partial class Scenes
 	{
 		GameObject go = Kit.GO(name, parent);
 		go.layer = SkillLayer;
-		go.transform.position = new Vector3(cx - 480, 0, 0);
+		go.transform.position = new Vector3(cx - 480, 0, 10);
 		go.AddComponent<BoxCollider>().size = new Vector3(w, 640, 1);
 		go.AddComponent<SkillAreaInfo>().targetSkillType = types;
 	}

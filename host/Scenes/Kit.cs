@@ -78,8 +78,8 @@ static class Kit
 	public static GenericDialog Dialog(GameObject parent)
 	{
 		string[][] kinds = {
-			new[] { "Ok", "1" }, new[] { "YesNo", "2" }, new[] { "UpgradeMoney", "2" },
-			new[] { "Achivement", "1" }, new[] { "VideoRecNoFaceCam", "2" },
+			new[] { "Ok", "1" }, new[] { "YesNo", "2" }, new[] { "UpgradeMoney", "3" },
+			new[] { "Achivement", "3" }, new[] { "VideoRecNoFaceCam", "2" },
 		};
 		GameObject go = GO("genericDialog", parent);
 		go.AddComponent<UIPanelManager>();

@@ -6,7 +6,7 @@ static partial class Scenes
 	static void Startup()
 	{
 		GameObject root = Kit.Common("Startup");
-		GameObject indicator = Kit.GO("ScreenIndicator", root, "screen_indicator");
+		GameObject indicator = Kit.GO("ScreenIndicator", null, "screen_indicator");
 		indicator.AddComponent<BoxCollider>();
 		indicator.AddComponent<UIButton3D>();
 		indicator.AddComponent<Renderer>();
@@ -27,7 +27,7 @@ static partial class Scenes
 		startup.cameraResize = go.AddComponent<GUICameraResize>();
 		startup.dialog = sd.dialog = Kit.Dialog(root);
 		sd.patchListController = patchList;
-		sd.analytics = Kit.GO("AppGoogleAnalytics", root).AddComponent<AppGoogleAnalytics>();
+		sd.analytics = Kit.GO("AppGoogleAnalytics").AddComponent<AppGoogleAnalytics>();
 
 		sd.pmDownload = Kit.Panels("pmDownload", root, "FirstDownload", "ListDownloading", "Patch", "ErrorRetry");
 		GameObject first = sd.pmDownload.transform.GetChild(0).gameObject;

@@ -59,6 +59,13 @@ public class UISlider : AutoSpriteControlBase
 		get { return current; }
 		set { current = value; ValueChanged(); }
 	}
+
+	// The knob dropped at a screen point: the value is where it falls across the slider's width.
+	internal void Slide(Vector3 screenPos)
+	{
+		float x = Camera.main.ScreenToWorldPoint(screenPos).x - transform.position.x;
+		Value = Mathf.Clamp01(x / width + 0.5f);
+	}
 }
 
 public class UIStateToggleBtn : AutoSpriteControlBase

@@ -33,10 +33,16 @@ public static class EZInput
 
 	// Drags the draggable control on go and drops it at screenPos. The drop target is what a ray
 	// from the main camera through screenPos hits. A drop nobody handles sends the control home
-	// (CancelDone); CancelDrag during the drag sends Cancelled. Then the finger is released.
+	// (CancelDone); CancelDrag during the drag sends Cancelled. Then the finger is released. A slider's knob
+	// is dragged to screenPos.
 	public static bool Drag(GameObject go, Vector3 screenPos)
 	{
 		IEZControl c = Find(go);
+		UISlider slider = c as UISlider;
+		if (slider != null) {
+			slider.Slide(screenPos);
+			return true;
+		}
 		IEZDragDrop d = c as IEZDragDrop;
 		if (d == null || !c.Draggable) return false;
 		Send(c, POINTER_INFO.INPUT_EVENT.PRESS, ScreenPos(go));
