@@ -1697,7 +1697,9 @@ public partial class MenuControl : MonoBehaviour {
 				yield break;
 			}
 			// Server time is fetched again after a refill so the time stamps below use a fresh
-			// value.
+			// value. The refill's buyitem notify (not waited for) shares the ServerComm, so it is
+			// halted first; otherwise it would take this reply.
+			GetComponent<ServerBuyItem>().Halt();
 			srvtime.StartComm();
 			while (!srvtime.isDone) {
 				yield return null;
