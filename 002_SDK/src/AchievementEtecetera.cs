@@ -266,8 +266,9 @@ public static class AchievementEtecetera {
 				if(mskl == null) {
 					continue;
 				}
-				// Skills of no known type are not counted; using any other skill stops this trophy.
-				if(mskl.type == SkillType.INVALID) {
+				// Only non-active skills are counted here, so using active skills does not stop
+				// this trophy; killing any musket unit does. Every skill of a known type is active.
+				if(mskl.type != SkillType.INVALID) {
 					continue;
 				}
 
