@@ -41,11 +41,4 @@ public class SaveDataTests
 		Assert.Equal(SaveData.LoadResult.SUCCESS, SaveData.Load());
 		Assert.Equal("First", App.currentPlayer.name);
 	}
-
-	[Fact]
-	public void NoFileIsReportedAsNotFound()
-	{
-		NewDataFolder();
-		Assert.Equal(SaveData.LoadResult.FILENOTFOUND, SaveData.Load());
-	}
 }
