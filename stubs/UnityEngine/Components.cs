@@ -69,7 +69,6 @@ namespace UnityEngine {
 	public class TextAsset : Object {
 		byte[] data = new byte[0];
 		public TextAsset() {}
-		public TextAsset(string text) { data = Encoding.UTF8.GetBytes(text); }
 		public byte[] bytes { get { return data; } internal set { data = value; } }
 		// UTF-8 without its byte-order mark.
 		public string text { get { int bom = data.Length >= 3 && data[0] == 0xEF && data[1] == 0xBB && data[2] == 0xBF ? 3 : 0; return Encoding.UTF8.GetString(data, bom, data.Length - bom); } }

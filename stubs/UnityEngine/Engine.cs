@@ -28,7 +28,6 @@ namespace UnityEngine {
 		public static string PersistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
 		public static void SetSeed(int seed) { rng = new System.Random(seed); }
-		public static void SetScreenSize(int width, int height) { screenWidth = width; screenHeight = height; }
 
 		// The builder creates the scene's objects; their Awake / OnEnable come after it returns. Index = order.
 		public static void RegisterScene(string name, Action build) {
@@ -101,8 +100,6 @@ namespace UnityEngine {
 		public static void Touch(Vector2 screenPos, TouchPhase phase = TouchPhase.Began) { Input.Feed(screenPos, phase); }
 		public static void KeyDown(KeyCode key) { Input.keysNext.Add(key); }
 		public static bool FinishKeyboard(string text) { return TouchScreenKeyboard.Finish(text); }
-		// Sends OnApplicationPause(paused), as Unity does when the app goes to / comes from the background.
-		public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
 
 		static void Load(string name, bool sendLoaded) {
 			if (!scenes.TryGetValue(name, out Action build)) {
