@@ -5,7 +5,7 @@
 // Usage: dotnet run --project host [-- DATAFOLDER [--maintenance] [--damage FILE] [--post ITEM]]
 //   DATAFOLDER (default ./gamedata) holds the device's files and the server's state; a second launch reuses it.
 //   --maintenance starts the server stand-in in maintenance; --damage serves that patch file damaged once;
-//   --post puts that item (a MasterItem id) in the post box of every player registered.
+//   --post puts that item (a MasterItem id) in the post box of each player registered during that launch.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,7 +30,6 @@ public class Host : IDisposable
 		App.URL_DOWNLOAD_HASH = Server.PatchUrl + "original.sha";
 		App.URL_NEWSFEED = Server.NewsUrl;
 		Engine.PersistentDataPath = Path.Combine(dataFolder, "device");
-		Engine.SetSeed(1);
 		Scenes.Register();
 		Engine.Start("Startup");
 	}

@@ -10,8 +10,6 @@ using Xunit;
 public class GameTests
 {
 	const string ToGame = HostRun.ToMenu + ";tap btnStageStart;wait 5";
-	// A later launch on to the Menu (the guide offered there declined), for a player whose save a test changed.
-	const string Relaunch = "wait 9;tap btnStart;wait 3;tap btnCampaignClose;wait 3;tap btnDialog1;wait 1";
 	// Aims at lane 6, then 4, then 8 as the soldiers come in: each dies from two arrows.
 	const string AimAll = "touch 700 360;wait 3;touch 700 450;wait 4;touch 700 270;wait 4";
 
@@ -69,8 +67,8 @@ public class GameTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, HostRun.ToMenu);
-		EditSave(folder, pl => pl.deckSet = new[] { "skill_reinforce", "skill_kunoichi", "skill_general" });
-		string[] s = Screens(HostRun.Run(folder, Relaunch + ";tap btnStageStart;wait 5;wait 11;screen;" +
+		HostRun.Saved(folder, pl => pl.deckSet = new[] { "skill_reinforce", "skill_kunoichi", "skill_general" });
+		string[] s = Screens(HostRun.Run(folder, HostRun.Relaunch + ";tap btnStageStart;wait 5;wait 11;screen;" +
 			"drag btnSkill0 100 320;wait 0.2;screen;drag btnSkill0 600 320;wait 0.2;screen;wait 4;screen;" +
 			"drag btnSkill2 600 320;wait 0.2;screen;wait 2;drag btnSkill1 600 320;wait 0.2;screen;wait 3;screen"));
 		Assert.Contains("txtMP: 100", s[1]);
@@ -109,8 +107,8 @@ public class GameTests
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, HostRun.ToMenu);
 		// A player who has cleared nine stages: the Menu offers stage 10, a boss stage.
-		EditSave(folder, pl => pl.stageProgress = 9);
-		string[] s = Screens(HostRun.Run(folder, Relaunch + ";screen;tap btnStageStart;wait 5;" +
+		HostRun.Saved(folder, pl => pl.stageProgress = 9);
+		string[] s = Screens(HostRun.Run(folder, HostRun.Relaunch + ";screen;tap btnStageStart;wait 5;" +
 			"touch 700 360;wait 8;touch 700 450;wait 4;touch 700 270;wait 5;screen;touch 700 360;wait 30;screen"));
 		Assert.Contains("stage: Stage 10", s[1]);
 		// The formation is down; the boss comes in on lane 6, walks, falls back and charges under the arrows.
@@ -118,15 +116,6 @@ public class GameTests
 		Assert.Contains("resultTitle: STAGE CLEAR", s[3]);
 		Assert.Contains("txtResultDefeatUnit: 5", s[3]);
 		Assert.Matches("txtResultBossScore: [1-9][0-9]+", s[3]);
-	}
-
-	static void EditSave(string folder, Action<Player> edit)
-	{
-		Engine.PersistentDataPath = Path.Combine(folder, "device");
-		App.Initialize();
-		Assert.Equal(SaveData.LoadResult.SUCCESS, SaveData.Load());
-		edit(App.currentPlayer);
-		Assert.True(SaveData.Save());
 	}
 }
 

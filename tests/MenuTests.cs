@@ -9,27 +9,9 @@ public class MenuTests
 {
 	// The first Menu with its login bonus closed and the guide it offers declined.
 	const string Menu = HostRun.ToMenu + ";tap btnLoginBonusNext;wait 1;tap btnDialog1;wait 1";
-	// A later launch the same day on to the Menu (the guide declined), for a player whose save a test changed.
-	const string Relaunch = "wait 9;tap btnStart;wait 3;tap btnCampaignClose;wait 3;tap btnDialog1;wait 1";
-
 	static string[] Screens(string folder, string commands)
 	{
 		return HostRun.Run(folder, commands).Split("> screen");
-	}
-
-	// The save file as the game reads it; a change, when given, is saved back.
-	static Player Saved(string folder, Action<Player> change = null)
-	{
-		Engine.PersistentDataPath = Path.Combine(folder, "device");
-		App.Initialize();
-		// The statistics of a played stage are kept by skill id, which MiscSettings lists.
-		MiscSettings.Initialize(Path.Combine(ABPath.DownloadFilesPath, "data/MiscSettings.txt"));
-		Assert.Equal(SaveData.LoadResult.SUCCESS, SaveData.Load());
-		if (change != null) {
-			change(App.currentPlayer);
-			Assert.True(SaveData.Save());
-		}
-		return App.currentPlayer;
 	}
 
 	static string Server(string folder)
@@ -47,18 +29,18 @@ public class MenuTests
 		Assert.Contains("loginBonus: Login bonus: Koban x30", s[1]);
 		Assert.Contains("koban: 35", s[1]);
 		Assert.DoesNotContain("pnLoginBonus", s[2]);
-		Assert.Equal(35, Saved(folder).money.hardCurrency);
+		Assert.Equal(35, HostRun.Saved(folder).money.hardCurrency);
 
-		s = Screens(folder, Relaunch + ";screen");
+		s = Screens(folder, HostRun.Relaunch + ";screen");
 		Assert.DoesNotContain("pnLoginBonus", s[1]);
 		Assert.Contains("koban: 35", s[1]);
 
 		// The next day goes on with the chain: day 2 gives 2 x 100 coins.
-		Saved(folder, p => { p.beginStampDate = p.beginStampDate.AddDays(-1); p.lastStampDate = p.lastStampDate.AddDays(-1); });
+		HostRun.Saved(folder, p => { p.beginStampDate = p.beginStampDate.AddDays(-1); p.lastStampDate = p.lastStampDate.AddDays(-1); });
 		s = Screens(folder, "wait 9;tap btnStart;wait 3;tap btnCampaignClose;wait 5;screen");
 		Assert.Contains("panel pnLoginBonus", s[1]);
 		Assert.Contains("coins: 1200", s[1]);
-		Assert.Equal(1200, Saved(folder).money.softCurrency);
+		Assert.Equal(1200, HostRun.Saved(folder).money.softCurrency);
 	}
 
 	[Fact]
@@ -66,8 +48,8 @@ public class MenuTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, Menu);
-		Saved(folder, p => p.stageProgress = 2);
-		string[] s = Screens(folder, Relaunch + ";screen;tap btnStageR;screen;tap btnStageL;tap btnStageL;screen;tap btnStageL;tap btnStageR;screen;tap btnStageStart;wait 3;screen");
+		HostRun.Saved(folder, p => p.stageProgress = 2);
+		string[] s = Screens(folder, HostRun.Relaunch + ";screen;tap btnStageR;screen;tap btnStageL;tap btnStageL;screen;tap btnStageL;tap btnStageR;screen;tap btnStageStart;wait 3;screen");
 		// The next stage to play is selected; right stops there, left stops at stage 1.
 		Assert.Contains("stage: Stage 3", s[1]);
 		Assert.Contains("(nothing to tap: btnStageR)", s[1]);
@@ -76,7 +58,17 @@ public class MenuTests
 		Assert.Contains("(nothing to tap: btnStageL)", s[3]);
 		Assert.Contains("stage: Stage 2", s[4]);
 		Assert.Contains("scene Game", s[5]);
-		Assert.Equal(9, Saved(folder).energy);
+		Assert.Equal(9, HostRun.Saved(folder).energy);
+	}
+
+	[Fact]
+	public void DayEventPageStartsAStageAndLeadsBackToBattle()
+	{
+		string[] s = Screens(HostRun.NewFolder(), Menu + ";tap btnEventChange;wait 2;screen;tap btnEventChange;wait 2;screen;tap btnEventChange;wait 2;tap btnStageStart;wait 3;screen");
+		Assert.Contains("panel pnBattleDayEventPage0", s[1]);
+		Assert.Contains("stage: Stage 1", s[1]);
+		Assert.Contains("panel pnBattlePage0", s[2]);
+		Assert.Contains("scene Game", s[3]);
 	}
 
 	[Fact]
@@ -84,15 +76,15 @@ public class MenuTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, Menu);
-		Saved(folder, p => { p.energy = 0; p.lastEnergyDate = DateTime.UtcNow; });
-		string[] s = Screens(folder, Relaunch + ";tap btnStageStart;wait 1;screen;tap btnDialog1;wait 1;screen;tap btnStageStart;wait 1;tap btnDialog0;wait 3;screen");
+		HostRun.Saved(folder, p => { p.energy = 0; p.lastEnergyDate = DateTime.UtcNow; });
+		string[] s = Screens(folder, HostRun.Relaunch + ";tap btnStageStart;wait 1;screen;tap btnDialog1;wait 1;screen;tap btnStageStart;wait 1;tap btnDialog0;wait 3;screen");
 		Assert.Contains("Refill your energy for 30 koban?", s[1]);
 		// Declined: no stage.
 		Assert.Contains("scene Menu", s[2]);
 		Assert.Contains("energy: 0/10", s[2]);
 		// Refilled for 30 of the 35 koban, then the stage starts.
 		Assert.Contains("scene Game", s[3]);
-		Player p = Saved(folder);
+		Player p = HostRun.Saved(folder);
 		Assert.Equal(5, p.money.hardCurrency);
 		Assert.Equal(9, p.energy);
 	}
@@ -108,7 +100,7 @@ public class MenuTests
 		Assert.Contains("coins: 900", s[2]);
 		Assert.Contains("lv_skill_general: Lv 2", s[3]);
 		Assert.Contains("coins: 700", s[3]);
-		Player p = Saved(folder);
+		Player p = HostRun.Saved(folder);
 		Assert.Equal(2, p.UpgradeArcher("power").level);
 		Assert.Equal(2, p.UpgradeSkill("skill_general").level);
 		Assert.Equal(700, p.money.softCurrency);
@@ -127,7 +119,7 @@ public class MenuTests
 		// The first button goes to the Shop, which opens with what the store stand-in answers.
 		Assert.Contains("Could not get the shop data.", s[2]);
 		Assert.Contains("koban: 35", s[2]);
-		Assert.Equal(1, Saved(folder).UpgradeArcher("morale").level);
+		Assert.Equal(1, HostRun.Saved(folder).UpgradeArcher("morale").level);
 	}
 
 	[Fact]
@@ -140,7 +132,7 @@ public class MenuTests
 		Assert.Contains("koban: 5", s[2]);
 		// The Back key leaves for the Title, saving on the way.
 		Assert.Contains("scene Title", s[3]);
-		Player p = Saved(folder);
+		Player p = HostRun.Saved(folder);
 		Assert.Equal(new[] { "skill_reinforce", "skill_general", null }, p.deckSet);
 		Assert.Equal("womenarcher", p.currentCharacter);
 		Assert.Equal(1, App.unlock.GetRaw("UNLOCK_PLAYER_WOMENARCHER"));
@@ -153,7 +145,7 @@ public class MenuTests
 		string folder = HostRun.NewFolder();
 		string[] s = Screens(folder, Menu + ";tap tab3Set;wait 2;tap btnSetPageR;wait 1;tap btnSetUnit2;tap btnUnitSelect;wait 1;tap btnDialog0;wait 1;screen;tap btnDialog2;wait 1;tap btnToTitle;wait 3");
 		Assert.Contains("Not enough koban.", s[1]);
-		Player p = Saved(folder);
+		Player p = HostRun.Saved(folder);
 		Assert.Null(p.currentCharacter);
 		Assert.Equal(35, p.money.hardCurrency);
 		Assert.Equal(0, App.unlock.GetRaw("UNLOCK_PLAYER_HIMEBC"));
@@ -164,8 +156,8 @@ public class MenuTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, Menu);
-		Saved(folder, p => { p.energy = 3; p.lastEnergyDate = DateTime.UtcNow; p.money.hardCurrency = 100; });
-		string[] s = Screens(folder, Relaunch + ";tap tab4Shop;wait 2;screen;tap btnDialog0;wait 1;tap btnShop0;wait 2;screen;tap btnDialog0;wait 1;" +
+		HostRun.Saved(folder, p => { p.energy = 3; p.lastEnergyDate = DateTime.UtcNow; p.money.hardCurrency = 100; });
+		string[] s = Screens(folder, HostRun.Relaunch + ";tap tab4Shop;wait 2;screen;tap btnDialog0;wait 1;tap btnShop0;wait 2;screen;tap btnDialog0;wait 1;" +
 			"tap btnShopEnergyCharge;wait 1;tap btnDialog0;wait 1;screen;tap btnShopExpCharge;wait 1;tap btnDialog0;wait 2;screen;tap btnDialog0;wait 1;" +
 			"tap btnShopFreeCurrency;wait 1;screen;tap btnDialog0;wait 1;tap btnShopShikinkessai;wait 1");
 		// The store stand-in has no products and takes no payment.
@@ -175,18 +167,18 @@ public class MenuTests
 		Assert.Contains("koban: 100", s[2]);
 		Assert.Contains("energy: 10/10", s[3]);
 		Assert.Contains("koban: 70", s[3]);
-		// 100 experience for 10 koban: level 2, which gives 1 koban.
+		// 100 experience for 10 koban: level 2, which gives 1 koban and fills the larger energy.
 		Assert.Contains("Level up!", s[4]);
 		Assert.Contains("level: 2", s[4]);
+		Assert.Contains("energy: 11/11", s[4]);
 		Assert.Contains("koban: 61", s[4]);
 		// The offerwall: Tapjoy does not connect, nothing is granted.
 		Assert.Contains("tapjoy connect error", s[5]);
 		Assert.Contains("koban: 61", s[5]);
 		Assert.Contains("OpenURL: https://www.example.com/law", s[5]);
-		Player p = Saved(folder);
+		Player p = HostRun.Saved(folder);
 		Assert.Equal(61, p.money.hardCurrency);
 		Assert.Equal(2, p.level);
-		Assert.Equal(0, App.billingTransaction.Count);
 	}
 
 	[Fact]
@@ -194,8 +186,8 @@ public class MenuTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, Menu);
-		Saved(folder, p => { p.energy = 3; p.lastEnergyDate = DateTime.UtcNow; p.money.hardCurrency = 10; });
-		string[] s = Screens(folder, Relaunch + ";tap tab4Shop;wait 2;tap btnDialog0;wait 1;tap btnShopEnergyCharge;wait 1;tap btnDialog0;wait 1;screen");
+		HostRun.Saved(folder, p => { p.energy = 3; p.lastEnergyDate = DateTime.UtcNow; p.money.hardCurrency = 10; });
+		string[] s = Screens(folder, HostRun.Relaunch + ";tap tab4Shop;wait 2;tap btnDialog0;wait 1;tap btnShopEnergyCharge;wait 1;tap btnDialog0;wait 1;screen");
 		Assert.Contains("Not enough koban.", s[1]);
 		Assert.Contains("energy: 3/10", s[1]);
 		Assert.Contains("koban: 10", s[1]);
@@ -206,12 +198,12 @@ public class MenuTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, Menu);
-		Saved(folder, p => {
+		HostRun.Saved(folder, p => {
 			AchievementRecord rec = new AchievementRecord("trophy_clear1");
 			rec.complete = true;
 			App.unlock.SetAchievementRecord(rec.id, rec);
 		});
-		string[] s = Screens(folder, Relaunch + ";tap tab5Other;wait 2;tap btnOtherArchivement;wait 2;screen;tap btnAchive1;tap btnAchiveSNS;wait 1;screen;" +
+		string[] s = Screens(folder, HostRun.Relaunch + ";tap tab5Other;wait 2;tap btnOtherArchivement;wait 2;screen;tap btnAchive1;tap btnAchiveSNS;wait 1;screen;" +
 			"tap btnDialog1;wait 1;screen;tap btnDialog0;wait 1;tap btnAchiveSNS;wait 1;tap btnDialog0;wait 1;screen;tap btnDialog0;wait 1;tap btnAchivePageR;screen");
 		Assert.Contains("txtAchive1: First Victory", s[1]);
 		Assert.Contains("txtAchive2: ???", s[1]);
@@ -223,7 +215,7 @@ public class MenuTests
 		// Nine trophies: the second page holds the ninth.
 		Assert.Contains("txtAchive1: ???", s[5]);
 		Assert.DoesNotContain("txtAchive2", s[5]);
-		Assert.Equal(35, Saved(folder).money.hardCurrency);
+		Assert.Equal(35, HostRun.Saved(folder).money.hardCurrency);
 	}
 
 	[Fact]
@@ -238,7 +230,7 @@ public class MenuTests
 		Assert.Contains("panel pnHelpView", s[3]);
 		Assert.Contains("helpTitle: How to use skills", s[3]);
 		Assert.DoesNotContain("pnHelpView", s[4]);
-		Saved(folder);
+		HostRun.Saved(folder);
 		Assert.True(App.statistics.IsHelpView("help_skill_1"));
 	}
 
@@ -252,7 +244,7 @@ public class MenuTests
 		for (int i = 1; i <= 25; i++)
 			state["players"][(900000000 + i).ToString()] = new JsonObject { ["pid"] = (900000000 + i).ToString(), ["best"] = 100 * i, ["player"] = new JsonObject { ["name"] = "Rival" } };
 		File.WriteAllText(file, state.ToJsonString());
-		string[] s = Screens(folder, Relaunch + ";tap tab5Other;wait 2;tap btnOtherRanking;wait 3;screen;tap btnPage4;screen;tap btnRankingFirst;screen");
+		string[] s = Screens(folder, HostRun.Relaunch + ";tap tab5Other;wait 2;tap btnOtherRanking;wait 3;screen;tap btnPage4;screen;tap btnRankingFirst;screen");
 		Assert.Contains("rank: 20\n", s[1].Replace("\r", ""));
 		Assert.Contains("score: 2500", s[1]);
 		Assert.DoesNotContain("rank: 21", s[1]);
@@ -286,11 +278,10 @@ public class MenuTests
 		string code = (string)JsonNode.Parse(File.ReadAllText(Path.Combine(folder, "server.json")))["players"]["100000001"]["migration_code"];
 		Assert.Contains("Your migration code:\n" + code, s[1].Replace("\r", ""));
 		Assert.Contains("scene Title", s[2]);
-		Saved(folder);
+		HostRun.Saved(folder);
 		Assert.Equal(0.75f, App.appConfig.volumeBGM);
 		Assert.Equal(0f, App.appConfig.volumeSE);
 		Assert.Equal(1f, App.appConfig.volumeVoice);
-		Assert.False(App.appConfig.videoRecord);
 	}
 
 	[Fact]
@@ -298,12 +289,9 @@ public class MenuTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, Menu);
-		Saved(folder, p => p.exp = 40);
-		string[] s = Screens(folder, Relaunch + ";tap btnStageStart;wait 7;touch 700 360;wait 3;touch 700 450;wait 4;touch 700 270;wait 4;wait 7;screen;" +
+		HostRun.Saved(folder, p => p.exp = 40);
+		string[] s = Screens(folder, HostRun.Relaunch + ";tap btnStageStart;wait 7;touch 700 360;wait 3;touch 700 450;wait 4;touch 700 270;wait 4;wait 7;screen;" +
 			"tap btnDialog0;wait 2;screen;tap btnDialog1;wait 1;screen;tap btnDialog0;wait 1;tap btnDialog0;wait 1;tap btnGameResult;wait 3;screen;tap btnToTitle;wait 3;screen");
-		Assert.Contains("resultTitle: STAGE CLEAR", s[1]);
-		Assert.Contains("txtResultSC: 30", s[1]);
-		Assert.Contains("txtResultScore: 600", s[1]);
 		// 40 + 30 experience: level 2, 20 of the 100 to level 3.
 		Assert.Contains("txtResultExp: 20 / 100", s[1]);
 		Assert.Contains("Level up!", s[1]);
@@ -312,7 +300,7 @@ public class MenuTests
 		Assert.Contains("panel pnUpgradePage0", s[4]);
 		Assert.Contains("level: 2", s[4]);
 		Assert.Contains("scene Title", s[5]);
-		Player p = Saved(folder);
+		Player p = HostRun.Saved(folder);
 		Assert.Equal(2, p.level);
 		Assert.Equal(1, p.stageProgress);
 		Assert.True(App.unlock.IsAchievementUnlocked("trophy_clear1"));

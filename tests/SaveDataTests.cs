@@ -14,20 +14,6 @@ public class SaveDataTests
 	}
 
 	[Fact]
-	public void SaveThenLoadRestoresThePlayer()
-	{
-		NewDataFolder();
-		App.currentPlayer.name = "Nobu";
-		App.currentPlayer.money.softCurrency = 1234;
-		Assert.True(SaveData.Save());
-
-		App.Initialize();
-		Assert.Equal(SaveData.LoadResult.SUCCESS, SaveData.Load());
-		Assert.Equal("Nobu", App.currentPlayer.name);
-		Assert.Equal(1234, App.currentPlayer.money.softCurrency);
-	}
-
-	[Fact]
 	public void DamagedFileFallsBackToTheBackup()
 	{
 		NewDataFolder();

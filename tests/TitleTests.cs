@@ -1,7 +1,6 @@
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
-using UnityEngine;
 using Xunit;
 
 // Title: Start (first run and later), the name check, migration, invite, web / more / credit / social, Back.
@@ -26,9 +25,7 @@ public class TitleTests
 		JsonObject p = Players(folder).Single();
 		Assert.Equal("Hero", (string)p["player"]["name"]);
 		Assert.Empty(p["posts"].AsArray());
-		Engine.PersistentDataPath = Path.Combine(folder, "device");
-		App.Initialize();
-		SaveData.Load();
+		HostRun.Saved(folder);
 		Assert.Equal(1, App.unlock.GetRaw("UNLOCK_PLAYER_HIMEBC"));
 
 		s = HostRun.Run(folder, "wait 8;tap btnStart;wait 2;screen").Split("> screen");
@@ -52,7 +49,8 @@ public class TitleTests
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, HostRun.ToMenu);
 		string code = (string)Players(folder)[0]["migration_code"];
-		Directory.Delete(Path.Combine(folder, "device"), true);	// a new device, the same server
+		string device = Path.Combine(folder, "device");
+		Directory.Move(device, folder + "-old");	// a new device, the same server
 
 		string[] s = HostRun.Run(folder, HostRun.FirstStart + ";tap btnStart;wait 1;tap btnMigration;wait 1;tap btnMigrationField;type WRONGCODE;wait 0.5;tap btnMigrationSubmit;wait 1;screen;tap btnDialog0;wait 1;tap btnMigrationField;type " + code + ";wait 0.5;tap btnMigrationSubmit;wait 2;tap btnCampaignClose;wait 2;screen").Split("> screen");
 		Assert.Contains("The migration code is not correct.", s[1]);
@@ -60,6 +58,13 @@ public class TitleTests
 		JsonObject[] players = Players(folder);
 		Assert.True((bool)players[0]["migrated"]);
 		Assert.Equal("Hero", (string)players[1]["player"]["name"]);
+
+		// The original device: its account has moved away.
+		Directory.Delete(device, true);
+		Directory.Move(folder + "-old", device);
+		s = HostRun.Run(folder, "wait 8;tap btnStart;wait 3;screen").Split("> screen");
+		Assert.Contains("This account has been deleted.", s[1]);
+		Assert.Contains("scene Title", s[1]);
 	}
 
 	[Fact]
@@ -67,10 +72,12 @@ public class TitleTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, HostRun.ToMenu);
-		string shown = HostRun.Run(folder, "wait 8;tap btnInvite;wait 1");
+		string shown = HostRun.Run(folder, "wait 8;tap btnInvite;wait 1;key escape;screen");
 		JsonObject p = Players(folder).Single();
 		Assert.Contains("OpenURL: https://www.example.com/invite?pid=" + p["pid"] + "&name=Hero", shown);
 		Assert.Contains("&secret=" + p["secret_id"], shown);
+		// The invite gives the Back key back: it quits.
+		Assert.DoesNotContain("> screen", shown);
 	}
 
 	[Fact]
@@ -83,13 +90,5 @@ public class TitleTests
 		Assert.Contains("panel TitleBack", s[2]);
 		Assert.Equal(3, s.Length);	// the sign-in answered not signed in and gave the Back key back: it quit
 		Assert.Contains("Quit", s[2]);
-	}
-
-	[Fact]
-	public void BackKeyQuits()
-	{
-		string shown = HostRun.Run(HostRun.NewFolder(), HostRun.FirstStart + ";key escape;screen");
-		Assert.DoesNotContain("> screen", shown);
-		Assert.EndsWith("Quit", shown.Trim());
 	}
 }

@@ -5,8 +5,4 @@ using System.Collections;
 /// </summary>
 public class MiniJsonHashtable : Hashtable
 {
-	public string toJson()
-	{
-		return LKMiniJsonExtensions.toJson(this);
-	}
 }

@@ -1155,6 +1155,7 @@ while_get_macaddress:
                     goto while_get_macaddress;
                 }
                 ButtonManager.Unlock(BUTTON_GROUPINDEX);
+                is_enable_backexit = true;
                 yield break;
             }
             
@@ -1183,12 +1184,14 @@ while_get_macaddress:
                 yield return null;
             }
             ButtonManager.Unlock(BUTTON_GROUPINDEX);
+            is_enable_backexit = true;
             yield break;
         }
 
         App.OpenURLWithUserInfo("URL_INVITE_TOP", sinv.secret_id);
         yield return new WaitForSeconds(0.3f);
         ButtonManager.Unlock(BUTTON_GROUPINDEX);
+        is_enable_backexit = true;
         
     }
     

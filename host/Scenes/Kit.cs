@@ -74,12 +74,15 @@ static class Kit
 		return go;
 	}
 
-	// The generic dialog: a panel per kind, each with its message and buttons btnDialog0..2 (idxButton 0..2).
+	// The generic dialog: a panel per kind, each with its message and buttons btnDialog0..2 (idxButton 0..2). A button's
+	// label is the game's text of that id, or the scene's own label where the game has none (Text.Get gives it back).
 	public static GenericDialog Dialog(GameObject parent)
 	{
 		string[][] kinds = {
-			new[] { "Ok", "1" }, new[] { "YesNo", "2" }, new[] { "UpgradeMoney", "3" },
-			new[] { "Achivement", "3" }, new[] { "VideoRecNoFaceCam", "2" },
+			new[] { "Ok", "GENERICDIALOG_OK" }, new[] { "YesNo", "GENERICDIALOG_YN_YES", "GENERICDIALOG_YN_NO" },
+			new[] { "UpgradeMoney", "Shop", "Free koban", "GENERICDIALOG_RETRY_CANCEL" },
+			new[] { "Achivement", "Facebook", "Twitter", "ACHIEVEMENT_SNS_CANCEL" },
+			new[] { "VideoRecNoFaceCam", "VIDEO_LIVEDIALOG_BUTTON_AVATAR", "VIDEO_LIVEDIALOG_BUTTON_FACECAM" },
 		};
 		GameObject go = GO("genericDialog", parent);
 		go.AddComponent<UIPanelManager>();
@@ -87,8 +90,9 @@ static class Kit
 		foreach (string[] k in kinds) {
 			GameObject panel = Panel(k[0], go, false);
 			Text("message", panel).gameObject.AddComponent<GenericDialogContentText>();
-			for (int i = 0; i < int.Parse(k[1]); i++) {
+			for (int i = 0; i < k.Length - 1; i++) {
 				UIButton b = Button("btnDialog" + i, panel, null, "touch_button");
+				b.GetComponentsInChildren<SpriteText>(true)[0].text = global::Text.Get(k[i + 1]);
 				GenericDialogButton gb = b.gameObject.AddComponent<GenericDialogButton>();
 				gb.idxButton = i;
 				b.scriptWithMethodToInvoke = gb;

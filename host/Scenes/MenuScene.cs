@@ -1,4 +1,4 @@
-// Builds the Menu scene as Unity would load it from its scene file (shared/scenes.md): what its scripts read.
+// Builds the Menu scene as Unity would load it from its scene file: what its scripts read.
 using UnityEngine;
 
 static partial class Scenes
@@ -55,7 +55,8 @@ static partial class Scenes
 		MenuStatus("level", common, GameStatusText.Mode.Player_Level);
 		MenuStatus("coins", common, GameStatusText.Mode.Player_SoftCurrency);
 		MenuStatus("koban", common, GameStatusText.Mode.Player_HardCurrency);
-		MenuStatus("energy", common, GameStatusText.Mode.Player_EnergyMaxSet);
+		MenuStatus("energy", common, GameStatusText.Mode.Player_EnergyMaxSet).RefreshPeriod = 0.5f;
+		MenuStatus("energyRechargeTime", common, GameStatusText.Mode.Player_EnergyRechargeTime).RefreshPeriod = 0.5f;
 		Kit.Button("tab4ShopCommon", common);
 		mc.btnSocial = Kit.Button("btnSocial", common).gameObject;
 		GameObject tabMenu = Kit.Panel("pnTabMenu", root, true);
@@ -75,14 +76,18 @@ static partial class Scenes
 		// The tab pages (MenuControl.TabTypeToInfo gives their order), on the scroll.
 		GameObject s = scrolls.gameObject;
 		PagePanel battle = MenuTab("pnBattle", s, 1);
+		PagePanel dayEvent = MenuTab("pnBattleDayEvent", s, 1);
+		foreach (PagePanel stages in new[] { battle, dayEvent }) {	// both pages select and start a stage
+			GameObject sp = stages.pages[0].gameObject;
+			MenuStatus("stage", sp, GameStatusText.Mode.StageSelect_SelectedStage);
+			MenuStatus("stageEnergy", sp, GameStatusText.Mode.StageSelect_RequireEnergy);
+			MenuStatus("stageScore", sp, GameStatusText.Mode.StageSelect_Score);
+			Kit.Button("btnStageStart", sp);
+			Kit.Button("btnEventChange", sp);
+		}
 		GameObject p = battle.pages[0].gameObject;
-		MenuStatus("stage", p, GameStatusText.Mode.StageSelect_SelectedStage);
-		MenuStatus("stageEnergy", p, GameStatusText.Mode.StageSelect_RequireEnergy);
-		MenuStatus("stageScore", p, GameStatusText.Mode.StageSelect_Score);
 		mc.battle_cursor_l = Kit.Button("btnStageL", p, 0, ButtonFlowBase.Mode.PRESS_REPEATABLE).gameObject;
 		mc.battle_cursor_r = Kit.Button("btnStageR", p, 0, ButtonFlowBase.Mode.PRESS_REPEATABLE).gameObject;
-		Kit.Button("btnStageStart", p);
-		Kit.Button("btnEventChange", p);
 		mc.battle_videorec_view = Kit.Button("btnVideoCommunity", p).gameObject;
 		mc.battle_videorec_facetoggle = Kit.GO("battle_videorec_facetoggle", p).AddComponent<UIStateToggleBtn>();
 		mc.battle_videorec_facetoggle.states = new[] { "checked", "unchecked" };
@@ -221,7 +226,6 @@ static partial class Scenes
 		mc.other_help_page_cursor_r.SetActive(false);	// shown when a category has more pages than rows
 		Kit.Button("btnToHelpCategoryReturn", p);
 
-		PagePanel dayEvent = MenuTab("pnBattleDayEvent", s, 1);
 		mc.pnTabPages = new[] { battle, upgrade, set, shop, other, rank, option, achievement, help, result, helpDetail, dayEvent };
 		mc.pnOptionPages = new PagePanel[0];
 	}
@@ -247,12 +251,13 @@ static partial class Scenes
 	}
 
 	// A text the scripts refresh from the player, the session or the master data.
-	static void MenuStatus(string name, GameObject parent, GameStatusText.Mode mode, string data = null, int value = 0)
+	static GameStatusText MenuStatus(string name, GameObject parent, GameStatusText.Mode mode, string data = null, int value = 0)
 	{
 		GameStatusText st = Kit.Text(name, parent).gameObject.AddComponent<GameStatusText>();
 		st.mode = mode;
 		st.data = data;
 		st.value = value;
+		return st;
 	}
 
 	// A radio button of the flow (the buttons under one parent are one group); uiName is what it stands for.

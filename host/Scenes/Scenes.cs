@@ -1,4 +1,4 @@
-// The five scenes, in build order; each builder makes what that scene's scripts read (shared/scenes.md).
+// The five scenes, in build order; each builder makes what that scene's scripts read.
 using UnityEngine;
 
 static partial class Scenes

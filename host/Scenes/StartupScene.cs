@@ -1,4 +1,4 @@
-// Builds the Startup scene as Unity would load it from its scene file (shared/scenes.md): what its scripts read.
+// Builds the Startup scene as Unity would load it from its scene file: what its scripts read.
 using UnityEngine;
 
 static partial class Scenes

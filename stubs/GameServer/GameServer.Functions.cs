@@ -21,11 +21,10 @@ public partial class GameServer
 	static readonly JsonSerializerOptions jsonOpt = new JsonSerializerOptions { IncludeFields = true, Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 	// plain acknowledgements: the request is kept as the player's last one of that name
 	static readonly string[] acks = { "logrecord", "setpersonalid", "updategcmregisterid", "updatedevicetoken", "updateadmregisterid", "updatewnschanneluri", "buyitem" };
-	// receipt functions of the stores and where each puts its order id
-	static readonly Dictionary<string, string> receipts = new Dictionary<string, string> {
-		{ "purchasediamond", "transaction.transactionIdentifier" }, { "androidpurchasediamond", "orderId" },
-		{ "amazonpurchasecurrency", "purchaseToken" }, { "playphonepurchasecurrency", "transactionId" },
-		{ "samsungappspurchasecurrency", "purchaseId" }, { "windowsstorepurchasecurrency", "transactionId" },
+	// receipt functions of the stores: no store stands behind the stand-in to verify a receipt, so each is forbidden
+	static readonly string[] receipts = {
+		"purchasediamond", "androidpurchasediamond", "amazonpurchasecurrency", "playphonepurchasecurrency",
+		"samsungappspurchasecurrency", "windowsstorepurchasecurrency",
 	};
 
 	class Account {
@@ -40,7 +39,6 @@ public partial class GameServer
 	class State {
 		public long nextPid = 100000001, nextPost = 1;
 		public Dictionary<string, Account> players = new Dictionary<string, Account>();
-		public HashSet<string> orders = new HashSet<string>();
 		public Dictionary<string, string> baseids = new Dictionary<string, string>();	// "key:value" -> first pid
 	}
 
@@ -51,7 +49,7 @@ public partial class GameServer
 	{
 		lock (state) {
 			string now = DateTime.Now.ToString(TimeFormat, ci);
-			Acc(pid, true).posts.Add(new JsonObject {
+			Acc(pid, false).posts.Add(new JsonObject {
 				["post_item_id"] = (state.nextPost++).ToString(ci), ["from_pid"] = "system", ["post_type"] = "0",
 				["text_category"] = "present", ["msg"] = msg ?? "", ["item_id"] = itemId, ["item_num"] = num.ToString(ci),
 				["already_read"] = "0", ["created_at"] = now, ["updated_at"] = now, ["limit_date"] = "0000-00-00 00:00:00",
@@ -93,7 +91,7 @@ public partial class GameServer
 
 	void Run(string func, JsonObject q, JsonObject r)
 	{
-		Account a = Acc(Str(q, "pid"), true);
+		Account a = Acc(Str(q, "pid"), false);
 		Account t;
 		string code;
 		switch (func) {
@@ -113,8 +111,11 @@ public partial class GameServer
 			r["session_id"] = Convert.ToHexString(RandomNumberGenerator.GetBytes(16)).ToLowerInvariant();
 			return;
 		case "getpersonalid":
-			t = Acc(Str(q, "tgtpid"), true);
-			if (t == null) break;
+			t = Acc(Str(q, "tgtpid"), false);
+			if (t == null) {
+				Fail(r, "unknown player");
+				return;
+			}
 			r["sequence_id"] = t.sequence_id;
 			return;
 		case "load":
@@ -139,6 +140,7 @@ public partial class GameServer
 				st = "notallow";
 			} else if (Str(q, "mode") == "Confirm") {
 				t.migrated = true;
+				if (t.player != null) t.player["is_delete_mark"] = "1";	// the original device's account ends
 				st = "complete";
 			} else {
 				st = "progress";
@@ -155,10 +157,8 @@ public partial class GameServer
 			r["ranking"] = arr;
 			return;
 		}
-		if (receipts.ContainsKey(func)) {
-			JsonObject o = func == "androidpurchasediamond" ? q["currentorders"] as JsonObject : q;
-			string id = Str(o, receipts[func]);
-			r["allow"] = id != "" && state.orders.Add(func + ":" + id) ? 0 : 1;	// 0 allowed, 1 forbidden
+		if (Array.IndexOf(receipts, func) >= 0) {
+			r["allow"] = 1;	// 0 allowed, 1 forbidden
 			return;
 		}
 		if (a == null) {

@@ -77,15 +77,17 @@ namespace UnityEngine {
 	public class ScriptableObject : Object {}
 	public class AudioClip : Object {}
 
-	// Silent: isPlaying is true from Play until Stop.
+	// Silent: a looping source plays from Play until Stop; a non-looping one ends after its clip's length, and a blank
+	// clip has none.
 	public class AudioSource : Behaviour {
+		bool playing;
 		public AudioClip clip;
 		public float volume = 1f;
 		public bool loop;
 		public bool playOnAwake = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public bool isPlaying { get { return playing && loop; } }
+		public void Play() { playing = true; }
+		public void Stop() { playing = false; }
 	}
 
 	public enum AnimationCullingType { AlwaysAnimate, BasedOnRenderers, BasedOnClipBounds, BasedOnUserBounds }

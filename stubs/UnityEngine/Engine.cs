@@ -15,7 +15,7 @@ namespace UnityEngine {
 		internal static readonly List<WWW> requests = new List<WWW>();
 		internal static int deferring, frame;
 		internal static double now;
-		internal static System.Random rng = new System.Random(1);
+		internal static readonly System.Random rng = new System.Random(1);
 		internal static string levelName = "";
 		internal static int levelIndex;
 		internal static string pendingLevel;
@@ -27,7 +27,6 @@ namespace UnityEngine {
 		public static bool QuitRequested { get; internal set; }
 		public static string PersistentDataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static string ResourcesPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
-		public static void SetSeed(int seed) { rng = new System.Random(seed); }
 
 		// The builder creates the scene's objects; their Awake / OnEnable come after it returns. Index = order.
 		public static void RegisterScene(string name, Action build) {

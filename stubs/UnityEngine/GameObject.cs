@@ -134,7 +134,6 @@ namespace UnityEngine {
 			Engine.Step(c);
 			return c;
 		}
-		public void StopCoroutine(Coroutine c) { if (c != null && ReferenceEquals(c.owner, this)) Engine.Stop(c); }
 		public void StopAllCoroutines() { Engine.StopAll(this); }
 	}
 
@@ -163,7 +162,6 @@ namespace UnityEngine {
 		public Vector3 localScale = Vector3.one;
 
 		public Transform root { get { Transform t = this; while (t.parentT != null) t = t.parentT; return t; } }
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
 		// Unity 4: setting the parent keeps the world position, rotation and scale.

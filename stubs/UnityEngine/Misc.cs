@@ -130,7 +130,6 @@ namespace UnityEngine {
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 	public struct Touch {
-		public int fingerId { get; internal set; }
 		public Vector2 position { get; internal set; }
 		public TouchPhase phase { get; internal set; }
 	}
@@ -142,7 +141,7 @@ namespace UnityEngine {
 		static List<KeyCode> keysNow = new List<KeyCode>();
 
 		internal static void Feed(Vector2 pos, TouchPhase phase) {
-			touchesNext.Add(new Touch { fingerId = touchesNext.Count, position = pos, phase = phase });
+			touchesNext.Add(new Touch { position = pos, phase = phase });
 		}
 		internal static void NextFrame() {
 			touchesNow = touchesNext;
@@ -261,8 +260,6 @@ namespace UnityEngine {
 	public static class Social {
 		class LocalUser : ILocalUser {
 			public string id { get { return "0"; } }
-			public string userName { get { return ""; } }
-			public bool authenticated { get { return false; } }
 			public void Authenticate(Action<bool> callback) { callback?.Invoke(false); }
 		}
 		static readonly LocalUser user = new LocalUser();
@@ -298,10 +295,8 @@ namespace UnityEngine {
 namespace UnityEngine.SocialPlatforms {
 	public interface IUserProfile {
 		string id { get; }
-		string userName { get; }
 	}
 	public interface ILocalUser : IUserProfile {
-		bool authenticated { get; }
 		void Authenticate(Action<bool> callback);
 	}
 }

@@ -104,8 +104,6 @@ public class UIProgressBar : AutoSpriteControlBase
 
 public class UIScrollList : MonoBehaviour, IUIObject
 {
-	float scrollPosition;
-
 	public GameObject DropTarget { get; set; }
 	public bool DropHandled { get; set; }
 
@@ -115,7 +113,6 @@ public class UIScrollList : MonoBehaviour, IUIObject
 
 	public void ScrollListTo(float pos)
 	{
-		scrollPosition = pos;
 	}
 
 	public void UpdateCamera()

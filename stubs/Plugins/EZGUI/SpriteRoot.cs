@@ -8,14 +8,8 @@ public class SpriteRoot : MonoBehaviour
 	public float width;
 	public float height;
 
-	Camera renderCamera;
-	Texture2D texture;
-	Material material;
-	Rect uvs;
-
 	public void SetCamera(Camera c)
 	{
-		renderCamera = c;
 	}
 
 	public void SetColor(Color c)
@@ -31,32 +25,24 @@ public class SpriteRoot : MonoBehaviour
 
 	public void SetTexture(Texture2D tex)
 	{
-		texture = tex;
 	}
 
 	public void Setup(float w, float h, Vector2 lowerleftPixel, Vector2 pixeldimensions, Material mat)
 	{
 		width = w;
 		height = h;
-		material = mat;
 	}
 
 	public void SetUVs(Rect uv)
 	{
-		uvs = uv;
 	}
 }
 
 public class SpriteBase : SpriteRoot
 {
-	// The animation last asked for; with no frames it shows at once, so nothing waits on it.
-	string animName;
-	bool animPaused;
-
+	// With no frames an animation shows at once, so nothing waits on it.
 	public void PlayAnim(string name)
 	{
-		animName = name;
-		animPaused = false;
 	}
 
 	public void PlayAnim(int index)
@@ -66,17 +52,14 @@ public class SpriteBase : SpriteRoot
 
 	public void StopAnim()
 	{
-		animName = null;
 	}
 
 	public void PauseAnim()
 	{
-		animPaused = true;
 	}
 
 	public void UnpauseAnim()
 	{
-		animPaused = false;
 	}
 }
 
