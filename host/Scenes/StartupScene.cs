@@ -44,12 +44,4 @@ static partial class Scenes
 		sd.sprExitMsg = Kit.Text("sprExitMsg", retry);
 		Kit.Button("btnRetry", retry, sd, "GUIDelegate_Downloadstart");
 	}
-
-	// A label whose text comes from the game's texts (LanguageSwitch, mode MasterText).
-	static SpriteText Label(GameObject parent, string name, string textId)
-	{
-		SpriteText st = Kit.Text(name, parent);
-		st.gameObject.AddComponent<LanguageSwitch>().TextID = textId;
-		return st;
-	}
 }
