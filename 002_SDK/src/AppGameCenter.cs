@@ -111,7 +111,7 @@ public class AppGameCenter : MonoBehaviour
 		// Progress 100.0 reports the achievement as fully unlocked.
 		Social.ReportProgress(achievementId, 100.0, (bool result)=>
 		{
-			// isDone is never set here, so callers cannot wait on this request's completion.
+			// isDone is set here, so callers can wait on this request's completion.
 			if(result == true)
 			{
 				error = null;
@@ -120,6 +120,8 @@ public class AppGameCenter : MonoBehaviour
 			{
 				error = "fail send leaderboard score";
 			}
+
+			isDone = true;
 		});
 	}
 
