@@ -53,7 +53,7 @@ public class AppGoogleAnalytics : MonoBehaviour
 
 	private void Awake()
 	{	
-		if (isInitialize == true )
+		if (instance != null && instance != this)
 		{
 			Destroy(this.gameObject);
 			return;
