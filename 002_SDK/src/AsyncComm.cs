@@ -80,6 +80,7 @@ public class AsyncComm : MonoBehaviour
 			yield return null;
 
 			DataQueue queue = dataQueue.Dequeue();
+			queue.status = AsyncCommStatus.Connect;
 			comm.StartWWW(queue.func, queue.data, null, null, true);
 
 			while(!comm.isDone)
@@ -88,6 +89,7 @@ public class AsyncComm : MonoBehaviour
 			queue.retCode = comm.ret;
 			queue.result = comm.receive;
 			queue.error = comm.error;
+			queue.status = AsyncCommStatus.Done;
 
 			yield return null;
 		}
