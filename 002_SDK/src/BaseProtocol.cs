@@ -30,7 +30,7 @@ public class BaseProtocol : MonoBehaviour
 		onAwake();
 	}
 
-	private void OnDestory()
+	private void OnDestroy()
 	{
 		Halt();
 	}

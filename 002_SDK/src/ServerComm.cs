@@ -57,7 +57,7 @@ public class ServerComm : UnityEngine.MonoBehaviour
 		wwwHeader["Content-Type"] = "application/json";
 		wwwHeader["User-Agent"] = App.HTTPClientUserAgent;
 	}
-	void OnDestory() {
+	void OnDestroy() {
 		Release();
 	}
 	#endregion
