@@ -40,6 +40,7 @@ public class ButtonManager : MonoBehaviour {
 	 */
 	void OnDestroy()
 	{
+		if (g_instance != this) return;
 		ButtonFlowBase.flowEvent = null;
 		ButtonFlowBase.flowPreCheckEvent = null;
 		g_instance = null;
