@@ -65,6 +65,10 @@ public sealed class GameArrow {
         pauseIgnore = false;
 		state = State.NORMAL;
 		contTime = 0f;
+		direction = Vector2.zero;
+		collision = new Bounds();
+		collisionRay = new Ray();
+		intprocHit = null;
 	}
 
 	// スプライトのリリースが必要
