@@ -827,7 +827,7 @@ public partial class GameCtrl : MonoBehaviour {
             else if (unit.aiState == 2) {
                 // Waits here until the escape animation has finished before switching to the move
                 // animation.
-                if (unit.ssSprite.IsAnimationFinished() == true) return;
+                if (unit.ssSprite.IsAnimationFinished() == false) return;
 
                 string anim2 = unit.masterEnemy.animation[(int)UnitAnimationType.WALK1];
                 if (anim2 != null) {
