@@ -231,6 +231,9 @@ public partial class GameCtrl : MonoBehaviour
 		// This releases every cloud sprite back to the pool. Nulling the array and the process
 		// afterwards marks the storm as finished for state 2 and for the isuse check.
 		for( int i = 0; i < unit.boss.parallelAnimeSprite.Length; i++ ) {
+			if( unit.boss.parallelAnimeSprite[i] == null ) {
+				continue;
+			}
 			unit.boss.parallelAnimeSprite[i].Pause();
 			unit.boss.parallelAnimeSprite[i].Speed = 1.0f;
 			unit.boss.parallelAnimeSprite[i].Animation = null;
@@ -257,7 +260,7 @@ public partial class GameCtrl : MonoBehaviour
 		if( unit.aiState == 0 ) {
 			// One wave is fired every 0.12 s.
 			if( unit.aiContTime >= 0.12f ) {
-				gamemain_arrow_enemy_newpop( gs, unit, UnityEngine.Random.Range( 0, gateLineCount - 1 ), WeaponType.DATEKILLWAVE );
+				gamemain_arrow_enemy_newpop( gs, unit, UnityEngine.Random.Range( 0, gateLineCount ), WeaponType.DATEKILLWAVE );
 				
 				if( unit.boss.countWork == 0 ) {
 					playSE( GameSE.KEN_EFFECT );
