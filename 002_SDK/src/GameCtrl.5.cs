@@ -1002,7 +1002,7 @@ public partial class GameCtrl : MonoBehaviour
 					arrow.weaponType = WeaponType.BULLET;
 					break;
 			}
-			arrow.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(dir.y, -dir.x) * Mathf.Rad2Deg);
+			arrow.transform.localRotation = Quaternion.Euler(0f, 0f, Mathf.Atan2(-dir.y, -dir.x) * Mathf.Rad2Deg);
 		}
 		arrow.direction = dir * App.SKILL_ARROW_SPEED;
 		arrow.collisionRay = new Ray(Vector3.zero, new Vector3(dir.x, dir.y, 0f));
