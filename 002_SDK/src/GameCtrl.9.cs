@@ -824,6 +824,7 @@ public sealed class GameSession
 
 		// アーチャーレベルの計算
 		archerCorps = 1;
+		archerKickback = 0;
 		// These defaults only hold when no upgrade entry matching the HP or morale IDs exists;
 		// otherwise calc_archer_level_value overwrites them.
 		hpMax = 10;
@@ -877,8 +878,7 @@ public sealed class GameSession
 				if (upgrad.level < param[k].level) break;
 				buff += param[k].upgrade_value;
 				if (param[k].special_type == ArcherAbillityType.KICK_BACK) {
-					// Kickback accumulates across calls and is never reset in StageBegin, so it
-					// grows with every stage start.
+					// Kickback accumulates over the reached levels; StageBegin resets it first.
 					this.archerKickback += param[k].special_value;
 				} else if (param[k].special_type == ArcherAbillityType.ATTACK_RATE ) {
 					// Only the last reached ATTACK_RATE value counts, as a percentage; for example
