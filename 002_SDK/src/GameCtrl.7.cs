@@ -364,10 +364,10 @@ public partial class GameCtrl : MonoBehaviour
 			unit.hp -= directdamage;
 		}
 
-		// The accumulated damage is subtracted a second time here, but only on the direct-damage
-		// path; on the normal path it was already moved into hp and zeroed, so this line has no
-		// effect there.
+		// On the direct-damage path the accumulated damage is applied here as well and cleared; on
+		// the normal path it was already moved into hp and zeroed, so this line has no effect there.
 		unit.hp -= unit.damage;
+		unit.damage = 0;
 		// 被ダメージに対して進捗バーを表示する
 		if(unit.hp <= 0){
 			unit.hp = 0;

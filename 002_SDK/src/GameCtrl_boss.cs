@@ -124,6 +124,7 @@ public partial class GameCtrl : MonoBehaviour {
 
 		// 弾ダメージ
 		unit.hp			-= unit.damage;
+		unit.damage		 = 0;
 
 		// 死亡判定
 		if ( unit.hp <= 0 ) {
