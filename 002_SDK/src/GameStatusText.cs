@@ -85,15 +85,18 @@ public class GameStatusText : MonoBehaviour
 		SpriteText ST=gameObject.GetComponent<SpriteText>();
 		// Captured once before any shrinking so later fits scale from the designed size rather
 		// than compounding.
-		initial_fontsize = ST.characterSize;
+		if (initial_fontsize <= 0.0f) {
+			initial_fontsize = ST.characterSize;
+		}
 
 		if (RefreshPeriod > 0.0f) {
 			StartCoroutine(auto_refresh());
 		}
 
 		// Refresh runs from OnEnable only after Start has recorded the font size, so the first
-		// enable before Start is skipped.
+		// enable before Start is skipped and Start refreshes instead.
 		isInitialize = true;
+		Refresh();
 	}
 
 	IEnumerator auto_refresh()
@@ -144,9 +147,13 @@ public class GameStatusText : MonoBehaviour
 		if (txt != null) {
 			SpriteText st = gameObject.GetComponent<SpriteText>();
 			if (st != null) {
+				if (initial_fontsize <= 0.0f) {
+					initial_fontsize = st.characterSize;
+				}
+				st.SetCharacterSize(initial_fontsize);
 				float txtwidth = st.GetWidth(txt);
 				// Single-line text wider than maxWidth is shrunk by maxWidth/width, e.g. 200/250
-				// gives 0.8 of the initial size; it is never enlarged back when text gets shorter.
+				// gives 0.8 of the initial size; shorter text gets the initial size back.
 				if (!st.multiline && st.maxWidth>0 && st.maxWidth < txtwidth) {
 					float ScaleRatio = st.maxWidth / txtwidth;
 					st.SetCharacterSize(initial_fontsize * ScaleRatio);
@@ -731,8 +738,8 @@ public class GameStatusText : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Also reaches active children that have not run Start yet; their shrink then uses a zero
-	/// initial size.
+	/// Also reaches active children that have not run Start yet; their initial size is then
+	/// taken from the current size.
 	/// </summary>
 	public static void ChildsRefresh(GameObject go){
 		GameStatusText[] gst=go.GetComponentsInChildren<GameStatusText>();
