@@ -26,12 +26,13 @@ public class GenericDialogButton : MonoBehaviour
 		if(but !=null)
 		{
 			SpriteText s_text = but.spriteText;
-			float txtwidth = s_text.GetWidth(txt);
 			// The designed size is captured on the first call only, so repeated labels scale from
 			// it instead of from the shrunk size.
 			if (initial_fontsize <= 0.0f) {
 				initial_fontsize = s_text.characterSize;
 			}
+			s_text.SetCharacterSize(initial_fontsize);
+			float txtwidth = s_text.GetWidth(txt);
 			if (!s_text.multiline && s_text.maxWidth > 0 && s_text.maxWidth < txtwidth) {
 				float ScaleRatio = s_text.maxWidth / txtwidth;
 				s_text.SetCharacterSize(initial_fontsize * ScaleRatio);
