@@ -61,7 +61,6 @@ public class IconSprite : MonoBehaviour
 			{
 				www.Dispose();
 				// On error the current texture is left unchanged.
-				StopAllCoroutines();
 				yield break;
 			}		
 	
@@ -72,14 +71,13 @@ public class IconSprite : MonoBehaviour
 					SetTexture(initialTexture,false,1f);
 				}
 				www.Dispose();
-				StopAllCoroutines();
 				yield break;			
 			}
 			
 			SetTexture(www.textureNonReadable,false,1f);
 			
 			www.Dispose();
-			StopAllCoroutines();
+			yield break;
 		}
 	}
 
