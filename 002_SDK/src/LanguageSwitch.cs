@@ -43,6 +43,7 @@ public class LanguageSwitch : MonoBehaviour
 		initial_fontsize = ST.characterSize;
 
 		isInitialize=true;
+		Refresh();
 	}
 	
 	public void OnEnable()
@@ -61,6 +62,9 @@ public class LanguageSwitch : MonoBehaviour
 			}
 			string txt = text_refresh();
 			if(txt!=null){
+				if(isInitialize){
+					st.SetCharacterSize(initial_fontsize);
+				}
 				float txtwidth = st.GetWidth(txt);
 				if (!st.multiline && st.maxWidth>0 && st.maxWidth < txtwidth) {
 					float ScaleRatio = st.maxWidth / txtwidth;
