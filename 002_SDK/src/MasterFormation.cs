@@ -89,9 +89,8 @@ public sealed class MasterFormation
 			while (str != null) {
 				string[]	str_value = str.Split(split_char);
 
-				// Split always yields at least one element, so this never skips; a blank line
-				// reaches Convert on column 2 and throws.
-				if (str_value.Length <= 0) {
+				// Blank lines are skipped before any column is read.
+				if (str.Length <= 0) {
 					str = sr.ReadLine();
 					continue;
 				}
