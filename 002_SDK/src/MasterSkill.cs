@@ -133,8 +133,8 @@ public sealed class MasterSkill
 				}
 
 				parser = new AsciiMasterParser( (int)CIdx.MAX, str );
-				// Unlike the other tables, no description line is skipped here, so the first line
-				// of the file is read as a skill.
+				// As in the other tables, the first line of the file is a description line and is skipped.
+				parser.ReadLine();
 				while ( parser.ReadLine() ) {
 						// 1個登録
 						mtm = new MasterSkill();
