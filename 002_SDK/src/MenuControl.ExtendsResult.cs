@@ -35,9 +35,7 @@ public partial class MenuControl : MonoBehaviour {
 		dismissImmidiate(pnCurrencyBoostBadge);
 		
 		if (AppSocial.ENABLE_VIDEORECORDER) {
-			if (!App.gameSession.isVideoRecord) {
-				goResultVideoShare.SetActive(false);
-			}
+			goResultVideoShare.SetActive(App.gameSession.isVideoRecord);
 		} else {
 			goResultVideoShare.SetActive(false);
 			goResultVideoView.SetActive(false);
