@@ -5,8 +5,8 @@ public partial class MenuControl : MonoBehaviour {
 	public Sprite                       other_help_helpview_sprite;
 	
 	/// <summary>
-	/// The right arrow shows only when there are more entries than one page holds and the last page
-	/// is partly filled. This is read from the rows per page.
+	/// The right arrow shows only when there are more entries than one page holds.
+	/// This is read from the rows per page.
 	/// </summary>
 	private void other_help_page_bringprepare(PagePanel pagepanel, int currentpage) {
 		other_help_page_cursor = 0;
@@ -14,10 +14,8 @@ public partial class MenuControl : MonoBehaviour {
 		
 		MasterHelp ms = MasterHelp.Get(other_help_detail_index);
 		if (ms != null) {
-			int maxpage = ms.pages.Count / other_help_page_baseobject.Length;
-			if (maxpage >= 1 && ms.pages.Count % other_help_page_baseobject.Length != 0) {
-				other_help_page_cursor_r.SetActive(true);
-			}
+			int maxpage = (ms.pages.Count + other_help_page_baseobject.Length - 1) / other_help_page_baseobject.Length;
+			other_help_page_cursor_r.SetActive(maxpage > 1);
 			other_help_page_refresh();
 		}
 	}
