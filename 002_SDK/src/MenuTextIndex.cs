@@ -16,6 +16,7 @@ public class MenuTextIndex : MonoBehaviour
 			initial_fontsize = st.characterSize;
 		}
 
+		st.SetCharacterSize( initial_fontsize );
 		float w = st.GetWidth(text);
 		// 幅が指定されている かつ 折り返しなしで幅を超える場合、フォント倍率を落とす
 		if( !st.multiline && st.maxWidth > 0.0f && st.maxWidth < w ) {
