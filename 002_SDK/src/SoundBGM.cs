@@ -133,7 +133,7 @@ public class SoundBGM : MonoBehaviour
 	IEnumerator bgmload_coroutine(bool loop)
 	{
 		if(loadIndex >= 0 && bgm.isPlaying) {
-			if(fadeTime > 0f) {
+			if(fadeTime > 0f && App.appConfig.switchBGM) {
 				fadeProcTime = 0f;
 				// The fade starts from the configured volume, not the current one, so an earlier
 				// duck can make the volume jump up first.
@@ -267,7 +267,7 @@ public class SoundBGM : MonoBehaviour
 		
 		// The volume is restored only if still muted, so a volume change made meanwhile is kept.
 		if(bgm.volume <= 0f) {
-			if(fadeTime > 0f) {
+			if(fadeTime > 0f && App.appConfig.switchBGM) {
 				fadeProcTime = 0f;
 				float vpolmax = App.appConfig.volumeBGM;
 				while(fadeProcTime < fadeTime) {
@@ -276,7 +276,7 @@ public class SoundBGM : MonoBehaviour
 					bgm.volume = SoundClips.CalcConfigToVolume(Mathf.Lerp(0f, vpolmax, (fadeProcTime/fadeTime)));
 				}
 			}
-			bgm.volume = SoundClips.CalcConfigToVolume(App.appConfig.volumeBGM);
+			bgm.volume = App.appConfig.switchBGM ? SoundClips.CalcConfigToVolume(App.appConfig.volumeBGM) : 0f;
 		}
 		// The clip is released only when no newer request has taken over the sub source.
 		if(state.forcexit == 0) {
