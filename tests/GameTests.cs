@@ -40,6 +40,8 @@ public class GameTests
 		// Ranking and save reached the server through AsyncComm.
 		string server = File.ReadAllText(Path.Combine(folder, "server.json"));
 		Assert.Contains("\"best\":600", server.Replace(" ", ""));
+		// The first clear records its time.
+		Assert.True(HostRun.Saved(folder).stageRecord[0].clearTime > 0);
 	}
 
 	[Fact]

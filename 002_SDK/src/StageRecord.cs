@@ -35,7 +35,7 @@ public struct StageRecord
 						this.score = newscore;
 				}
 
-				if (newtime >= 0 && this.clearTime > newtime)
+				if (newtime >= 0 && (this.clearTime <= 0 || this.clearTime > newtime))
 				{
 						this.clearTime = newtime;
 				}
