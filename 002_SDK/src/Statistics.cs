@@ -290,7 +290,7 @@ public sealed class Statistics
 					}
 					else if (pair.Key == "todayTotalScoreUTCDate")
 					{
-							System.DateTime.TryParse(pair.Value, dtfi, System.Globalization.DateTimeStyles.AssumeUniversal, out this.todayTotalScoreUTCDate);
+							System.DateTime.TryParse(pair.Value, dtfi, System.Globalization.DateTimeStyles.AssumeUniversal | System.Globalization.DateTimeStyles.AdjustToUniversal, out this.todayTotalScoreUTCDate);
 					}
 					else if (pair.Key == "stage_defeatunit")
 					{
@@ -358,7 +358,7 @@ public sealed class Statistics
 					}
 					else if (pair.Key == "totalPlayDayDate")
 					{
-							this.totalPlayDayDate = System.DateTime.ParseExact(pair.Value, SaveData.DateTimeFormat, dtfi, global::System.Globalization.DateTimeStyles.AssumeUniversal);
+							System.DateTime.TryParseExact(pair.Value, SaveData.DateTimeFormat, dtfi, global::System.Globalization.DateTimeStyles.AssumeUniversal | global::System.Globalization.DateTimeStyles.AdjustToUniversal, out this.totalPlayDayDate);
 					}
 					else if (pair.Key == "buySoftCurrency")
 					{
