@@ -16,7 +16,7 @@ public static class App
 	/// <summary>
 	/// 経験値上限値
 	/// </summary>
-	public const long EXP_MAX                   = (long)4611686018427387903L;
+	public const long EXP_MAX                   = 4611686018427387903L;
 
 	/// <summary>
 	/// Upper bound for the energy boost count; three digits, so it fits a 999 display.

@@ -158,7 +158,7 @@ public class AsciiMasterParser  {
 	public string String(int col) {
 		if(col >= Column)
 			return null;
-		int len = (int)colfields[col].length;
+		int len = colfields[col].length;
 		if(len <= 0) {
 			return string.Empty;
 		} 
@@ -170,7 +170,7 @@ public class AsciiMasterParser  {
 	public int Integer(int col) {
 		if(col >= Column)
 			return -1;
-		int len = (int)colfields[col].length;
+		int len = colfields[col].length;
 		if(len <= 0) {
 			return 0;
 		} 
@@ -185,7 +185,7 @@ public class AsciiMasterParser  {
 	public long Integer64(int col) {
 		if(col >= Column)
 			return -1;
-		int len = (int)colfields[col].length;
+		int len = colfields[col].length;
 		if(len <= 0) {
 			return 0;
 		} 
@@ -202,7 +202,7 @@ public class AsciiMasterParser  {
 	public float Float(int col) {
 		if(col >= Column)
 			return -1;
-		int len = (int)colfields[col].length;
+		int len = colfields[col].length;
 		if(len <= 0) {
 			return 0;
 		} 

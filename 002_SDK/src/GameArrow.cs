@@ -60,7 +60,7 @@ public sealed class GameArrow {
         group = UnitGroup.PLAYER;
         fieldLine = -1;
         attack = 0;
-        position = (Vector2)Vector2.zero;
+        position = Vector2.zero;
         weaponType = WeaponType.TYPE_DEFENSED_PLAYERWEAPON;
         pauseIgnore = false;
 		state = State.NORMAL;

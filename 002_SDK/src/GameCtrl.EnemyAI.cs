@@ -89,7 +89,7 @@ public partial class GameCtrl : MonoBehaviour {
     private bool gamemain_boss_zanzonheigari_action(GameSession gs, GameUnit unit)
     {
         // Runs only while no boss skill is in use.
-        if ((int)unit.boss.contAI != (int)ComplexAIType.NONE) return false;
+        if (unit.boss.contAI != ComplexAIType.NONE) return false;
         return gamemain_boss_zanzonheigari_delegate(gs, unit);
     }
     

@@ -739,7 +739,7 @@ public partial class GameCtrl : MonoBehaviour
 		gs.condGateFlame[id].enabled = true;
 		// Burn damage per second is a tenth of the hit, and never less than 1. For example, 25
 		// becomes 2 and 5 becomes 1.
-		gs.condGateFlame[id].damage = Mathf.Max(1, (int)(damage / 10));
+		gs.condGateFlame[id].damage = Mathf.Max(1, damage / 10);
 		gs.condGateFlame[id].contTime = 0;
 		gs.condGateFlame[id].effectTime = time;
 	}

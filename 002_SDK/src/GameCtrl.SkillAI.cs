@@ -389,7 +389,7 @@ public partial class GameCtrl : MonoBehaviour
 		if(unit.smProgressHP == null){
 			var smStatus = GObject.GameStatusProgress();
 			unit.smProgressHP = smStatus.transform;
-			float bfHpRatio = (float)hpbefore / (float)unit.abillity.hp;
+			float bfHpRatio = hpbefore / (float)unit.abillity.hp;
 			smStatus.SetProgressFromTo(bfHpRatio, bfHpRatio);
 		}
 		unit.smProgressHPTime = App.UI_PROGRESSVIEW_HP_TIME;

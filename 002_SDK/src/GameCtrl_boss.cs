@@ -616,7 +616,7 @@ public partial class GameCtrl : MonoBehaviour {
 			{
 				// The last queued entry is copied, changed to ATTACK_LONG and queued again as a
 				// new step.
-				BossAIParam.ComplexAIQueue act = (BossAIParam.ComplexAIQueue)unit.boss.actionQueue.ToArray()[unit.boss.actionQueue.Count-1];
+				BossAIParam.ComplexAIQueue act = unit.boss.actionQueue.ToArray()[unit.boss.actionQueue.Count-1];
 				act.nextState = UnitAIPattern.ATTACK_LONG;
 				unit.boss.actionQueue.Enqueue( act );
 			}

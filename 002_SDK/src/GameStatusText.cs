@@ -297,7 +297,7 @@ public class GameStatusText : MonoBehaviour
 			break;
 		case Mode.Upgrade_Archer_Level:
 			if(p!=null){
-				u = (Upgrade)p.UpgradeArcher(data);
+				u = p.UpgradeArcher(data);
 				if(u==null){
 					break;
 				}
@@ -306,7 +306,7 @@ public class GameStatusText : MonoBehaviour
 			break;
 		case Mode.Upgrade_Archer_RequireNextLevelCost:
 			if(p!=null){
-				u = (Upgrade)p.UpgradeArcher(data);
+				u = p.UpgradeArcher(data);
 				if(u==null){
 					break;
 				}
@@ -337,7 +337,7 @@ public class GameStatusText : MonoBehaviour
 			break;
 		case Mode.Upgrade_Skill_Level:
 			if(p!=null){
-				u = (Upgrade)p.UpgradeSkill(data);
+				u = p.UpgradeSkill(data);
 				if(u==null){
 					str=string.Empty;
 					break;
@@ -347,7 +347,7 @@ public class GameStatusText : MonoBehaviour
 				// With value 0 the level is hidden until the player level reaches the unlock level
 				// for the skill's current level.
 				if(value==0){
-					u = (Upgrade)p.UpgradeSkill(data);
+					u = p.UpgradeSkill(data);
 					if(u==null){
 						break;
 					}
@@ -377,11 +377,11 @@ public class GameStatusText : MonoBehaviour
 			if(p!=null){
 				str=string.Empty;
 				//初期値	
-				u = (Upgrade)p.UpgradeSkill(data);
+				u = p.UpgradeSkill(data);
 				if(u==null){
 					break;
 				}
-				u = (Upgrade)p.UpgradeSkill(data);
+				u = p.UpgradeSkill(data);
 				if(u==null){
 					break;
 				}
@@ -408,7 +408,7 @@ public class GameStatusText : MonoBehaviour
 
 		case Mode.Upgrade_Skill_RequireNextLevelCost:
 			if(p!=null){
-				u = (Upgrade)p.UpgradeSkill(data);
+				u = p.UpgradeSkill(data);
 				if(u==null){
 					break;
 				}

@@ -94,7 +94,7 @@ public class IOMasterFile {
 
 	public static long FileSize(string path) {
 		FileInfo info = new FileInfo(path);
-		return (long)info.Length;
+		return info.Length;
 	}
 
 }

@@ -36,7 +36,7 @@ public class MaterialColorAnimation : MonoBehaviour {
 		// Subtracting rather than zeroing keeps the overshoot, so the phase does not drift with
 		// frame time.
 		if(time >= changeTime) {
-			time -= (float)changeTime;
+			time -= changeTime;
 			if(pingpong == false) {
 				pingpong = true;
 			} else {

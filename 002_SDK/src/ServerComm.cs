@@ -442,7 +442,7 @@ public class ServerComm : UnityEngine.MonoBehaviour
                 }
                 catch (Exception e)
                 {
-                    msg = msg + (string)e.ToString();
+                    msg = msg + e.ToString();
                 }
                 set_gameservererror(msg);
 

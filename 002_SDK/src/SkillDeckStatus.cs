@@ -53,7 +53,7 @@ public sealed class SkillDeckStatus
 		gaugePower = 0.0f;
 		// Gauge fills in SKILL_RECOVERY_TIME times modRecoveryTime seconds; with 30 and 0.5 it is
 		// 1/15 per second, full after 15 s.
-		gaugeRecoverySpeed = 1.0f/((float)App.SKILL_RECOVERY_TIME*modRecoveryTime);
+		gaugeRecoverySpeed = 1.0f/(App.SKILL_RECOVERY_TIME*modRecoveryTime);
 		isGaugeFull = false;
 		isUpdate = false;
 		isOverlapActive = false;

@@ -33,7 +33,7 @@ public class SpriteColorAnimation : MonoBehaviour {
 		time += Time.deltaTime;
 		// The leftover time carries over, so the cycle length stays changeTime.
 		if(time >= changeTime) {
-			time -= (float)changeTime;
+			time -= changeTime;
 			if(pingpong == false) {
 				pingpong = true;
 			} else {

@@ -16,7 +16,7 @@ public class Startup : MonoBehaviour {
 		// mask comes back afterwards.
 		camera2d.cullingMask = (1 << 31) | (1 << 19);
 		Application.targetFrameRate = 0;
-		Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		App.RefreshUserAgent();
 	}
 	

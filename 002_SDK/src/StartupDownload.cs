@@ -45,7 +45,7 @@ public class StartupDownload : MonoBehaviour
 
 		yield return null;
 
-		int firstflag = (int)PlayerPrefs.GetInt(pprefs_firstdownload, 0);
+		int firstflag = PlayerPrefs.GetInt(pprefs_firstdownload, 0);
 		if(firstflag == 0){
 			yield return null;
 			// ファーストアクセス画面
