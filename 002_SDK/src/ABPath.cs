@@ -352,8 +352,7 @@ public static class ABPath
 	public static string MasterLanguageFromResource(string masterFile, string languageCode, string regionCode)
 	{
 		// Resource path without extension or download folder, unlike MasterLanguage.
-		string path = string.Format("data/{0}_{1}", masterFile, GetIntegratedLanguageResource(languageCode, regionCode));
-		return path;
+		return string.Format("data/{0}_{1}", masterFile, GetIntegratedLanguageResource(languageCode, regionCode));
 	}
 
 	/// <summary>

@@ -1840,9 +1840,7 @@ public static class App
 			if (sp >= 2)
 			{	// lang-regionが標準
 				// Keeps only the language part.
-				string _lang = lang639.Substring(0, sp);
-				// Stores the shortened code.
-				lang639 = _lang;
+				lang639 = lang639.Substring(0, sp);
 			}
 		}
 	}

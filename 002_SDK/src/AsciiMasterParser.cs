@@ -162,8 +162,7 @@ public class AsciiMasterParser  {
 		if(len <= 0) {
 			return string.Empty;
 		} 
-		string ret = new string(dataImage,colfields[col].start,len);
-		return ret;
+		return new string(dataImage,colfields[col].start,len);
 	}
 	
 	// return integer column(0,1,-1,...)

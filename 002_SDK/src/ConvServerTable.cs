@@ -280,8 +280,7 @@ public static class ConvServerTable
 				skip = s.Substring(0, pos);
 				value = s.Substring(pos+1);
 				if (value == null) value = string.Empty;
-				KeyValuePair<string, string> kp = new KeyValuePair<string, string>(skip, value);
-				list.Add(kp);
+				list.Add(new KeyValuePair<string, string>(skip, value));
 				s = sr.ReadLine();
 			}
 		}
@@ -412,7 +411,6 @@ public static class ConvServerTable
 			if (stages.Count <= 0) return;
 			MiniJsonHashtable rc;
 			int stageno;
-			int zeroI;
 			int score;
 			int clearflag;
 			for (int i = 0; i < stages.Count; i++)
@@ -421,12 +419,11 @@ public static class ConvServerTable
 				if (rc == null) continue;
 				InvariantParse.TryParse((string)rc["stageno"], out stageno);
 				if (stageno <= 0 || stageno > App.STAGEPROGRESS_MAX) continue;
-				zeroI = stageno;
 				InvariantParse.TryParse((string)rc["score"], out score);
 				if (score < 0) score = 0;
 				InvariantParse.TryParse((string)rc["clearflag"], out clearflag);
 				if (clearflag < 1 || clearflag > 2) clearflag = 1;
-				pl.stageRecord[zeroI-1].ForceUpdateScore(score, clearflag);
+				pl.stageRecord[stageno-1].ForceUpdateScore(score, clearflag);
 			}
 		}
 		catch (Exception ex)

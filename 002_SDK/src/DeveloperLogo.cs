@@ -36,8 +36,7 @@ public class DeveloperLogo : MonoBehaviour {
 	/// after Start, or this line hides it again.
 	/// </summary>
 	public void Start() {
-		Vector3 pos = Camera.main.transform.position;
-		transform.position = pos;
+		transform.position = Camera.main.transform.position;
 		gameObject.SetActive(false);
 	}
 

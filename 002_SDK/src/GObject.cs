@@ -247,12 +247,10 @@ public class GObject {
 		if (unit.ssSprite != null)
 			Release(unit.ssSprite);
 		if (unit.smProgressHP != null) {
-			GameStatusProgress prog = unit.smProgressHP.GetComponent<GameStatusProgress>();
-			Release(prog);
+			Release(unit.smProgressHP.GetComponent<GameStatusProgress>());
 		}
 		if (unit.smEffect != null) {
-			PackedSprite prog = unit.smEffect.GetComponent<PackedSprite>();
-			ReleaseEffect(prog);
+			ReleaseEffect(unit.smEffect.GetComponent<PackedSprite>());
 		}
         unit.Release();
         unitPoolStack.Push(unit);

@@ -380,8 +380,7 @@ public partial class GameCtrl : MonoBehaviour
                 }
                 //発動
                 App.gameSession.frameSkillBegin = index;
-                Vector2 pos = ScreenToGame(camera2d, new Vector2(ui.UI_screenPos.x, ui.UI_screenPos.y));
-                App.gameSession.posSkillTargetPoint = pos;
+                App.gameSession.posSkillTargetPoint = ScreenToGame(camera2d, new Vector2(ui.UI_screenPos.x, ui.UI_screenPos.y));
             }
             isSkillDragging = false;
             idxSkillDragging = -1;

@@ -528,8 +528,7 @@ public partial class GameCtrl : MonoBehaviour
 			SSAResource resource = this.getSSA( MiscSettings.HouheiEfxDirectoryName );
 			if( resource != null ) {
 				var efx = GObject.SsSprite();
-				var ptec = efx.transform;
-				ptec.position = GameToWorld( new Vector2( arrow.position.x, arrow.position.y ), this.posUnitCarpenterEfx.z );
+				efx.transform.position = GameToWorld( new Vector2( arrow.position.x, arrow.position.y ), this.posUnitCarpenterEfx.z );
 				efx.PlayCount = 1;
 				efx.Animation = resource.GetAnimation( MiscSettings.HouheiEfxAnimationName );
 				efx.Play();

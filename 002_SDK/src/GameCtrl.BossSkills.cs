@@ -287,8 +287,7 @@ public partial class GameCtrl : MonoBehaviour
 			// count is left, and otherwise the skill ends.
 			unit.boss.countWorkTgt--;
 			if( unit.boss.countWorkTgt > 0 ) {
-				string animation = unit.masterEnemy.animation[9];
-				unit.ChangeAnimation( animation, 1 );
+				unit.ChangeAnimation( unit.masterEnemy.animation[9], 1 );
 				unit.boss.countWork = 0;
 				unit.aiContTime = 0.0f;
 				unit.aiState = 0;

@@ -438,8 +438,7 @@ public partial class GameCtrl : MonoBehaviour {
                             // ends, so it does not outlive the condition.
                             if (unit.smEffect != null)
                             {
-                                var prefab = unit.smEffect.GetComponent<PackedSprite>();
-                                GObject.ReleaseEffect(prefab);
+                                GObject.ReleaseEffect(unit.smEffect.GetComponent<PackedSprite>());
                                 unit.smEffect = null;
                             }
                         }

@@ -686,8 +686,7 @@ public partial class GameCtrl : MonoBehaviour
 		int ln = gamemain_skill_calcfieldline(unit.position.y);
 		// Uses the same depth formula as spawning, so a unit that moves vertically is drawn in the
 		// right order for its new lane.
-		float z = posGateLine[ln].z - (ln * SSAResource.AnimationDataCount + unit.orderZ);
-		unit.position.z = z;
+		unit.position.z = posGateLine[ln].z - (ln * SSAResource.AnimationDataCount + unit.orderZ);
 	}
 	/** スコア獲得 */
 	private void gamemain_addscore(GameSession gs, GameUnit unit)

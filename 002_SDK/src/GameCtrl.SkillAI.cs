@@ -194,8 +194,7 @@ public partial class GameCtrl : MonoBehaviour
 						if(unit.condFlame.effectTime <= 0){
 							unit.ResetFlameCondition();
 							if(unit.smEffect!=null){
-								var smSprite = unit.smEffect.GetComponent<PackedSprite>();
-								GObject.ReleaseEffect(smSprite);
+								GObject.ReleaseEffect(unit.smEffect.GetComponent<PackedSprite>());
 								unit.smEffect = null;
 							}
 						}
@@ -233,8 +232,7 @@ public partial class GameCtrl : MonoBehaviour
 				if(unit.condFlame.enabled){
 					unit.ResetFlameCondition();
 					if(unit.smEffect!=null){
-						var smSprite = unit.smEffect.GetComponent<PackedSprite>();
-						GObject.ReleaseEffect(smSprite);
+						GObject.ReleaseEffect(unit.smEffect.GetComponent<PackedSprite>());
 						unit.smEffect = null;
 					}
 				}

@@ -108,8 +108,7 @@ public partial class GameCtrl : MonoBehaviour
             if (sprPlayerEfx[i] == null)
             {
                 Vector3 wpos = GameToWorld(new Vector2(posUnitArcher[i].x, posUnitArcher[i].y), posUnitArcher[i].z + 0.5f);
-                PackedSprite spr = (PackedSprite)Instantiate(prefabPlayerEfx, wpos, Quaternion.identity);
-                sprPlayerEfx[i] = spr;
+                sprPlayerEfx[i] = (PackedSprite)Instantiate(prefabPlayerEfx, wpos, Quaternion.identity);
             }
             sprPlayerEfx[i].gameObject.SetActive(true);
             sprPlayerEfx[i].PlayAnim("play");

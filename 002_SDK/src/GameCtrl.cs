@@ -685,8 +685,7 @@ public partial class GameCtrl : MonoBehaviour
 		gs.statistics.defeatUnit++;
 		gs.exp += unit.masterEnemy.exp;
 		
-		int bonus = unit.masterEnemy.currencyBonus.softCurrency;
-		gs.frameSoftCurrency += bonus;
+		gs.frameSoftCurrency += unit.masterEnemy.currencyBonus.softCurrency;
 		
 		listUnitDestoy.Add(unit);	// 死亡演出されたユニットは、末尾でGameObjectを削除される。
 	}

@@ -305,8 +305,7 @@ public class GameStatusSprite : MonoBehaviour
 			// エネルギー全回復elements用
 			case Mode.Shop_EnergyChargeCurrencyType:
 			{
-				string energyFulChargeId = App.GAME_ENERGYFULLCHARGE_SERVERNOTIFY_ITEMID;
-				MasterItem mi = MasterItem.Get(energyFulChargeId);
+				MasterItem mi = MasterItem.Get(App.GAME_ENERGYFULLCHARGE_SERVERNOTIFY_ITEMID);
 
 				//課金タイプを、装飾用画像と紐付け
 				if(mi != null)
@@ -329,8 +328,7 @@ public class GameStatusSprite : MonoBehaviour
 			// 経験値コンプ用
 			case Mode.Shop_ExpChargeCurrencyType:
 			{
-				string expId = App.GAME_EXPCHARGE_ITEMID;
-				MasterItem mi = MasterItem.Get(expId);
+				MasterItem mi = MasterItem.Get(App.GAME_EXPCHARGE_ITEMID);
 
 				//課金タイプを、装飾用画像と紐付け
 				if(mi != null)

@@ -1204,8 +1204,7 @@ public partial class MenuControl : MonoBehaviour {
 		bool basechange;
 		int idx = TabTypeToInfo(viewingTab, out newpage, out basechange);
 		
-		Vector3 pos = scrollLeftAnchor.position;
-		scrollTab[idx].position = pos;
+		scrollTab[idx].position = scrollLeftAnchor.position;
 	}
 
 	/// <summary>

@@ -105,8 +105,7 @@ public static class MenuEtcetera {
 	/// </param>
 	public static bool IsCurrencyShopCampaign(MasterCurrencyShop mcs) {
 		// Compared in UTC, so the access period must be held in UTC.
-		DateTime now = DateTime.UtcNow;
-		return mcs.access.Contains(now);
+		return mcs.access.Contains(DateTime.UtcNow);
 	}
 	
 	/// <summary>

@@ -172,8 +172,7 @@ public class PatchListController : MonoBehaviour {
 		
 		filelist = new List<PatchFile>(1000);
 
-		string update_list = Encoding.UTF8.GetString(fdl.receive_file,0,fdl.receive_file.Length);
-		string list = update_list;
+		string list = Encoding.UTF8.GetString(fdl.receive_file,0,fdl.receive_file.Length);
 		// Each entry must end in CR or LF. A last line without a newline does not match and is
 		// dropped.
 		Regex regexString = new Regex(

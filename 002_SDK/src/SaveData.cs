@@ -283,8 +283,7 @@ public static class SaveData
 						readByte = data.Length;
 
 						//文字コードを変換する.
-						Encoding enc = Encoding.UTF8;
-						string str = enc.GetString(data, 0, readByte);
+						string str = Encoding.UTF8.GetString(data, 0, readByte);
 
 						return parse_saveload(str);
 				}
@@ -390,8 +389,7 @@ public static class SaveData
 								}
 								else
 								{
-										KeyValuePair<string, string> pair = new KeyValuePair<string, string>(key, value);
-										list.Add(pair);
+										list.Add(new KeyValuePair<string, string>(key, value));
 								}
 								line = sr.ReadLine();
 						}

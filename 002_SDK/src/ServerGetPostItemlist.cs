@@ -53,8 +53,7 @@ public class ServerGetPostItemlist : BaseProtocol
             return 1;
         }
         // 正常なポストメッセージ一覧を取得する
-        MiniJsonHashtable serverMessages = receive;
-        MiniJsonArrayList postTable = (MiniJsonArrayList)serverMessages["tbl_post_data"];
+        MiniJsonArrayList postTable = (MiniJsonArrayList)receive["tbl_post_data"];
         if (postTable != null && postTable.Count > 0)
         {
 			// 結果数がPOST_LIST_NUMより大きいなら「次へ」を表示する(取得のみ)、無ければ非表示

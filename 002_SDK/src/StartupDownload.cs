@@ -325,8 +325,7 @@ public class StartupDownload : MonoBehaviour
 		
 		// データ保存
 		byte[] dldata = wwwdl.receive_file;
-		int dlsize = dldata.Length;
-		file.off_filesize = dlsize;
+		file.off_filesize = dldata.Length;
 		CryptographySHA1 data_sha1 = new CryptographySHA1();
 		byte[] data_sha1_bytes = data_sha1.ComputeHash(dldata);
 		file.off_sha1 = App.Bytes_To_String(data_sha1_bytes).ToLowerInvariant();
