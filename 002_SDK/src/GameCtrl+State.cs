@@ -17,7 +17,7 @@ public partial class GameCtrl : MonoBehaviour
         GameSession gs = App.gameSession;
         Player pl = App.currentPlayer;
 
-        ButtonManager.Lock(0);
+        ButtonManager.Lock(GAMEUI_GROUPINDEX);
         gamemain_ui_skill_alldisable(); //スキルボタン、ドラッグ先ガイド、ガイドラインの無効化
 
         //この状態でボタンが押されたら終了...
@@ -213,7 +213,7 @@ public partial class GameCtrl : MonoBehaviour
                 // The main loop resumes only after the flags and units above are restored. The
                 // button unlock comes last so no input arrives against a half-restored state.
                 isMainLoop = true;
-                ButtonManager.Unlock(0);
+                ButtonManager.Unlock(GAMEUI_GROUPINDEX);
                 yield break;
             }
         }
@@ -326,12 +326,12 @@ public partial class GameCtrl : MonoBehaviour
         }
         else if (uiname == "btnHome")
         {
-            ButtonManager.Lock(0);
+            ButtonManager.Lock(GAMEUI_GROUPINDEX);
             StartCoroutine(gamemain_ui_pause_to_title());
         }
         else if (uiname == "btnMenu")
         {
-            ButtonManager.Lock(0);
+            ButtonManager.Lock(GAMEUI_GROUPINDEX);
             StartCoroutine(gamemain_ui_pause_to_menu());
         }
         else if (uiname == "btnPlay")
@@ -654,7 +654,7 @@ public partial class GameCtrl : MonoBehaviour
             StateClose("Title", null);
             yield break;
         }
-        ButtonManager.Unlock(0);
+        ButtonManager.Unlock(GAMEUI_GROUPINDEX);
     }
 
     // ポーズからメニューにに戻る処理
@@ -672,7 +672,7 @@ public partial class GameCtrl : MonoBehaviour
             StateClose("Menu", null);
             yield break;
         }
-        ButtonManager.Unlock(0);
+        ButtonManager.Unlock(GAMEUI_GROUPINDEX);
     }
     //スキルの押し込み解除、ドロップ待ち、ガイドラインの無効化
     void gamemain_ui_skill_alldisable()

@@ -765,7 +765,7 @@ public partial class GameCtrl : MonoBehaviour
         GameSession gs = App.gameSession;
 
         // ゲーム進行を止める
-        ButtonManager.Lock (0);
+        ButtonManager.Lock (GAMEUI_GROUPINDEX);
         isMainLoop = false;
         gamemain_disable_gameunit (true);
         gamemain_arrow_disable ();
@@ -780,7 +780,7 @@ public partial class GameCtrl : MonoBehaviour
         gamemain_boss_pop(gs);
 
         // ゲーム再開
-        ButtonManager.Unlock (0);
+        ButtonManager.Unlock (GAMEUI_GROUPINDEX);
         isMainLoop = true;
         gamemain_enable_gameunit ();
         gamemain_arrow_enable ();

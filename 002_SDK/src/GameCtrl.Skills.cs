@@ -756,7 +756,7 @@ public partial class GameCtrl : MonoBehaviour
         Player pl = App.currentPlayer;
 
         //操作不可にする
-        ButtonManager.Lock(0);  //プリファブにはButtonManager入れてないので1フレームずれてる
+        ButtonManager.Lock(GAMEUI_GROUPINDEX);  //プリファブにはButtonManager入れてないので1フレームずれてる
         gamemain_ui_skill_alldisable();
         //1フレームずれる
         yield return null;

@@ -95,7 +95,7 @@ public partial class MenuControl : MonoBehaviour {
 		Player pl = App.currentPlayer;
 
 		isDenyResumeAction = true;
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		yield return null;
 		
 		string fmtexp = Text.Get("GAMERESULT_EXPPERTOTAL");
@@ -269,7 +269,7 @@ public partial class MenuControl : MonoBehaviour {
 			}
 		}
 		
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 
 		yield return null;
 
@@ -286,10 +286,10 @@ public partial class MenuControl : MonoBehaviour {
 		pnTabMenu.BringIn();
 		toTitlePanelTransition(true);
 		
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		dismissImmidiate(pnCurrencyBoostBadge);
 		yield return StartCoroutine(scroll_animation_open(TabType.Upgrade));
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 
 		isDenyResumeAction = false;
 	}

@@ -260,7 +260,7 @@ public partial class MenuControl : MonoBehaviour {
 
 		AppGoogleAnalytics.SendEvent("計略", "計略とは？", pl.deckSet[set_skillradioindex], pl.level);
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		StartCoroutine(tabset_viewhelp_dialog(idx, pl.deckSet[set_skillradioindex]));
 	}
 
@@ -281,7 +281,7 @@ public partial class MenuControl : MonoBehaviour {
 			}
 		}
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 	
 	public SpriteText txtUnitSetDescription;
@@ -335,7 +335,7 @@ public partial class MenuControl : MonoBehaviour {
 	private IEnumerator tabset_unit_changecharacter_unlock(string curchr) {
 		string buy_unlockflag = null;
 		
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		if (curchr == App.PLAYER_ANIMATION_NINJA[0]) {
 			genericDialog.Open(dialog_ok, Text.Get("SET_LOCKING_UNIT_INVITENINJA"));
@@ -381,7 +381,7 @@ public partial class MenuControl : MonoBehaviour {
 							}
 							if (genericDialog.lastButton == 0) {
 								pnScrollTapguard.Dismiss();
-								ButtonManager.Unlock(0);
+								ButtonManager.Unlock(BUTTON_GROUPINDEX);
 								tabchange(TabType.Shop);
 								yield break;
 							}
@@ -393,7 +393,7 @@ public partial class MenuControl : MonoBehaviour {
 								yield return StartCoroutine(tapjoy_offerwall_freecurrency());
 							}
 							
-							ButtonManager.Unlock(0);
+							ButtonManager.Unlock(BUTTON_GROUPINDEX);
 						}
 					} else {
 						bool retry = true;
@@ -500,7 +500,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 		
 		pnScrollTapguard.Dismiss();
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	private int set_currentpage;

@@ -23,17 +23,17 @@ public partial class MenuControl : MonoBehaviour {
 			int id = ui.UI_value;
 			MasterCurrencyShop mcs = MasterCurrencyShop.GetFromShopPositon(id);
 			if (mcs != null) {
-				ButtonManager.Lock(0);
+				ButtonManager.Lock(BUTTON_GROUPINDEX);
 				StartCoroutine(tabpanel_shop_purchase(mcs));
 			}
 		} else if (uiname == "btnShopEnergyCharge") {
-			ButtonManager.Lock(0);
+			ButtonManager.Lock(BUTTON_GROUPINDEX);
 			StartCoroutine(menushop_energycharge("店タブ"));
 		} else if (uiname == "btnShopExpCharge") {
-			ButtonManager.Lock(0);
+			ButtonManager.Lock(BUTTON_GROUPINDEX);
 			StartCoroutine(menushop_expcharge(App.GAME_EXPCHARGE_ITEMID));
 		} else if (uiname == "btnShopFreeCurrency") {
-			ButtonManager.Lock(0);
+			ButtonManager.Lock(BUTTON_GROUPINDEX);
 			StartCoroutine(tapjoy_offerwall_freecurrency());
 		} else if (uiname == "btnShopShikinkessai") {
 			AppGoogleAnalytics.SendEvent("店", "特定商取引法", string.Empty, 0);
@@ -93,7 +93,7 @@ public partial class MenuControl : MonoBehaviour {
 	private bool isLastRewardOfferGetPoints = false;
 	
 	private IEnumerator tabpanel_shop_storeprepare() {
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		
 		// オフライン中の付与ポイントがあればポイント付与、オファーウォール見てきた場合は付与
 		if (App.TAPJOY_ENABLE && tapjoy.isInitialize) {
@@ -104,13 +104,13 @@ public partial class MenuControl : MonoBehaviour {
 		
 		yield return StartCoroutine(inappCharge.PrepareStore());
 		tabpanel_restart();
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	private IEnumerator tabpanel_shop_purchase(MasterCurrencyShop mcs) {
 		isDenyResumeAction = true;
 		yield return StartCoroutine(inappCharge.Purchase(mcs));
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		ScreenIndicator.End();
 		isDenyResumeAction = false;
 	}
@@ -124,7 +124,7 @@ public partial class MenuControl : MonoBehaviour {
 		Player pl = App.currentPlayer;
 
 		if (pl.energy >= pl.energyMax) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -139,7 +139,7 @@ public partial class MenuControl : MonoBehaviour {
 			while (genericDialog.isOpen) {
 				yield return null;
 			}
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -149,7 +149,7 @@ public partial class MenuControl : MonoBehaviour {
 		GameStatusProgress.ChildsRefresh(pnCommon.gameObject);
 
 		if (pl.energy >= pl.energyMax) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -167,7 +167,7 @@ public partial class MenuControl : MonoBehaviour {
 				}
 			}
 			
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -181,7 +181,7 @@ public partial class MenuControl : MonoBehaviour {
 				yield return null;
 			}
 			
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -206,7 +206,7 @@ public partial class MenuControl : MonoBehaviour {
 		GameStatusText.ChildsRefresh(pnCommon.gameObject);
 		GameStatusProgress.ChildsRefresh(pnCommon.gameObject);
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	/// <summary>
@@ -218,7 +218,7 @@ public partial class MenuControl : MonoBehaviour {
 		
 		MasterItem itm = MasterItem.Get(item_id);
 		if (itm == null) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 		
@@ -227,7 +227,7 @@ public partial class MenuControl : MonoBehaviour {
 			yield return null;
 		}
 		if (genericDialog.lastButton != 0) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 		
@@ -237,7 +237,7 @@ public partial class MenuControl : MonoBehaviour {
 				yield return null;
 			}
 			
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 		
@@ -276,7 +276,7 @@ public partial class MenuControl : MonoBehaviour {
 			yield return StartCoroutine(tabpanel_levlup_dialog(beforeLevel, pl.level));
 		}
 		
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	private void menushop_currencyearned(string message) {

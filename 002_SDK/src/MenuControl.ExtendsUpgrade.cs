@@ -80,7 +80,7 @@ public partial class MenuControl : MonoBehaviour {
 				return true;
 			}
 
-			if (!ButtonManager.IsLock(0)) {
+			if (!ButtonManager.IsLock(BUTTON_GROUPINDEX)) {
 				pnScrollTapguard.BringIn();
 			}
 		}
@@ -320,7 +320,7 @@ public partial class MenuControl : MonoBehaviour {
 		bool available = false;
 		Upgrade upg = null;
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		pnScrollTapguard.BringIn();
 		
 		if (!isskill) {
@@ -403,7 +403,7 @@ public partial class MenuControl : MonoBehaviour {
 					}
 					if (genericDialog.lastButton == 0) {
 						pnScrollTapguard.Dismiss();
-						ButtonManager.Unlock(0);
+						ButtonManager.Unlock(BUTTON_GROUPINDEX);
 						tabchange(TabType.Shop);
 						yield break;
 					} else if (genericDialog.lastButton == 1) {
@@ -413,7 +413,7 @@ public partial class MenuControl : MonoBehaviour {
 							yield return StartCoroutine(tapjoy_offerwall_freecurrency());
 						}
 						
-						ButtonManager.Unlock(0);
+						ButtonManager.Unlock(BUTTON_GROUPINDEX);
 						continue;
 					}
 
@@ -542,7 +542,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 
 		pnScrollTapguard.Dismiss();
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	private void tabpanel_bringprepare_upgrade(PagePanel pagepanel, int currentpage) {
@@ -605,7 +605,7 @@ public partial class MenuControl : MonoBehaviour {
 					yield return null;
 				}
 				isLastRewardOfferGetPoints = false;
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 				yield break;
 			}
 		}
@@ -625,14 +625,14 @@ public partial class MenuControl : MonoBehaviour {
 		bgm.Play();
 
 		if (tapjoy.error != null) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			isDenyResumeAction = false;
 			yield break;
 		}
 
 		yield return StartCoroutine(tapjoy_rewardpointtohardcurrency("オファーウォール", false, tapjoy));
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		isDenyResumeAction = false;
 	}
 
@@ -641,7 +641,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// twice before the conversion.
 	/// </summary>
 	private IEnumerator tapjoyevent_send(string eventName, string val = null) {
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		tapjoy.SendEventTrack(eventName, val);
 
 		while (!tapjoy.isDone) {
@@ -650,9 +650,9 @@ public partial class MenuControl : MonoBehaviour {
 		
 
 		if (tapjoy.error != null) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		}
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 
 		yield return StartCoroutine(tapjoy_rewardpointtohardcurrency("イベント", false, tapjoy));
 	}
@@ -663,7 +663,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// succeeds.
 	/// </summary>
 	private IEnumerator tapjoy_rewardpointtohardcurrency(string parentAd, bool isFullScreenAd, AppTapjoy tapjoy) {
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		while (true) {
 			ScreenIndicator.Begin();
@@ -684,7 +684,7 @@ public partial class MenuControl : MonoBehaviour {
 				yield return null;
 			}
 			if (genericDialog.lastButton != 0) {
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 				yield break;
 			}
 		}
@@ -695,7 +695,7 @@ public partial class MenuControl : MonoBehaviour {
 		// loads stop checking.
 		if (point <= 0) {
 			ScreenIndicator.End();
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			//オファーウォールでポイントが獲得できなかった場合は時間が経って
 			//オファーウォールが無くなる可能性があるので、フラグを下げる。
 			isLastRewardOfferShow = false;
@@ -716,7 +716,7 @@ public partial class MenuControl : MonoBehaviour {
 				yield return null;
 			}
 			
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -759,7 +759,7 @@ public partial class MenuControl : MonoBehaviour {
 		GameStatusText.ChildsRefresh(pnCommon.gameObject);
 		GameStatusProgress.ChildsRefresh(pnCommon.gameObject);
 		
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	/// <summary>

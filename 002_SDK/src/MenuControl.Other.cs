@@ -69,7 +69,7 @@ public partial class MenuControl : MonoBehaviour {
 		
 		AppGoogleAnalytics.SendEvent("その他", "ヘルプ", mh.id, App.currentPlayer.level);
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		StartCoroutine(other_help_viewpuicture_process(mh));
 	}
 	
@@ -85,12 +85,12 @@ public partial class MenuControl : MonoBehaviour {
 			yield return texload;
 			
 			if (texload.error != null) {
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 				yield break;
 			}
 			tex = texload.texture;
 			if (tex == null) {
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 				yield break;
 			}
 		}
@@ -119,6 +119,6 @@ public partial class MenuControl : MonoBehaviour {
 		Resources.UnloadAsset(tex_mask);
 		DestroyImmediate(tex);
 		
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 }

@@ -4,8 +4,8 @@ using UnityEngine;
 
 public partial class MenuControl : MonoBehaviour {
 	/// <summary>
-	/// Group index 0 is the group that ButtonManager.Lock(0) and Unlock(0) use throughout this
-	/// class; while it is locked, menu input and the Escape handler are held off.
+	/// Group index 0 is the group that ButtonManager.Lock and Unlock use throughout this class; while
+	/// it is locked, menu input and the Escape handler are held off.
 	/// </summary>
 	private const int BUTTON_GROUPINDEX = 0;
 
@@ -283,7 +283,7 @@ public partial class MenuControl : MonoBehaviour {
 
 		isDenyResumeAction = true;
 		// The menu stays locked until scene_proc has opened the first tab.
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		// When ADSTIR_MENU_VIEWWAIT is positive, the banner appears only after that idle time.
 		// Pressing a top button resets the countdown in menutopflow.
@@ -349,7 +349,7 @@ public partial class MenuControl : MonoBehaviour {
 
 		// The coroutine waits for the menu lock to be released so the banner does not appear in
 		// the middle of a transition.
-		while (ButtonManager.IsLock(0)) {
+		while (ButtonManager.IsLock(BUTTON_GROUPINDEX)) {
 			yield return null;
 		}
 
@@ -444,7 +444,7 @@ public partial class MenuControl : MonoBehaviour {
 			lastGameResult = App.gameSession.sessionStatus;
 
 			yield return StartCoroutine(scroll_animation_open(TabType.GameResult));
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		} else {
 			create_gamesession_instance();
 
@@ -480,7 +480,7 @@ public partial class MenuControl : MonoBehaviour {
 				}
 			}
 			
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			
 			ServerSrvTime srv = GetComponent<ServerSrvTime>();
 			bool isview = false;
@@ -548,7 +548,7 @@ public partial class MenuControl : MonoBehaviour {
 					// The cut-in movie plays only for bonus days 2 to 7, matching the login2_ssa
 					// to login7_ssa asset names.
 					if (lbs == MenuEtcetera.LoginBonusStatus.GetBonus && day >= 2 && day <= 7) {
-						ButtonManager.Lock(0);
+						ButtonManager.Lock(BUTTON_GROUPINDEX);
 						yield return new WaitForSeconds(1);
 						yield return null;
 						
@@ -556,7 +556,7 @@ public partial class MenuControl : MonoBehaviour {
 						yield return null;
 						yield return StartCoroutine(viewCutinMovie("login_bonus", string.Format("login{0}_ssa", day), 0, false));
 						
-						ButtonManager.Unlock(0);
+						ButtonManager.Unlock(BUTTON_GROUPINDEX);
 					}
 
 					ScreenIndicator.End();
@@ -582,10 +582,10 @@ public partial class MenuControl : MonoBehaviour {
 					while (isopen_loginbonus_dialog) {
 						yield return null;
 					}
-					ButtonManager.Lock(0);
+					ButtonManager.Lock(BUTTON_GROUPINDEX);
 					yield return new WaitForSeconds(0.3f);
 				} else {
-					ButtonManager.Lock(0);
+					ButtonManager.Lock(BUTTON_GROUPINDEX);
 				}
 				
 				genericDialog.Open("YesNo", Text.Get("MENU_DIALOG_TURORIAL_BASIC"),
@@ -600,7 +600,7 @@ public partial class MenuControl : MonoBehaviour {
 					Application.OpenURL(Text.Get("URL_TURORIAL_BASIC"));
 				}
 				
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			}
 
 		}
@@ -621,7 +621,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// never released, because the scene is being replaced.
 	/// </summary>
 	private IEnumerator scene_close(string scene) {
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		isDenyResumeAction = true;
 		// A negative wait stops scene_menu_adview_wait from showing a banner during the close.
 		adview_waittime = -1;
@@ -814,7 +814,7 @@ public partial class MenuControl : MonoBehaviour {
 		int pages2; bool bchg2;
 		int idx2 = TabTypeToInfo(viewingTab, out pages2, out bchg2);
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		// Going back from a sub-page of Other to Other, or from the day event to Battle, keeps the
 		// same side tab, so the swap animation is skipped.
@@ -960,7 +960,7 @@ public partial class MenuControl : MonoBehaviour {
 			scrollTabBorder[idx1].StopAnim();
 		}
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		viewingTab = type;
 		viewingPages = pages1;
 		viewingCurrentPage = 0;
@@ -983,7 +983,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 		int pagesub = Mathf.Abs(viewingCurrentPage - topage);
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		if (viewingCurrentPage < topage) {
 			se.Play(MenuSE.SCROLL_OPEN);
 			scrollTabUV[idx2].scroll_x = -App.UI_SCROLL_UVSPEED * pagesub;
@@ -1018,7 +1018,7 @@ public partial class MenuControl : MonoBehaviour {
 		scrollTabUV[idx2].IsUVScroll = false;
 		scrollTabUV[idx2].UVReset();
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		viewingCurrentPage = topage;
 	}
 
@@ -1153,10 +1153,10 @@ public partial class MenuControl : MonoBehaviour {
 		if (isDenyResumeAction) {
 			return;
 		}
-		if (ButtonManager.IsLock(0)) {
+		if (ButtonManager.IsLock(BUTTON_GROUPINDEX)) {
 			return;
 		}
-		if (ButtonManager.IsLock(3)) {
+		if (ButtonManager.IsLock(GenericDialog.BLOCKGROUP)) {
 			return;
 		}
 		if (Input.GetKeyDown(KeyCode.Escape)) {
@@ -1177,10 +1177,10 @@ public partial class MenuControl : MonoBehaviour {
 		if (isDenyResumeAction) {
 			return;
 		}
-		if (ButtonManager.IsLock(0)) {
+		if (ButtonManager.IsLock(BUTTON_GROUPINDEX)) {
 			return;
 		}
-		if (ButtonManager.IsLock(3)) {
+		if (ButtonManager.IsLock(GenericDialog.BLOCKGROUP)) {
 			return;
 		}
 
@@ -1215,7 +1215,7 @@ public partial class MenuControl : MonoBehaviour {
 		adview_waittime = -1;
 		lastErrorAdViewTapjoyResult = false;
 		isDenyResumeAction = true;
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		AdvertiseView.End();
 
 		ScreenIndicator.Begin();
@@ -1231,7 +1231,7 @@ public partial class MenuControl : MonoBehaviour {
 		
 		if (tapjoy.error != null) {
 			AppGoogleAnalytics.SendEvent("Tapjoy", "全面広告", "取得失敗", 0);
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			isDenyResumeAction = false;
 			lastErrorAdViewTapjoyResult = true;
 			yield break;
@@ -1251,7 +1251,7 @@ public partial class MenuControl : MonoBehaviour {
 
 		yield return StartCoroutine(tapjoy_rewardpointtohardcurrency("全面広告", true, tapjoy));
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		isDenyResumeAction = false;
 
 		// The banner is shown again the same way as at startup, except on the Shop tab.
@@ -1269,12 +1269,12 @@ public partial class MenuControl : MonoBehaviour {
 		adview_waittime = -1;
 		lastErrorAdViewTapjoyResult = false;
 		isDenyResumeAction = true;
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		AdvertiseView.End();
 
 		yield return StartCoroutine(tapjoyevent_send(eventName));
 		yield return null;
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		isDenyResumeAction = false;
 
 		if (App.ADSTIR_MENU_VIEWWAIT > 0) {
@@ -1292,7 +1292,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// </summary>
 	private IEnumerator adview_alberio() {
 		isDenyResumeAction = true;
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		yield return null;
 
@@ -1310,7 +1310,7 @@ public partial class MenuControl : MonoBehaviour {
 			AppGoogleAnalytics.SendEvent("ALBERIO", "クーポン", "キャンセル", 0);
 		}
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 		isDenyResumeAction = false;
 	}
 
@@ -1364,12 +1364,12 @@ public partial class MenuControl : MonoBehaviour {
 	private IEnumerator socialplatform_login(bool viewdashboard) {
 		SocialPlatformSDKBridge social = SocialPlatformSDKBridge.GetObjectInScene();
 		if (social == null) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 		
 		if (social.isNativeIcon) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -1384,7 +1384,7 @@ public partial class MenuControl : MonoBehaviour {
 		if (!social.isLogin) {
 			App.loginPlayer.marketUserID = string.Empty;
 			SaveData.Save();
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			isDenyResumeAction = false;
 			yield break;
 		}
@@ -1401,7 +1401,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 		
 		isDenyResumeAction = false;
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	/// <summary>
@@ -1469,7 +1469,7 @@ public partial class MenuControl : MonoBehaviour {
 			battle_stage_change_halt_state = 0;
 			yield break;
 		}
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		GameStatusText[] texts = panel.GetComponentsInChildren<GameStatusText>();
 		GameStatusSprite[] sprs = panel.GetComponentsInChildren<GameStatusSprite>();
@@ -1522,7 +1522,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 		
 		battle_stage_change_halt_state = 0;
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	/// <summary>
@@ -1623,7 +1623,7 @@ public partial class MenuControl : MonoBehaviour {
 		Player pl = App.currentPlayer;
 		GameSession gs = App.gameSession;
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		gs.isVideoRecordInCamType = 0;
 		gs.isVideoRecord = false;
 		
@@ -1639,7 +1639,7 @@ public partial class MenuControl : MonoBehaviour {
 				} else if (genericDialog.lastButton == 1) {
 					videoRecorder.faceCamType = AppVideoRecorder.FaceCamType.FACECAMERA;
 				} else {
-					ButtonManager.Unlock(0);
+					ButtonManager.Unlock(BUTTON_GROUPINDEX);
 					yield break;
 				}
 			}
@@ -1659,7 +1659,7 @@ public partial class MenuControl : MonoBehaviour {
 			while (genericDialog.isOpen) {
 				yield return null;
 			}
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -1678,21 +1678,21 @@ public partial class MenuControl : MonoBehaviour {
 			while (genericDialog.isOpen) {
 				yield return null;
 			}
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
 		int en = gs.CalculateRequireEnergy();
 		// A stage that costs more than the maximum energy can never start, so it quietly returns.
 		if (pl.energyMax < en) {
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 		if (pl.energy < en) {
-			ButtonManager.Lock(0);
+			ButtonManager.Lock(BUTTON_GROUPINDEX);
 			yield return StartCoroutine(menushop_energycharge("合戦開始"));
 			if (pl.energy < en) {
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 				yield break;
 			}
 			// Server time is fetched again after a refill so the time stamps below use a fresh
@@ -1708,7 +1708,7 @@ public partial class MenuControl : MonoBehaviour {
 				while (genericDialog.isOpen) {
 					yield return null;
 				}
-				ButtonManager.Unlock(0);
+				ButtonManager.Unlock(BUTTON_GROUPINDEX);
 				yield break;
 			}
 		}
@@ -1837,7 +1837,7 @@ public partial class MenuControl : MonoBehaviour {
 			yield break;
 		}
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		fb.Login();
 		while (!fb.isDone) {
@@ -1852,7 +1852,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 
 		yield return null;
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	private IEnumerator relogin_twitter() {
@@ -1861,7 +1861,7 @@ public partial class MenuControl : MonoBehaviour {
 			yield break;
 		}
 
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 
 		twt.Login();
 		while (!twt.isDone) {
@@ -1876,7 +1876,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 
 		yield return null;
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	/// <summary>
@@ -1884,7 +1884,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// data. Either failure shows a network error and stops.
 	/// </summary>
 	private IEnumerator migration_view() {
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		ScreenIndicator.Begin();
 		ServerSave save = GetComponent<ServerSave>();
 
@@ -1898,7 +1898,7 @@ public partial class MenuControl : MonoBehaviour {
 			while (genericDialog.isOpen) {
 				yield return null;
 			}
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 
@@ -1916,7 +1916,7 @@ public partial class MenuControl : MonoBehaviour {
 			while (genericDialog.isOpen) {
 				yield return null;
 			}
-			ButtonManager.Unlock(0);
+			ButtonManager.Unlock(BUTTON_GROUPINDEX);
 			yield break;
 		}
 		
@@ -1926,7 +1926,7 @@ public partial class MenuControl : MonoBehaviour {
 			yield return null;
 		}
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	public UIStateToggleBtn battle_videorec_facetoggle;
@@ -2080,7 +2080,7 @@ public partial class MenuControl : MonoBehaviour {
 		
 		AchievementRecord rec = App.unlock.GetAchievementRecord(mt.id);
 		
-		ButtonManager.Lock(0);
+		ButtonManager.Lock(BUTTON_GROUPINDEX);
 		
 		if (rec != null && App.unlock.IsAchievementUnlocked(mt.id)) {
 			string msg = string.Format(Text.Get("ACHIEVEMENT_SNS_DIALOG"), Text.Get(mt.name), Text.Get(mt.unlocked_description), App.HARDCURRENCY_INCREASE_ACHIEVEMENTNOTIFY_TWITTER);
@@ -2094,7 +2094,7 @@ public partial class MenuControl : MonoBehaviour {
 			}
 		}
 
-		ButtonManager.Unlock(0);
+		ButtonManager.Unlock(BUTTON_GROUPINDEX);
 	}
 
 	private int other_help_page_cursor;
