@@ -582,7 +582,7 @@ public partial class GameCtrl : MonoBehaviour
 	void gamemain_bossskill_tougin_exinit( GameUnit unit, MasterFormation mf, int index ) {
 		unit.intprocAttackShort = delegate( GameUnit su ) {
 			// A tougun unit's short attack on target ID 0 sets the session flag damageTougun.
-			if( su.aiTargetUnitID == 0 ) {
+			if( su.aiTargetUnitID == GAMEUNIT_ID_CASTLE ) {
 				App.gameSession.damageTougun = true;
 			}
 		};

@@ -36,7 +36,7 @@ public partial class GameCtrl : MonoBehaviour
             if (atku != null) {
                 unit.aiTargetUnitID = atku.id;
             } else if (unit.position.x <= posGateLine [unit.fieldLine].x) {
-                unit.aiTargetUnitID = 0;
+                unit.aiTargetUnitID = GAMEUNIT_ID_CASTLE;
             }
             break;
         case UnitAIPattern.ATTACK_LONG:
@@ -274,7 +274,7 @@ public partial class GameCtrl : MonoBehaviour
                 if (waept == WeaponType.NAGINATA) {
                     // The naginata hits the camp when it targets it, and in both cases also sweeps
                     // every player unit within a set distance ahead on nearby lanes.
-                    if (unit.aiTargetUnitID == 0) {
+                    if (unit.aiTargetUnitID == GAMEUNIT_ID_CASTLE) {
                         // 本陣へのダメージ
                         gs.frameDamage += unit.abillity.attack + unit.formationAttack;
                     }
@@ -282,7 +282,7 @@ public partial class GameCtrl : MonoBehaviour
                     gamemain_enemy_ai_rangeattack_ud (gs, unit,
                         unit.position.x - App.AI_NAGINATA_FORWARDRANGE_DISTANCE, unit.position.x);
                 } else {
-                    if (unit.aiTargetUnitID == 0) {
+                    if (unit.aiTargetUnitID == GAMEUNIT_ID_CASTLE) {
                         // 本陣へのダメージ
                         gs.frameDamage += unit.abillity.attack + unit.formationAttack;
                     } else {

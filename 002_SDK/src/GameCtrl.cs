@@ -231,9 +231,8 @@ public partial class GameCtrl : MonoBehaviour
 		
 		fieldSSEffect = new LinkedList<SsSprite>();
 
-		// One slot per GameSE value; playSE indexes this by the enum's integer, so a sound whose
-		// value is 27 or more would throw.
-		frame_gamesound = new int[27];
+		// One slot per GameSE value; playSE indexes this by the enum's integer.
+		frame_gamesound = new int[(int)GameSE.MAX];
 		
 		camera2d_layer = camera2d.cullingMask;
 		// The culling mask is saved first so it can be restored later; until then neither camera
@@ -733,7 +732,7 @@ public partial class GameCtrl : MonoBehaviour
 				// The skill gauge and AI percentages are updated only when no enemy is nearby.
 				if (unit.position.x <= posGateLine[unit.fieldLine].x) {
 					// 目の前に城がある
-					unit.aiTargetUnitID = 0;
+					unit.aiTargetUnitID = GAMEUNIT_ID_CASTLE;
 				}
 				unit.UpdateBossSkillGauge();
 				unit.UpdateEnemyAIPercent(App.gameSession.SelectedStage);

@@ -366,7 +366,7 @@ public partial class GameCtrl : MonoBehaviour {
 				 unit.ssSprite.IsAnimationFinished() ) {
 
 				// ユニット攻撃値を加算
-				if ( unit.aiTargetUnitID == 0 ) {
+				if ( unit.aiTargetUnitID == GAMEUNIT_ID_CASTLE ) {
 					// Target ID 0 means the hit goes to the player's side as frame damage, not to
 					// a unit.
 					gs.frameDamage	+= (unit.abillity.attack + unit.formationAttack);

@@ -243,8 +243,8 @@ public class GameStatusText : MonoBehaviour
 			if(p!=null){
 				int view	=p.money.softCurrency;
 				// Display is capped at eight nines to fit the label.
-				if(99999999<=view){
-					view	=99999999;
+				if(App.SOFTCURRENCY_VIEW_MAX<=view){
+					view	=App.SOFTCURRENCY_VIEW_MAX;
 				}
 				str = view.ToString();
 			}
@@ -252,8 +252,8 @@ public class GameStatusText : MonoBehaviour
 		case Mode.Player_HardCurrency:
 			if(p!=null){
 				int view	=p.money.hardCurrency;
-				if(99999999<=view){
-					view	=99999999;
+				if(App.HARDCURRENCY_VIEW_MAX<=view){
+					view	=App.HARDCURRENCY_VIEW_MAX;
 				}
 				str = view.ToString();
 			}
@@ -594,11 +594,11 @@ public class GameStatusText : MonoBehaviour
 				int view	=p.money.softCurrency+gs.statistics.currency.softCurrency;
 				// The sum of two ints can overflow to a negative before this check, which then
 				// passes it through unchanged.
-				if(2100000000<=view){
-					view	=2100000000;
+				if(App.SOFTCURRENCY_MAX<=view){
+					view	=App.SOFTCURRENCY_MAX;
 				}
-				if(99999999<=view){
-					view	=99999999;
+				if(App.SOFTCURRENCY_VIEW_MAX<=view){
+					view	=App.SOFTCURRENCY_VIEW_MAX;
 				}
 				str=view.ToString();
 			}
@@ -606,11 +606,11 @@ public class GameStatusText : MonoBehaviour
 		case Mode.GameScene_HardCurrency:
 			if(p!=null && gs!=null){
 				int view	=p.money.hardCurrency+gs.statistics.currency.hardCurrency;
-				if(2100000000<=view){
-					view	=2100000000;
+				if(App.HARDCURRENCY_MAX<=view){
+					view	=App.HARDCURRENCY_MAX;
 				}
-				if(99999999<=view){
-					view	=99999999;
+				if(App.HARDCURRENCY_VIEW_MAX<=view){
+					view	=App.HARDCURRENCY_VIEW_MAX;
 				}
 				str=view.ToString();
 			}

@@ -85,8 +85,8 @@ public sealed class MasterLoginBonus
 			MasterLoginBonus masterLoginBonus = new MasterLoginBonus();
 			// ItemProb is a value type, so array slots are written in place; the loop only makes
 			// the empty defaults explicit.
-			masterLoginBonus.itemProb = new ItemProb[3];
-			for (int i = 0; i < 3; i++)
+			masterLoginBonus.itemProb = new ItemProb[PROBCOUNT_MAX];
+			for (int i = 0; i < PROBCOUNT_MAX; i++)
 			{
 				masterLoginBonus.itemProb[i].item_id = null;
 				masterLoginBonus.itemProb[i].count = 0;

@@ -150,7 +150,7 @@ public class MasterNewsFeed
 			{
 				masterNewsFeed.item_id = value;
 			}
-			masterNewsFeed.currency_info = new CurrencyInfo[2];
+			masterNewsFeed.currency_info = new CurrencyInfo[CURRENCYINFO_MAX];
 			masterNewsFeed.currency_info[0].purchase_id = match.Groups["spot1_purchase_id"].Value;
 			value = match.Groups["spot1_badgetext"].Value;
 			if (value.IndexOf('|') >= 0)

@@ -218,7 +218,7 @@ public partial class MenuControl : MonoBehaviour {
 	private void Awake() {
 		camera2d = Camera.main;
 		camlayer = camera2d.cullingMask;
-		camera2d.cullingMask = (1 << 19) | (1 << 31);
+		camera2d.cullingMask = App.DisableCullMask;
 
 		viewingTab = TabType.Closed;
 		viewingPages = 0;
@@ -645,7 +645,7 @@ public partial class MenuControl : MonoBehaviour {
 		camera2d = Camera.main;
 		camlayer = camera2d.cullingMask;
 		camera2d.backgroundColor = Color.black;
-		camera2d.cullingMask = (1 << 19) | (1 << 31);
+		camera2d.cullingMask = App.DisableCullMask;
 		LoadingHelp gob = null;
 
 		if (scene == "Game") {

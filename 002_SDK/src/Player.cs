@@ -71,7 +71,7 @@ public sealed class Player
 		this.energyBoost = 0;
 		this.energyRecoverying = 0;
 		// The deck always has three slots; a null slot means empty.
-		this.deckSet = new string[3];
+		this.deckSet = new string[App.DECKSET_NUM];
 		this.upgrade_archer = new Dictionary<string, Upgrade>();
 		this.upgrade_skill = new Dictionary<string, Upgrade>();
 		this.currentCharacter = null;
@@ -262,7 +262,7 @@ public sealed class Player
 		long num = this.exp;
 		// The cap is long.MaxValue / 2, which leaves headroom so adding JammingValue2 cannot
 		// overflow.
-		ValueClip.Clip(ref num, 0L, 4611686018427387903L);
+		ValueClip.Clip(ref num, 0L, App.EXP_MAX);
 		this.exp = num;
 		ValueClip.Clip(ref this.stageProgress, 0, App.STAGEPROGRESS_MAX);
 		int value2 = this.energy;
@@ -271,10 +271,10 @@ public sealed class Player
 		ValueClip.Clip(ref value2, 0, this.energyMax);
 		this.energy = value2;
 		value2 = this.money.softCurrency;
-		ValueClip.Clip(ref value2, 0, 2100000000);
+		ValueClip.Clip(ref value2, 0, App.SOFTCURRENCY_MAX);
 		this.money.softCurrency = value2;
 		value2 = this.money.hardCurrency;
-		ValueClip.Clip(ref value2, 0, 2100000000);
+		ValueClip.Clip(ref value2, 0, App.HARDCURRENCY_MAX);
 		this.money.hardCurrency = value2;
 		MasterArcherLevelUp[] all = MasterArcherLevelUp.GetAll();
 		for (int i = 0; i < all.Length; i++)
@@ -613,7 +613,7 @@ public sealed class Player
 		// wrapping.
 		if (this.money.softCurrency + soft < this.money.softCurrency)
 		{
-			this.money.softCurrency = 2100000000;
+			this.money.softCurrency = App.SOFTCURRENCY_MAX;
 		}
 		else
 		{
@@ -622,7 +622,7 @@ public sealed class Player
 		}
 		if (this.money.hardCurrency + hard < this.money.hardCurrency)
 		{
-			this.money.hardCurrency = 2100000000;
+			this.money.hardCurrency = App.HARDCURRENCY_MAX;
 		}
 		else
 		{
@@ -655,7 +655,7 @@ public sealed class Player
 		int num = this.level;
 		int num2 = 0;
 		long num3 = this.exp + incexp;
-		ValueClip.Clip(ref num3, 0L, 4611686018427387903L);
+		ValueClip.Clip(ref num3, 0L, App.EXP_MAX);
 		this.exp = num3;
 		MasterPlayerLevelUp masterPlayerLevelUp;
 		while ((masterPlayerLevelUp = MasterPlayerLevelUp.Get(num + num2 + 1)) != null)

@@ -14,7 +14,7 @@ public class Startup : MonoBehaviour {
 		camlayer = camera2d.cullingMask;
 		// Only layers 31 and 19 render until the startup text and camera setup finish. The saved
 		// mask comes back afterwards.
-		camera2d.cullingMask = (1 << 31) | (1 << 19);
+		camera2d.cullingMask = App.DisableCullMask;
 		Application.targetFrameRate = 0;
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		App.RefreshUserAgent();

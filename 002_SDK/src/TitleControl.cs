@@ -70,7 +70,7 @@ public class TitleControl : MonoBehaviour
         
         camera2d = Camera.main;
         camlayer = camera2d.cullingMask;
-        camera2d.cullingMask = (1 << 31) | (1 << 19);
+        camera2d.cullingMask = App.DisableCullMask;
 
         is_enable_backexit = false;
         is_view_bead = false;
@@ -670,7 +670,7 @@ while_charactermake:
             }
         }
         
-        if (chrn.Length > 8 || chrn.Length <= 0){
+        if (chrn.Length > App.INPUT_PLAYERNAME_MAX || chrn.Length <= 0){
             return false;
         }
         
