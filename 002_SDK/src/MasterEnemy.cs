@@ -9,8 +9,7 @@ using UI;
 public sealed class MasterEnemy
 {
 	/// <summary>
-	/// Column positions in the master file; Initialize reads columns by these literal numbers, so
-	/// reordering here alone changes nothing.
+	/// Column positions in the master file; Initialize reads columns by these names.
 	/// </summary>
 	private enum CIdx
 	{
@@ -128,8 +127,8 @@ public sealed class MasterEnemy
 	/// </summary>
 	public MasterEnemy()
 	{
-		animation = new string[13];
-		aiPercent = new int[6];
+		animation = new string[(int)UnitAnimationType.MAX];
+		aiPercent = new int[(int)UnitAIPattern.PERCENT_MAX];
 		currency.Zero();
 		currencyBonus.Zero();
 	}
@@ -189,22 +188,22 @@ public sealed class MasterEnemy
 		{
 			return 1;
 		}
-		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser(41, text);
+		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser((int)CIdx.MAX, text);
 		List<MasterEnemy> list = new List<MasterEnemy>(200);
 		// The first line is a header row and is skipped.
 		asciiMasterParser.ReadLine();
 		while (asciiMasterParser.ReadLine())
 		{
 			MasterEnemy masterEnemy = new MasterEnemy();
-			masterEnemy.enemy_id = MetroString.Intern(asciiMasterParser.String(0));
-			masterEnemy.name = MetroString.Intern(asciiMasterParser.String(1));
-			masterEnemy.animationID = MetroString.Intern(asciiMasterParser.String(2));
-			masterEnemy.attribute = GameTypeHelper.ToUnitAttributeType(asciiMasterParser.String(3));
-			masterEnemy.isDictionary = InvariantParse.ToInt32(asciiMasterParser.String(4), 10);
-			masterEnemy.abillity.attack = InvariantParse.ToInt32(asciiMasterParser.String(5), 10);
-			masterEnemy.abillity.hp = InvariantParse.ToInt32(asciiMasterParser.String(6), 10);
+			masterEnemy.enemy_id = MetroString.Intern(asciiMasterParser.String((int)CIdx.enemy_id));
+			masterEnemy.name = MetroString.Intern(asciiMasterParser.String((int)CIdx.name));
+			masterEnemy.animationID = MetroString.Intern(asciiMasterParser.String((int)CIdx.directory));
+			masterEnemy.attribute = GameTypeHelper.ToUnitAttributeType(asciiMasterParser.String((int)CIdx.attribute));
+			masterEnemy.isDictionary = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.dictionary), 10);
+			masterEnemy.abillity.attack = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.attack), 10);
+			masterEnemy.abillity.hp = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.hp), 10);
 			// The file speed is scaled by 6, so 1.5 becomes 9; negative values are clamped to 0.
-			masterEnemy.abillity.speed = InvariantParse.ToSingle(asciiMasterParser.String(7)) * 6f;
+			masterEnemy.abillity.speed = InvariantParse.ToSingle(asciiMasterParser.String((int)CIdx.speed)) * 6f;
 			if (masterEnemy.abillity.speed < 0f)
 			{
 				masterEnemy.abillity.speed = 0f;
@@ -213,80 +212,80 @@ public sealed class MasterEnemy
 			// so 30 becomes 0.5.
 			if (masterEnemy.attribute == UnitAttributeType.BOSS)
 			{
-				masterEnemy.abillity.cntAttack = InvariantParse.ToInt32(asciiMasterParser.String(8));
+				masterEnemy.abillity.cntAttack = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.frequency));
 			}
 			else
 			{
-				masterEnemy.abillity.frequency = InvariantParse.ToSingle(asciiMasterParser.String(8)) / 60f;
+				masterEnemy.abillity.frequency = InvariantParse.ToSingle(asciiMasterParser.String((int)CIdx.frequency)) / 60f;
 			}
-			masterEnemy.exp = InvariantParse.ToInt32(asciiMasterParser.String(9), 10);
-			masterEnemy.currency.softCurrency = InvariantParse.ToInt32(asciiMasterParser.String(10), 10);
-			masterEnemy.currency.hardCurrency = InvariantParse.ToInt32(asciiMasterParser.String(12), 10);
-			masterEnemy.currencyBonus.softCurrency = InvariantParse.ToInt32(asciiMasterParser.String(11), 10);
-			string text2 = asciiMasterParser.String(13);
+			masterEnemy.exp = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.exp), 10);
+			masterEnemy.currency.softCurrency = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.softcurrency), 10);
+			masterEnemy.currency.hardCurrency = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.hardcurrency), 10);
+			masterEnemy.currencyBonus.softCurrency = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.softcurrencyBonus), 10);
+			string str = asciiMasterParser.String((int)CIdx.anm_walk);
 			// Every animation name gets this suffix; empty cells leave the slot null.
-			string text3 = "_ssa";
-			if (text2 != null && text2.Length > 0)
+			string tail_anm = "_ssa";
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[0] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.WALK1] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(14);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_ready);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[2] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.READY] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(15);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_defense);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[3] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.DEFENSE] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(16);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_damage);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[4] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.DAMAGE] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(17);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_panic);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[5] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.PANIC] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(18);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_escape);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[6] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.ESCAPE] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(19);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_attack1);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[7] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.ATTACK_SHORT] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(20);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_attack2);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[8] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.ATTACK_LONG] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(21);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_attack3);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[9] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.ATTACK_SPECIAL] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(22);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_death);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[10] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.DEATH] = str + tail_anm;
 			}
-			text2 = asciiMasterParser.String(31);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.anm_skill);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.animation[12] = text2 + text3;
+				masterEnemy.animation[(int)UnitAnimationType.SKILL] = str + tail_anm;
 			}
-			masterEnemy.aiType = InvariantParse.ToInt32(asciiMasterParser.String(23), 10);
-			masterEnemy.aiPercent[0] = InvariantParse.ToInt32(asciiMasterParser.String(24), 10);
-			masterEnemy.aiPercent[1] = InvariantParse.ToInt32(asciiMasterParser.String(25), 10);
-			masterEnemy.aiPercent[2] = InvariantParse.ToInt32(asciiMasterParser.String(26), 10);
-			masterEnemy.aiPercent[3] = InvariantParse.ToInt32(asciiMasterParser.String(27), 10);
-			masterEnemy.aiPercent[4] = InvariantParse.ToInt32(asciiMasterParser.String(28), 10);
-			masterEnemy.aiPercent[5] = InvariantParse.ToInt32(asciiMasterParser.String(29), 10);
+			masterEnemy.aiType = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_type), 10);
+			masterEnemy.aiPercent[(int)UnitAIPattern.WALK] = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_walk), 10);
+			masterEnemy.aiPercent[(int)UnitAIPattern.DEFENSE] = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_defense), 10);
+			masterEnemy.aiPercent[(int)UnitAIPattern.ESCAPE] = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_escape), 10);
+			masterEnemy.aiPercent[(int)UnitAIPattern.ATTACK_SHORT] = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_attack1), 10);
+			masterEnemy.aiPercent[(int)UnitAIPattern.ATTACK_LONG] = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_attack2), 10);
+			masterEnemy.aiPercent[(int)UnitAIPattern.ATTACK_SPECIAL] = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.ai_attack3), 10);
 			for (int i = 0; i < masterEnemy.aiPercent.Length; i++)
 			{
 				if (masterEnemy.aiPercent[i] < 0)
@@ -294,7 +293,7 @@ public sealed class MasterEnemy
 					masterEnemy.aiPercent[i] = 0;
 				}
 			}
-			if (masterEnemy.aiPercent[2] > 0)
+			if (masterEnemy.aiPercent[(int)UnitAIPattern.ESCAPE] > 0)
 			{
 				masterEnemy.escapeDirection = EscapeDirection.NORMAL;
 				if (MiscSettings.ContainsForwardJump(masterEnemy.animationID))
@@ -312,17 +311,17 @@ public sealed class MasterEnemy
 			{
 				masterEnemy.sakuGroup = true;
 			}
-			masterEnemy.planNumber = InvariantParse.ToInt32(asciiMasterParser.String(33), 10);
+			masterEnemy.planNumber = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.plan_nummber), 10);
 			masterEnemy.weaponType = WeaponType.INVALID;
-			text2 = asciiMasterParser.String(30);
-			if (text2 != null && text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.weapontype);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.weaponType = GameTypeHelper.ToWeaponType(text2);
+				masterEnemy.weaponType = GameTypeHelper.ToWeaponType(str);
 			}
-			text2 = asciiMasterParser.String(32);
-			masterEnemy.skill = GameTypeHelper.ToBossSkillType(text2);
-			masterEnemy.collision_width = InvariantParse.ToInt32(asciiMasterParser.String(34), 10);
-			masterEnemy.collision_height = InvariantParse.ToInt32(asciiMasterParser.String(35), 10);
+			str = asciiMasterParser.String((int)CIdx.skill);
+			masterEnemy.skill = GameTypeHelper.ToBossSkillType(str);
+			masterEnemy.collision_width = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.col_width), 10);
+			masterEnemy.collision_height = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.col_height), 10);
 			// Collision sizes of zero or less become 1, so they are always at least 1.
 			if (masterEnemy.collision_width <= 0)
 			{
@@ -332,14 +331,14 @@ public sealed class MasterEnemy
 			{
 				masterEnemy.collision_height = 1;
 			}
-			masterEnemy.af_attack1 = InvariantParse.ToSingle(asciiMasterParser.String(36));
-			masterEnemy.af_attack2 = InvariantParse.ToSingle(asciiMasterParser.String(37));
-			masterEnemy.af_escape_b = InvariantParse.ToSingle(asciiMasterParser.String(38));
-			masterEnemy.af_escape_e = InvariantParse.ToSingle(asciiMasterParser.String(39));
-			text2 = asciiMasterParser.String(40);
-			if (text2 != null && text2.Length > 0)
+			masterEnemy.af_attack1 = InvariantParse.ToSingle(asciiMasterParser.String((int)CIdx.af_attack1));
+			masterEnemy.af_attack2 = InvariantParse.ToSingle(asciiMasterParser.String((int)CIdx.af_attack2));
+			masterEnemy.af_escape_b = InvariantParse.ToSingle(asciiMasterParser.String((int)CIdx.af_escape_b));
+			masterEnemy.af_escape_e = InvariantParse.ToSingle(asciiMasterParser.String((int)CIdx.af_escape_e));
+			str = asciiMasterParser.String((int)CIdx.description);
+			if (str != null && str.Length > 0)
 			{
-				masterEnemy.description = MetroString.Intern(text2);
+				masterEnemy.description = MetroString.Intern(str);
 			}
 			// A duplicate enemy_id throws ArgumentException and aborts the load.
 			dic.Add(masterEnemy.enemy_id, masterEnemy);

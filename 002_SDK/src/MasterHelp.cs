@@ -141,11 +141,11 @@ public sealed class MasterHelp
 		{
 			return 1;
 		}
-		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser(8, text);
+		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser((int)CIdx.MAX, text);
 		asciiMasterParser.ReadLine();
 		while (asciiMasterParser.ReadLine())
 		{
-			string text2 = MetroString.Intern(asciiMasterParser.String(1));
+			string text2 = MetroString.Intern(asciiMasterParser.String((int)CIdx.type));
 			// Rows with an empty type are skipped.
 			if (text2 == null || text2.Length <= 0)
 			{
@@ -162,14 +162,14 @@ public sealed class MasterHelp
 				dic.Add(text2, value);
 			}
 			MasterHelp.Page page = new MasterHelp.Page();
-			page.id = asciiMasterParser.String(0);
-			page.text = MetroString.Intern(asciiMasterParser.String(2));
+			page.id = asciiMasterParser.String((int)CIdx.help_id);
+			page.text = MetroString.Intern(asciiMasterParser.String((int)CIdx.text));
 			// Convert.ToInt32 returns 0 for null but throws on an empty or non-numeric cell.
-			page.tutorialStage = Convert.ToInt32(asciiMasterParser.String(3));
-			page.reqStageBegin = Convert.ToInt32(asciiMasterParser.String(4));
-			page.reqStageEnd = Convert.ToInt32(asciiMasterParser.String(5));
-			page.reqLevel = Convert.ToInt32(asciiMasterParser.String(6));
-			page.pictureFile = asciiMasterParser.String(7);
+			page.tutorialStage = Convert.ToInt32(asciiMasterParser.String((int)CIdx.tutorial));
+			page.reqStageBegin = Convert.ToInt32(asciiMasterParser.String((int)CIdx.begin));
+			page.reqStageEnd = Convert.ToInt32(asciiMasterParser.String((int)CIdx.end));
+			page.reqLevel = Convert.ToInt32(asciiMasterParser.String((int)CIdx.reqlevel));
+			page.pictureFile = asciiMasterParser.String((int)CIdx.filename);
 			value.pages.Add(page);
 		}
 		isLoaded = true;

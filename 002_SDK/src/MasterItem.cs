@@ -178,29 +178,29 @@ public class MasterItem
 		{
 			return 1;
 		}
-		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser(15, text);
+		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser((int)CIdx.MAX, text);
 		asciiMasterParser.ReadLine();
 		while (asciiMasterParser.ReadLine())
 		{
 			MasterItem masterItem = new MasterItem();
-			masterItem.item_id = MetroString.Intern(asciiMasterParser.String(0));
-			masterItem.type = GameTypeHelper.ToItemType(asciiMasterParser.String(1));
-			masterItem.name = MetroString.Intern(asciiMasterParser.String(2));
-			masterItem.price.softCurrency = InvariantParse.ToInt32(asciiMasterParser.String(3), 10);
-			masterItem.price.hardCurrency = InvariantParse.ToInt32(asciiMasterParser.String(4), 10);
+			masterItem.item_id = MetroString.Intern(asciiMasterParser.String((int)CIdx.item_id));
+			masterItem.type = GameTypeHelper.ToItemType(asciiMasterParser.String((int)CIdx.item_type));
+			masterItem.name = MetroString.Intern(asciiMasterParser.String((int)CIdx.name));
+			masterItem.price.softCurrency = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.soft), 10);
+			masterItem.price.hardCurrency = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.hard), 10);
 			masterItem.access.begin = DateTime.MinValue;
 			masterItem.access.end = DateTime.MinValue;
-			string text2 = asciiMasterParser.String(7);
+			string str = asciiMasterParser.String((int)CIdx.begin);
 			// Unlike the enemy loader, no null check here, so a null cell would throw.
-			if (text2.Length > 0)
+			if (str.Length > 0)
 			{
 				// ParseExact throws on any text not in the exact yyyy/MM/dd HH:mm:ss form.
-				masterItem.access.begin = DateTime.ParseExact(text2, targetDateFormat, (IFormatProvider)DateTimeFormatInfo.InvariantInfo);
+				masterItem.access.begin = DateTime.ParseExact(str, targetDateFormat, (IFormatProvider)DateTimeFormatInfo.InvariantInfo);
 			}
-			text2 = asciiMasterParser.String(8);
-			if (text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.end);
+			if (str.Length > 0)
 			{
-				masterItem.access.end = DateTime.ParseExact(text2, targetDateFormat, (IFormatProvider)DateTimeFormatInfo.InvariantInfo);
+				masterItem.access.end = DateTime.ParseExact(str, targetDateFormat, (IFormatProvider)DateTimeFormatInfo.InvariantInfo);
 			}
 			// When begin is after end, including a set begin with an empty end, end becomes
 			// MaxValue and the item stays open from begin onward.
@@ -208,24 +208,24 @@ public class MasterItem
 			{
 				masterItem.access.end = DateTime.MaxValue;
 			}
-			masterItem.count = InvariantParse.ToInt32(asciiMasterParser.String(9));
-			masterItem.level_low = InvariantParse.ToInt32(asciiMasterParser.String(10));
-			masterItem.level_high = InvariantParse.ToInt32(asciiMasterParser.String(11));
-			masterItem.stockMax = InvariantParse.ToInt32(asciiMasterParser.String(12));
-			masterItem.description = MetroString.Intern(asciiMasterParser.String(5));
+			masterItem.count = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.count));
+			masterItem.level_low = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.level_low));
+			masterItem.level_high = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.level_high));
+			masterItem.stockMax = InvariantParse.ToInt32(asciiMasterParser.String((int)CIdx.stockmax));
+			masterItem.description = MetroString.Intern(asciiMasterParser.String((int)CIdx.description));
 			masterItem.special = SpecialPower.None;
-			text2 = asciiMasterParser.String(13);
-			if (text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.special_name);
+			if (str.Length > 0)
 			{
 				// Only the part before the first '|' picks the power; the rest is ignored.
-				string[] array = text2.Split(splitChar);
+				string[] array = str.Split(splitChar);
 				masterItem.special = ConvertToSpecial(array[0].ToUpperInvariant());
 			}
 			masterItem.special_power = 0f;
-			text2 = asciiMasterParser.String(14);
-			if (text2.Length > 0)
+			str = asciiMasterParser.String((int)CIdx.special_power);
+			if (str.Length > 0)
 			{
-				masterItem.special_power = InvariantParse.ToSingle(text2);
+				masterItem.special_power = InvariantParse.ToSingle(str);
 			}
 			// A duplicate item_id throws and aborts the load.
 			dic.Add(masterItem.item_id, masterItem);

@@ -77,7 +77,7 @@ public sealed class MasterLoginBonus
 		{
 			return 1;
 		}
-		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser(11, text);
+		global::AsciiMasterParser asciiMasterParser = new global::AsciiMasterParser((int)CIdx.MAX, text);
 		MaxDay = 0;
 		asciiMasterParser.ReadLine();
 		while (asciiMasterParser.ReadLine())
@@ -92,24 +92,24 @@ public sealed class MasterLoginBonus
 				masterLoginBonus.itemProb[i].count = 0;
 				masterLoginBonus.itemProb[i].prob = 0;
 			}
-			masterLoginBonus.day = Convert.ToInt32(asciiMasterParser.String(0));
-			masterLoginBonus.description = MetroString.Intern(asciiMasterParser.String(1));
-			masterLoginBonus.itemProb[0].item_id = MetroString.Intern(asciiMasterParser.String(2));
-			masterLoginBonus.itemProb[0].count = Convert.ToInt32(asciiMasterParser.String(3));
-			masterLoginBonus.itemProb[0].prob = Convert.ToInt32(asciiMasterParser.String(4));
+			masterLoginBonus.day = Convert.ToInt32(asciiMasterParser.String((int)CIdx.day));
+			masterLoginBonus.description = MetroString.Intern(asciiMasterParser.String((int)CIdx.description));
+			masterLoginBonus.itemProb[0].item_id = MetroString.Intern(asciiMasterParser.String((int)CIdx.item_0));
+			masterLoginBonus.itemProb[0].count = Convert.ToInt32(asciiMasterParser.String((int)CIdx.item_0_num));
+			masterLoginBonus.itemProb[0].prob = Convert.ToInt32(asciiMasterParser.String((int)CIdx.prob_0));
 			// Slots 1 and 2 are read only when their item column is non-empty, otherwise they keep
 			// a null id and zeros.
-			if (asciiMasterParser.String(5).Length > 0)
+			if (asciiMasterParser.String((int)CIdx.item_1).Length > 0)
 			{
-				masterLoginBonus.itemProb[1].item_id = MetroString.Intern(asciiMasterParser.String(5));
-				masterLoginBonus.itemProb[1].count = Convert.ToInt32(asciiMasterParser.String(6));
-				masterLoginBonus.itemProb[1].prob = Convert.ToInt32(asciiMasterParser.String(7));
+				masterLoginBonus.itemProb[1].item_id = MetroString.Intern(asciiMasterParser.String((int)CIdx.item_1));
+				masterLoginBonus.itemProb[1].count = Convert.ToInt32(asciiMasterParser.String((int)CIdx.item_1_num));
+				masterLoginBonus.itemProb[1].prob = Convert.ToInt32(asciiMasterParser.String((int)CIdx.prob_1));
 			}
-			if (asciiMasterParser.String(8).Length > 0)
+			if (asciiMasterParser.String((int)CIdx.item_2).Length > 0)
 			{
-				masterLoginBonus.itemProb[2].item_id = MetroString.Intern(asciiMasterParser.String(8));
-				masterLoginBonus.itemProb[2].count = Convert.ToInt32(asciiMasterParser.String(9));
-				masterLoginBonus.itemProb[2].prob = Convert.ToInt32(asciiMasterParser.String(10));
+				masterLoginBonus.itemProb[2].item_id = MetroString.Intern(asciiMasterParser.String((int)CIdx.item_2));
+				masterLoginBonus.itemProb[2].count = Convert.ToInt32(asciiMasterParser.String((int)CIdx.item_2_num));
+				masterLoginBonus.itemProb[2].prob = Convert.ToInt32(asciiMasterParser.String((int)CIdx.prob_2));
 			}
 			// MaxDay is the highest day seen, not the count, so gaps in days are allowed.
 			if (MaxDay < masterLoginBonus.day)
