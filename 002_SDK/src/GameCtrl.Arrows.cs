@@ -102,9 +102,9 @@ public partial class GameCtrl : MonoBehaviour
 											// attack rate. For example, attack 20, rate 1.5 and
 											// skill 10 give round(20*1.5*1.1)=33, minus
 											// formationDefense.
-											damage = Mathf.RoundToInt( arrow.attack * gs.attackRate * ( 1 + gs.skillAbillity[ 7 ] / 100f ) ) - unit.formationDefense;
+											damage = Mathf.RoundToInt( arrow.attack * gs.attackRate * ( 1 + gs.skillAbillity[ (int)SkillAbillityType.POWER_UP ] / 100f ) ) - unit.formationDefense;
 										} else {
-											damage = Mathf.RoundToInt( arrow.attack * ( 1 + gs.skillAbillity[ 7 ] / 100f ) ) - unit.formationDefense;
+											damage = Mathf.RoundToInt( arrow.attack * ( 1 + gs.skillAbillity[ (int)SkillAbillityType.POWER_UP ] / 100f ) ) - unit.formationDefense;
 										}
 										// Damage is clamped to at least 1, so a hit never heals
 										// the unit and never does nothing.

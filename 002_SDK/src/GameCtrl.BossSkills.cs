@@ -25,7 +25,7 @@ public partial class GameCtrl : MonoBehaviour
 				unit.position.x = posUnitHugeShip.x;
 				unit.aiState = 1;
 				playSE( GameSE.WAVE );
-				unit.ChangeAnimation( unit.masterEnemy.animation[7], 1 );		// 艦首アニメ再生
+				unit.ChangeAnimation( unit.masterEnemy.animation[(int)UnitAnimationType.ATTACK_SHORT], 1 );		// 艦首アニメ再生
 			}
 			
 			// 当たり判定座標更新
@@ -50,7 +50,7 @@ public partial class GameCtrl : MonoBehaviour
 			if( !unit.ssSprite.IsAnimationFinished() ) {
 				return;
 			}
-			unit.ChangeAnimation( unit.masterEnemy.animation[0], 0 );
+			unit.ChangeAnimation( unit.masterEnemy.animation[(int)UnitAnimationType.WALK1], 0 );
 			unit.aiState = 3;
 			unit.aiContTime = 0.0f;
 		}
@@ -149,7 +149,7 @@ public partial class GameCtrl : MonoBehaviour
 						// (PlayCount 0) out of step with each other.
 						top_element.AnimFrame = UnityEngine.Random.Range( 0f, 1f );
 						top_element.Speed = UnityEngine.Random.Range( 0.8f, 1.2f );
-						top_element.Animation = ssa.GetAnimation( unit.masterEnemy.animation[12] );
+						top_element.Animation = ssa.GetAnimation( unit.masterEnemy.animation[(int)UnitAnimationType.SKILL] );
 						top_element.Play();
 						
 						unit.boss.parallelAnimeSprite[i] = top_element;
@@ -287,7 +287,7 @@ public partial class GameCtrl : MonoBehaviour
 			// count is left, and otherwise the skill ends.
 			unit.boss.countWorkTgt--;
 			if( unit.boss.countWorkTgt > 0 ) {
-				unit.ChangeAnimation( unit.masterEnemy.animation[9], 1 );
+				unit.ChangeAnimation( unit.masterEnemy.animation[(int)UnitAnimationType.ATTACK_SPECIAL], 1 );
 				unit.boss.countWork = 0;
 				unit.aiContTime = 0.0f;
 				unit.aiState = 0;
@@ -440,7 +440,7 @@ public partial class GameCtrl : MonoBehaviour
 					SsSprite ss = GObject.SsSprite();
 					ss.transform.position = GameToWorld( new Vector2( posBossThunder.x, posBossThunder.y ), posBossThunder.z );
 					ss.PlayCount = 1;
-					ss.Animation = ssa.GetAnimation( unit.masterEnemy.animation[12] );
+					ss.Animation = ssa.GetAnimation( unit.masterEnemy.animation[(int)UnitAnimationType.SKILL] );
 					ss.Play();
 					fieldSSEffect.AddLast( ss );					
 					playSE( GameSE.THUNDER );

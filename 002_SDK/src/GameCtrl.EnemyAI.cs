@@ -8,7 +8,7 @@ public partial class GameCtrl : MonoBehaviour {
     {
         // A skill is used only if the boss has one, its weight at index 5 is positive, and
         // isuse_bossskill agrees.
-        if ((unit.masterEnemy.skill != BossSkillType.INVALID) && (unit.aiWorkPercent[5] > 0) && isuse_bossskill(gs, unit))
+        if ((unit.masterEnemy.skill != BossSkillType.INVALID) && (unit.aiWorkPercent[(int)UnitAIPattern.ATTACK_SPECIAL] > 0) && isuse_bossskill(gs, unit))
         {
             BossAIParam.ComplexAIQueue cent;
             
@@ -60,7 +60,7 @@ public partial class GameCtrl : MonoBehaviour {
             // length.
             cent.compareFunc = ((GameSession dgs, GameUnit dunit) =>
             {
-                if (unit.aiWorkPercent[4] > 0)
+                if (unit.aiWorkPercent[(int)UnitAIPattern.ATTACK_LONG] > 0)
                 {
                     gamemain_boss_ai_initialize(UnitAIPattern.ATTACK_LONG, dunit, 0, 0);
                     BossAIParam.ComplexAIQueue cent2  = new BossAIParam.ComplexAIQueue();

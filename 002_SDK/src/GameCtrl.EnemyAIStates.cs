@@ -26,12 +26,12 @@ public partial class GameCtrl : MonoBehaviour
         
         switch (aipt) {
         case UnitAIPattern.WALK:
-            animname = eneg.animation [0];
+            animname = eneg.animation [(int)UnitAnimationType.WALK1];
             unit.aiContTgtTime = Random.Range (App.AI_NORMAL_WALK_PERIOD_MIN, App.AI_NORMAL_WALK_PERIOD_MAX);
             animloop = 0;
             break;
         case UnitAIPattern.ATTACK_SHORT:
-            animname = eneg.animation [7];
+            animname = eneg.animation [(int)UnitAnimationType.ATTACK_SHORT];
             GameUnit atku = gamemain_unit_ai_check_aroundenemy (unit);
             if (atku != null) {
                 unit.aiTargetUnitID = atku.id;
@@ -40,19 +40,19 @@ public partial class GameCtrl : MonoBehaviour
             }
             break;
         case UnitAIPattern.ATTACK_LONG:
-            animname = eneg.animation [8];
+            animname = eneg.animation [(int)UnitAnimationType.ATTACK_LONG];
             break;
         case UnitAIPattern.ATTACK_SPECIAL:
-            animname = eneg.animation [9];
+            animname = eneg.animation [(int)UnitAnimationType.ATTACK_SPECIAL];
             break;
         case UnitAIPattern.DEFENSE:
             unit.collisionMode = UnitCollisionMode.INVISIBLE;
-            animname = eneg.animation [3];
+            animname = eneg.animation [(int)UnitAnimationType.DEFENSE];
             break;
         case UnitAIPattern.ESCAPE:
-            animname = eneg.animation [6];
+            animname = eneg.animation [(int)UnitAnimationType.ESCAPE];
             if (animname == null) {
-                animname = eneg.animation [0];
+                animname = eneg.animation [(int)UnitAnimationType.WALK1];
             }
             unit.collisionMode = UnitCollisionMode.THRU;
             // aiTargetUnitID has two meanings. For a forward jump it holds the current lane, and
@@ -79,16 +79,16 @@ public partial class GameCtrl : MonoBehaviour
             }
             break;
         case UnitAIPattern.ACCUMULATE:
-            animname = eneg.animation [2];
+            animname = eneg.animation [(int)UnitAnimationType.READY];
             break;
         case UnitAIPattern.BACK:
-            animname = eneg.animation [6];
+            animname = eneg.animation [(int)UnitAnimationType.ESCAPE];
             break;
         case UnitAIPattern.DAMAGE:
-            animname = eneg.animation [4];
+            animname = eneg.animation [(int)UnitAnimationType.DAMAGE];
             break;
         case UnitAIPattern.PANIC:
-            animname = eneg.animation [5];
+            animname = eneg.animation [(int)UnitAnimationType.PANIC];
             if (unit.aiPanicTime < 0f) {
                 unit.aiPanicTime = App.AI_PANIC_PERIOD_TIME;
             }
@@ -96,25 +96,25 @@ public partial class GameCtrl : MonoBehaviour
             break;
         case UnitAIPattern.DEATH:
             unit.collisionMode = UnitCollisionMode.THRU;
-            animname = eneg.animation [10];
+            animname = eneg.animation [(int)UnitAnimationType.DEATH];
             break;
         case UnitAIPattern.ATTACK_FREQUENCYWAIT:
             animloop = 0;
-            animname = eneg.animation [2];
+            animname = eneg.animation [(int)UnitAnimationType.READY];
             if (animname == null) {
-                animname = eneg.animation [0];
+                animname = eneg.animation [(int)UnitAnimationType.WALK1];
             }
             break;
         case UnitAIPattern.HUGE_SHIP:
-            animname = eneg.animation [0];
+            animname = eneg.animation [(int)UnitAnimationType.WALK1];
             animloop = 0;
             break;
         case UnitAIPattern.FUKUHEI:
-            animname = eneg.animation [0];
+            animname = eneg.animation [(int)UnitAnimationType.WALK1];
             animloop = 0;
             break;
         case UnitAIPattern.HIME_GOAL:
-            animname = eneg.animation [7];
+            animname = eneg.animation [(int)UnitAnimationType.ATTACK_SHORT];
             animloop = 0;
             break;
         default:
@@ -167,7 +167,7 @@ public partial class GameCtrl : MonoBehaviour
             // The chance rises with the stage number and is capped at AI_CALCPER_DEFENSE_MAX. It
             // is compared with a roll from 1 to 99, so a total of 99 or more always passes.
             float defcalcper =
-                unit.aiWorkPercent [1] +
+                unit.aiWorkPercent [(int)UnitAIPattern.DEFENSE] +
                 Mathf.Min (gs.SelectedStage / App.AI_CALCPER_DEFENSE_MIN_STAGEDIV, App.AI_CALCPER_DEFENSE_MAX);
             if (defcalcper >= Random.Range (1, 100)) {
                 float arrowdistance = 0f;
@@ -182,7 +182,7 @@ public partial class GameCtrl : MonoBehaviour
         case UnitAIPattern.ESCAPE:
             // Same stage-scaled chance as for defence, using its own divisor and cap.
             float escapecalcper =
-                unit.aiWorkPercent [2] +
+                unit.aiWorkPercent [(int)UnitAIPattern.ESCAPE] +
                 Mathf.Min (gs.SelectedStage / App.AI_CALCPER_ESCAPE_MIN_STAGEDIV, App.AI_CALCPER_ESCAPE_MAX);
             if (escapecalcper >= Random.Range (1, 100)) {
                 return true;
@@ -937,13 +937,13 @@ public partial class GameCtrl : MonoBehaviour
                 arrow.weaponType = WeaponType.KUNAI;
                 arrow.transform.localRotation = 
                     Quaternion.Euler (0f, 0f, Mathf.Atan2 (vecpos.y, vecpos.x) * Mathf.Rad2Deg);
-                unit.boss.exUnit [i].ChangeAnimation (eneg.animation [8], 1);
+                unit.boss.exUnit [i].ChangeAnimation (eneg.animation [(int)UnitAnimationType.ATTACK_LONG], 1);
             } else {
                 arrow.smSprite.PlayAnim ("kunaiL");
                 arrow.collision = new Bounds (arrow.position, App.ARCHER_ARROW_NEAR_COLLISIONBOUNDS);
                 arrow.transform.localRotation = 
                     Quaternion.Euler (0f, 0f, Mathf.Atan2 (-vecpos.y, -vecpos.x) * Mathf.Rad2Deg);
-                unit.boss.exUnit [i].ChangeAnimation (eneg.animation [8], 1);
+                unit.boss.exUnit [i].ChangeAnimation (eneg.animation [(int)UnitAnimationType.ATTACK_LONG], 1);
             }
             arrow.direction = vecpos;
             arrow.collisionRay = new Ray (Vector3.zero, new Vector3 (vecpos.x, vecpos.y, 0f));

@@ -263,39 +263,39 @@ public partial class GameCtrl : MonoBehaviour
 
 		switch(aipt){
 		case UnitAIPattern.WALK:	// 歩行
-			aname = ms.animation[0];
+			aname = ms.animation[(int)UnitAnimationType.WALK1];
 			anim_cont = 0;
 			break;
 		case UnitAIPattern.ATTACK_SHORT:	// 白兵攻撃
-			aname = ms.animation[7];
+			aname = ms.animation[(int)UnitAnimationType.ATTACK_SHORT];
 			GameUnit attacked = gamemain_unit_ai_check_aroundenemy(unit);
 			if(attacked!=null){
 				unit.aiTargetUnitID = attacked.id;
 			}
 			break;
 		case UnitAIPattern.ATTACK_LONG:	// 射撃攻撃
-			aname = ms.animation[8];
+			aname = ms.animation[(int)UnitAnimationType.ATTACK_LONG];
 			break;
 		case UnitAIPattern.ACCUMULATE:	// 溜め操作
-			aname = ms.animation[2];
+			aname = ms.animation[(int)UnitAnimationType.READY];
 			break;
 		case UnitAIPattern.BACK:	// バック
-			aname = ms.animation[1];
+			aname = ms.animation[(int)UnitAnimationType.WALK2];
 			break;
 		case UnitAIPattern.DAMAGE:	// ダメージ
-			aname = ms.animation[4];
+			aname = ms.animation[(int)UnitAnimationType.DAMAGE];
 			break;
 		case UnitAIPattern.DEATH:	// 死亡
 			unit.collisionMode = UnitCollisionMode.THRU;
-			aname = ms.animation[10];
+			aname = ms.animation[(int)UnitAnimationType.DEATH];
 			break;
 		case UnitAIPattern.ATTACK_FREQUENCYWAIT:	// 攻撃頻度待機
 			anim_cont = 0;
 			// アニメーション名
-			aname = ms.animation[2];
+			aname = ms.animation[(int)UnitAnimationType.READY];
 			// Units with no wait animation fall back to the walk animation.
 			if(aname==null){
-				aname = ms.animation[0];
+				aname = ms.animation[(int)UnitAnimationType.WALK1];
 			}
 			// The wait length equals the unit's attack frequency and is compared with
 			// aiReattackTime, which the attack states reset to zero before entering this state.
@@ -449,7 +449,7 @@ public partial class GameCtrl : MonoBehaviour
 				// 攻撃対象取得
 				var attacked = GObject.ReferenceGameUnit(unit.aiTargetUnitID);
 				// 与ダメージ（武将スキルの効果分を反映）
-				int damage = (unit.abillity.attack+unit.formationAttack) * (100+gs.skillAbillity[7]) / 100 - attacked.formationDefense;
+				int damage = (unit.abillity.attack+unit.formationAttack) * (100+gs.skillAbillity[(int)SkillAbillityType.POWER_UP]) / 100 - attacked.formationDefense;
 				// At least one point of damage is always dealt.
 				if(damage<1) damage = 1;
 				attacked.damage += damage;
@@ -613,10 +613,10 @@ public partial class GameCtrl : MonoBehaviour
 
 		unit.position = new Vector3(
 			this.posUnitArtillerymanStart.x, this.posUnitArtillerymanStart.y, posSkillArtilleryman_targetpos.z);
-		if(skill.animation[11]!=null){
-			unit.ChangeAnimation(skill.animation[11], 0);
+		if(skill.animation[(int)UnitAnimationType.POP]!=null){
+			unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.POP], 0);
 		}else{
-			unit.ChangeAnimation(skill.animation[2], 0);
+			unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.READY], 0);
 		}
 		sds.status = (int)SkillStatusArtilleryman.ENTER;
 		sds.procTime = 0;
@@ -655,7 +655,7 @@ public partial class GameCtrl : MonoBehaviour
 				sds.procTime = 0;
 				sds.status = (int)SkillStatusArtilleryman.PERFORMANCE;
 				MasterSkill sm = MasterSkill.Get(sds.skill_id);
-				sds.units[0].ChangeAnimation(sm.animation[7], 1);
+				sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.ATTACK_SHORT], 1);
 				playSE(GameSE.HOUHEI_DAMAGE);
 				// 着弾範囲
 				Bounds area = new Bounds(
@@ -676,7 +676,7 @@ public partial class GameCtrl : MonoBehaviour
 						if(unit.collisionMode != UnitCollisionMode.NORMAL) continue; // 判定無効
 						if(unit.masterEnemy.attribute==UnitAttributeType.BONUS) continue; // ボーナス鬼無効
 						if(area.Intersects(unit.collision)==false) continue;
-						dmg = sds.skillAbillity[0]-unit.formationDefense;
+						dmg = sds.skillAbillity[(int)SkillAbillityType.POWER]-unit.formationDefense;
 						if(dmg<1) dmg = 1;
 						unit.damage += dmg;
 						if(unit.type == UnitType.ENEMY_UNIT_BOSS){
@@ -705,16 +705,16 @@ public partial class GameCtrl : MonoBehaviour
 			// 大砲の爆発
 			if(sds.procTime > App.SKILL_ARTILLERYMAN_EXPLOSION_TIME){
 				if(sds.units[0].ssSprite.IsAnimationFinished()==false)break;
-				// skillAbillity[9] is the volley count; workCount goes up on each landing.
-				if(sds.workCount >= sds.skillAbillity[9]){
+				// The NUMBER ability is the volley count; workCount goes up on each landing.
+				if(sds.workCount >= sds.skillAbillity[(int)SkillAbillityType.NUMBER]){
 					sds.status = (int)SkillStatusArtilleryman.EXIT;
 					break;
 				}
 				MasterSkill skill = MasterSkill.Get(sds.skill_id);
-				if(skill.animation[11]!=null){
-					sds.units[0].ChangeAnimation(skill.animation[11], 0);
+				if(skill.animation[(int)UnitAnimationType.POP]!=null){
+					sds.units[0].ChangeAnimation(skill.animation[(int)UnitAnimationType.POP], 0);
 				}else{
-					sds.units[0].ChangeAnimation(skill.animation[2], 0);
+					sds.units[0].ChangeAnimation(skill.animation[(int)UnitAnimationType.READY], 0);
 				}
 				sds.units[0].position = new Vector3(this.posUnitArtillerymanStart.x, this.posUnitArtillerymanStart.y, this.posSkillArtilleryman_targetpos.z);
 				sds.procTime = 0;
@@ -745,9 +745,9 @@ public partial class GameCtrl : MonoBehaviour
 		unit.position = this.posUnitCarpenterStart;
 		unit.orderZ = ssa.dataIndex;
 		if(unit.position.x < this.posUnitCarpenter.x){
-			unit.ChangeAnimation(skill.animation[0], 0);
+			unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK1], 0);
 		}else{
-			unit.ChangeAnimation(skill.animation[1], 0);
+			unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK2], 0);
 		}
 		sds.status = (int)SkillStatusCarpenter.ENTER;
 		sds.procTime = 0;
@@ -769,7 +769,7 @@ public partial class GameCtrl : MonoBehaviour
 				sds.procTime -= App.SKILL_CARPENTER_ENTER_TIME;		// 余剰時間を計算
 				sds.status = (int)SkillStatusCarpenter.PERFORMANCE1;
 				MasterSkill sm = MasterSkill.Get(sds.skill_id);
-				sds.units[0].ChangeAnimation(sm.animation[7], 0);
+				sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.ATTACK_SHORT], 0);
 				playSE(GameSE.SHIRODAIKU);
 			}
 			break;
@@ -780,7 +780,7 @@ public partial class GameCtrl : MonoBehaviour
 				sds.procTime -= App.SKILL_CARPENTER_HEAL_TIME;		// 余剰時間を計算
 				sds.status = (int)SkillStatusCarpenter.PERFORMANCE2;
 				MasterSkill sm = MasterSkill.Get(sds.skill_id);
-				sds.units[0].ChangeAnimation(sm.animation[8], 0);
+				sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.ATTACK_LONG], 0);
 				playSE(GameSE.SHIRODAIKU);
 			}
 			break;
@@ -792,7 +792,7 @@ public partial class GameCtrl : MonoBehaviour
 				sds.procTime -= App.SKILL_CARPENTER_HEAL_TIME;		// 余剰時間を計算
 				sds.status = (int)SkillStatusCarpenter.PERFORMANCE3;
 				MasterSkill sm = MasterSkill.Get(sds.skill_id);
-				sds.units[0].ChangeAnimation(sm.animation[7], 0);
+				sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.ATTACK_SHORT], 0);
 				playSE(GameSE.SHIRODAIKU);
 			}
 			break;
@@ -805,9 +805,9 @@ public partial class GameCtrl : MonoBehaviour
 				sds.status = (int)SkillStatusCarpenter.EXIT;
 				MasterSkill sm = MasterSkill.Get(sds.skill_id);
 				if(sds.units[0].position.x < this.posUnitCarpenterStart.x){
-					sds.units[0].ChangeAnimation(sm.animation[0], 0);
+					sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.WALK1], 0);
 				}else{
-					sds.units[0].ChangeAnimation(sm.animation[1], 0);
+					sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.WALK2], 0);
 				}
 			}
 			break;
@@ -820,10 +820,10 @@ public partial class GameCtrl : MonoBehaviour
 				sds.procTime -= App.SKILL_CARPENTER_EXIT_TIME;		// 余剰時間を計算
 				sds.status = (int)SkillStatusCarpenter.HEALING;
 				MasterSkill sm = MasterSkill.Get(sds.skill_id);
-				sds.units[0].ChangeAnimation(sm.animation[2], 0);
+				sds.units[0].ChangeAnimation(sm.animation[(int)UnitAnimationType.READY], 0);
 				playSE(GameSE.CURE);
 				// 城の回復
-				gs.frameDamage = -sds.skillAbillity[3];
+				gs.frameDamage = -sds.skillAbillity[(int)SkillAbillityType.RECOVERY];
 				// ファイアマットの消去
 				gamemain_castleflame_disable(-1);
 				// ファイアの消去
@@ -858,7 +858,7 @@ public partial class GameCtrl : MonoBehaviour
 		int i,size=sds.units.Count;
 		for(i=0; i<size; ++i){
 			unit = sds.units[i];
-			unit.abillity.hp = sds.skillAbillity[4];
+			unit.abillity.hp = sds.skillAbillity[(int)SkillAbillityType.FENCE_HP];
 			unit.hp = unit.abillity.hp;
 			unit.pauseIgnore = true;
 			unit.position = sds.posWork1[i];
@@ -876,9 +876,9 @@ public partial class GameCtrl : MonoBehaviour
 		// The engineer stands 40 units left of the first wall while building.
 		sds.posWork2[size] = sds.posWork2[0] + new Vector3(-40.0f, 0.0f, 0.0f);
 		if(sds.posWork1[size].x < sds.posWork2[size].x){
-			unit.ChangeAnimation(skill.animation[0], 0);
+			unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK1], 0);
 		}else{
-			unit.ChangeAnimation(skill.animation[1], 0);
+			unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK2], 0);
 		}
 		sds.units.Add(unit);
 		sds.status = (int)SkillStatusEngineer.ENTER;
@@ -902,11 +902,11 @@ public partial class GameCtrl : MonoBehaviour
 				sds.procTime -= App.SKILL_ENGINEER_ENTER_TIME;
 				sds.status = (int)SkillStatusEngineer.PERFORMANCE;
 				skill = MasterSkill.Get(sds.skill_id);
-				sds.units[last].ChangeAnimation(skill.animation[7], 0);
+				sds.units[last].ChangeAnimation(skill.animation[(int)UnitAnimationType.ATTACK_SHORT], 0);
 				// 守備部隊は防御待機状態に設置
 				for(i=0; i<last; ++i){
 					unit = sds.units[i];
-					unit.ChangeAnimation(unit.masterSoldier.animation[11], 1);
+					unit.ChangeAnimation(unit.masterSoldier.animation[(int)UnitAnimationType.POP], 1);
 				}
 				playSE(GameSE.SAKU);
 			}
@@ -920,9 +920,9 @@ public partial class GameCtrl : MonoBehaviour
 				skill = MasterSkill.Get(sds.skill_id);
 				last = sds.units.Count-1;
 				if(sds.units[last].position.x < sds.posWork1[last].x){
-					sds.units[last].ChangeAnimation(skill.animation[0], 0);
+					sds.units[last].ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK1], 0);
 				}else{
-					sds.units[last].ChangeAnimation(skill.animation[1], 0);
+					sds.units[last].ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK2], 0);
 				}
 			}
 			break;
@@ -937,7 +937,7 @@ public partial class GameCtrl : MonoBehaviour
 					unit = sds.units[i];
 					unit.pauseIgnore = false;
 					gamemain_skill_ai_initialize(UnitAIPattern.WALK, unit);
-					unit.ChangeAnimation(unit.masterSoldier.animation[0], 1);
+					unit.ChangeAnimation(unit.masterSoldier.animation[(int)UnitAnimationType.WALK1], 1);
 					// Walls join the normal player rows only now; until then they stay in the
 					// skill's own list and run under pauseIgnore.
 					this.fieldUnitPlayer[unit.fieldLine].Add(unit);
@@ -969,7 +969,7 @@ public partial class GameCtrl : MonoBehaviour
 		unit.pauseIgnore = true;
 
 		unit.position = this.posUnitGeneralStart;
-		unit.ChangeAnimation(skill.animation[0], 0);
+		unit.ChangeAnimation(skill.animation[(int)UnitAnimationType.WALK1], 0);
 		sds.status = (int)SkillStatusGeneral.ENTER;
 		sds.procTime = 0;
 		sds.units.Add(unit);

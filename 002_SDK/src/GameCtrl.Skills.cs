@@ -28,7 +28,7 @@ public partial class GameCtrl : MonoBehaviour
                 sds.units[0].pauseIgnore = false;
                 
                 MasterSkill dataMasterSkill = MasterSkill.Get(sds.skill_id);
-                sds.units[0].ChangeAnimation(dataMasterSkill.animation[7], 0);
+                sds.units[0].ChangeAnimation(dataMasterSkill.animation[(int)UnitAnimationType.ATTACK_SHORT], 0);
                 isGamePauseUnit = false;
                 gamemain_enable_gameunit();
                 gamemain_arrow_enable();
@@ -44,15 +44,15 @@ public partial class GameCtrl : MonoBehaviour
             {
                 sds.procTime += gs.deltaTime;
             }
-            // skillAbillity[8] is used as the length of the performance phase in seconds.
-            if (sds.procTime > sds.skillAbillity[8])
+            // The TIME ability is used as the length of the performance phase in seconds.
+            if (sds.procTime > sds.skillAbillity[(int)SkillAbillityType.TIME])
             {
                 sds.units[0].position = posUnitGeneral;
-                sds.procTime -= sds.skillAbillity[8];
+                sds.procTime -= sds.skillAbillity[(int)SkillAbillityType.TIME];
                 sds.status = (int)SkillStatusGeneral.EXIT;
                 
                 MasterSkill dataMasterSkill = MasterSkill.Get(sds.skill_id);
-                sds.units[0].ChangeAnimation(dataMasterSkill.animation[1], 0);
+                sds.units[0].ChangeAnimation(dataMasterSkill.animation[(int)UnitAnimationType.WALK2], 0);
                 exit_skillmode(sds);
             }
             break;
@@ -347,9 +347,9 @@ public partial class GameCtrl : MonoBehaviour
                 sds.units[i].position.y + App.SKILL_ARROW_POPOFFSET.y,
                 posLongRangeAnchor[0].z        //武将の矢はロボットの上を通ってゆく
             );
-            // gs.skillAbillity[7] raises attack as a percentage. For example, 100 attack with 20
+            // The POWER_UP ability raises attack as a percentage. For example, 100 attack with 20
             // gives 120, with integer truncation.
-            arrow.attack = sds.units[i].abillity.attack * (100 + gs.skillAbillity[7]) / 100;
+            arrow.attack = sds.units[i].abillity.attack * (100 + gs.skillAbillity[(int)SkillAbillityType.POWER_UP]) / 100;
             //データセット
             arw = new SkillKunoichiKunai();
             // With no scored targets, the kunai flies to the miss point. unitIndex -1 means no

@@ -226,12 +226,12 @@ public sealed class GameUnit
 	public void UpdateBossSkillGauge()
 	{
 		// The gauge gains more the lower the HP is; for example with a base of 100 at 30% HP the
-		// gain is 70 plus aiWorkPercent[5]. Both boss and aiWorkPercent must already be set.
+		// gain is 70 plus the ATTACK_SPECIAL percentage. Both boss and aiWorkPercent must already be set.
 		int value = App.AI_BOSS_SKILLGAUGE_BASE - ( hp * 100 / abillity.hp );
 		if (value < 0) {
 			value = 0;
 		}
-		boss.bossSkillGauge += value + aiWorkPercent[5];		// ユニットがダメージを受ける度に累積
+		boss.bossSkillGauge += value + aiWorkPercent[(int)UnitAIPattern.ATTACK_SPECIAL];		// ユニットがダメージを受ける度に累積
 	}
 
 	//-------------------------------------------------------------------------
@@ -810,7 +810,7 @@ public sealed class GameSession
 		
 		// Sized to match the per-skill skillAbillity arrays summed in UpdateSkillAbillity, which
 		// index up to this length.
-		skillAbillity = new int[10];
+		skillAbillity = new int[(int)SkillAbillityType.MAX];
 
 		// 経過時間を0に
 		procTime = 0;

@@ -706,20 +706,20 @@ public partial class GameCtrl : MonoBehaviour
 		
 		switch (aipt) {
 		case UnitAIPattern.WALK:
-			ani = em.animation[0];
+			ani = em.animation[(int)UnitAnimationType.WALK1];
 			// The walk time is picked at random between val1 and val2.
 			unit.aiContTgtTime = Random.Range(val1, val2);
 			aniidx = 0;
 			break;
 			
 		case UnitAIPattern.FIRSTWALK:
-			ani = em.animation[0];
+			ani = em.animation[(int)UnitAnimationType.WALK1];
 			unit.aiContTgtTime = App.AI_BOSS_FIRST_WALK_TIME;
 			aniidx = 0;
 			break;
 			
 		case UnitAIPattern.ATTACK_SHORT:
-			ani = em.animation[7];
+			ani = em.animation[(int)UnitAnimationType.ATTACK_SHORT];
 			// Both attack types add to countAttack.
 			unit.boss.countAttack++;
 			
@@ -740,7 +740,7 @@ public partial class GameCtrl : MonoBehaviour
 			break;
 			
 		case UnitAIPattern.ATTACK_LONG:
-			ani = em.animation[8];
+			ani = em.animation[(int)UnitAnimationType.ATTACK_LONG];
 			unit.boss.countAttack++;
 			
 			unit.UpdateBossSkillGauge();
@@ -748,7 +748,7 @@ public partial class GameCtrl : MonoBehaviour
 			break;
 			
 		case UnitAIPattern.ATTACK_SPECIAL:
-			ani = em.animation[9];
+			ani = em.animation[(int)UnitAnimationType.ATTACK_SPECIAL];
 			unit.boss.bossSkillGauge = 0;
 			
 			unit.UpdateEnemyAIPercent(App.gameSession.SelectedStage);
@@ -760,14 +760,14 @@ public partial class GameCtrl : MonoBehaviour
 			// short-attack one is used.
 			unit.collisionMode = UnitCollisionMode.INVISIBLE;
 			
-			ani = em.animation[3];
+			ani = em.animation[(int)UnitAnimationType.DEFENSE];
 			if (ani == null) {
-				ani = em.animation[7];
+				ani = em.animation[(int)UnitAnimationType.ATTACK_SHORT];
 			}
 			break;
 			
 		case UnitAIPattern.ESCAPE:
-			ani = em.animation[6];
+			ani = em.animation[(int)UnitAnimationType.ESCAPE];
 			unit.collisionMode = UnitCollisionMode.THRU;
 			unit.aiWorkPos = (Vector2)(unit.position);
 			unit.aiWork = 0;
@@ -815,7 +815,7 @@ public partial class GameCtrl : MonoBehaviour
 			break;
 			
 		case UnitAIPattern.BACK:
-			ani = em.animation[6];
+			ani = em.animation[(int)UnitAnimationType.ESCAPE];
 			unit.collisionMode = UnitCollisionMode.THRU;
 			
 			int tmptargetline2;
@@ -833,14 +833,14 @@ public partial class GameCtrl : MonoBehaviour
 			break;
 			
 		case UnitAIPattern.ACCUMULATE:
-			ani= em.animation[2];
+			ani= em.animation[(int)UnitAnimationType.READY];
 			unit.aiContTgtTime = val1;
 			
 			playSE(GameSE.BOSS_TAME);
 			break;
 			
 		case UnitAIPattern.DAMAGE:
-			ani= em.animation[4];
+			ani= em.animation[(int)UnitAnimationType.DAMAGE];
 			break;
 			
 		case UnitAIPattern.PANIC:
@@ -848,16 +848,16 @@ public partial class GameCtrl : MonoBehaviour
 			
 		case UnitAIPattern.DEATH:
 			unit.collisionMode = UnitCollisionMode.THRU;
-			ani = em.animation[10];
+			ani = em.animation[(int)UnitAnimationType.DEATH];
 			break;
 
 		// The wait state plays the charge animation with animation index 0, and falls back to the
 		// walk animation if there is none.
 		case UnitAIPattern.ATTACK_FREQUENCYWAIT:
 			aniidx = 0;
-			ani = em.animation[2];
+			ani = em.animation[(int)UnitAnimationType.READY];
 			if (ani == null) {
-				ani = em.animation[0];
+				ani = em.animation[(int)UnitAnimationType.WALK1];
 			}
 			break;
 			
@@ -885,7 +885,7 @@ public partial class GameCtrl : MonoBehaviour
 		unit.aiWork = 0;
 		unit.aiState = 0;
 		
-		ani = em.animation[6];
+		ani = em.animation[(int)UnitAnimationType.ESCAPE];
 		unit.collisionMode = UnitCollisionMode.THRU;
 		
 		unit.aiTargetUnitID = tgtunit.fieldLine;

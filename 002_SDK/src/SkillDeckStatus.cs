@@ -69,7 +69,7 @@ public sealed class SkillDeckStatus
 		skill_id = upg.id;
 		skillType = MasterSkill.Get(skill_id).type;
 		units = new List<GameUnit>(16);
-		skillAbillity = new int[10];
+		skillAbillity = new int[(int)SkillAbillityType.MAX];
 		reinforceUnit = new List<string>(32);
 		posWork1 = null;
 		posWork2 = null;
