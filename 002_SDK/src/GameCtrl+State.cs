@@ -518,7 +518,7 @@ public partial class GameCtrl : MonoBehaviour
             }
             skillLineWork[line] = 1;
             count2++;
-            if (count2 >= 7) break;
+            if (count2 >= App.SKILL_REINFORCE_COLUNITS) break;
         }
         for (int i = 0; i < skillLineWork.Length; i++)
         {

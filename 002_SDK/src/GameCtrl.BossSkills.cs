@@ -803,7 +803,7 @@ public partial class GameCtrl : MonoBehaviour
 			yield return null;
 		}
 		// 途中退出時はここでBGMが止まっているので再生する
-		bgm.Load( 0, true, true );
+		bgm.Load( (int)BGMIndex.BGM_TITLE, true, true );
 		// The scene is not released until the BGM has finished loading and started playing.
 		while( bgm.loadState != LoadState.COMPLETE ) {
 			yield return null;

@@ -771,7 +771,7 @@ public partial class GameCtrl : MonoBehaviour
         gamemain_arrow_disable ();
         yield return null;
 
-        bgm.PlauSubSound (3);
+        bgm.PlauSubSound ((int)BGMIndex.ME_BOSS);
 
         // "現れた"
         yield return StartCoroutine(viewCutinMovie("boss", "boss_ssa", true));

@@ -548,7 +548,7 @@ public partial class GameCtrl : MonoBehaviour
             h++;
             // Every 7 units start a new column. The table scan restarts and X moves by one column
             // width.
-            if (h >= 7)
+            if (h >= App.SKILL_REINFORCE_COLUNITS)
             {
                 h = 0;
                 oid = 0;    //周回開始
@@ -662,8 +662,8 @@ public partial class GameCtrl : MonoBehaviour
         sds.work1 = sds.units[0].abillity.frequency + 0.5f;    //frequency=最低破裂間隔、0.5f=最後の1発を撃つまでの余韻
         // workCount is the number of 7-unit columns, rounded up. For example, 15 units give 2+1=3
         // columns.
-        sds.workCount = sds.units.Count / 7;   //1を引いて比較値-1までの繰り返しになるので+1しておく
-        if (sds.units.Count % 7 != 0)          //余りがある場合は1個余分に発破する→1個ユニットが足りない場合も余りで繰り上げないと足りない
+        sds.workCount = sds.units.Count / App.SKILL_REINFORCE_COLUNITS;   //1を引いて比較値-1までの繰り返しになるので+1しておく
+        if (sds.units.Count % App.SKILL_REINFORCE_COLUNITS != 0)          //余りがある場合は1個余分に発破する→1個ユニットが足りない場合も余りで繰り上げないと足りない
         {
             sds.workCount++;
         }
@@ -709,7 +709,7 @@ public partial class GameCtrl : MonoBehaviour
                     gunit = sds.units[i];
                     gunit.position = sds.posWork2[i];
                     //一番割れが多い列の攻撃を実行
-                    if (i / 7 + 1 == sds.workCount)
+                    if (i / App.SKILL_REINFORCE_COLUNITS + 1 == sds.workCount)
                     {
                         gamemain_skill_ai_initialize(UnitAIPattern.ATTACK_LONG, gunit);
                         gunit.aiContTgtTime = 0;
@@ -721,7 +721,7 @@ public partial class GameCtrl : MonoBehaviour
                         gamemain_skill_ai_initialize(UnitAIPattern.ATTACK_FREQUENCYWAIT, gunit);
                         // With a single column, this branch is never reached, so the division by
                         // workCount-1 never sees zero.
-                        gunit.aiContTgtTime = gunit.abillity.frequency * ((float)(sds.workCount - 1 - (i / 7)) / (float)(sds.workCount - 1));
+                        gunit.aiContTgtTime = gunit.abillity.frequency * ((float)(sds.workCount - 1 - (i / App.SKILL_REINFORCE_COLUNITS)) / (float)(sds.workCount - 1));
                     }
                     fieldUnitPlayer[gunit.fieldLine].Add(gunit);
                 }

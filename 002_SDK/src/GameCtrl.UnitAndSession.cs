@@ -845,7 +845,7 @@ public sealed class GameSession
 		gateLevel = 0;
 		
 		// 計算後の内容をフレーム数へ変換
-		archerReloadFrameTime = ( App.ARCHER_ARROW_BASE_RELOADTIME - archerReloadFrame ) / 60.0f * archerModSpeedTime;
+		archerReloadFrameTime = ( App.ARCHER_ARROW_BASE_RELOADTIME - archerReloadFrame ) / App.TARGETFRAMERATE * archerModSpeedTime;
 		
 		// リロード待ち時間
 		archerReloadTime = 0;

@@ -344,16 +344,15 @@ public partial class GameCtrl : MonoBehaviour
 	private void bringinImmidiate(UIPanel panel)
 	{
 		panel.BringIn();
-		// Transition 0 is the bring-in transition; ending it at once snaps the panel into place
-		// without animating.
-		panel.GetTransition(0).End();
+		// Ending the bring-in transition at once snaps the panel into place without animating.
+		panel.GetTransition((int)UIPanelManager.SHOW_MODE.BringInForward).End();
 	}
 	
 	private void dismissImmidiate(UIPanel panel)
 	{
 		panel.Dismiss();
-		// Transition 2 is the dismiss transition and is ended at once in the same way.
-		panel.GetTransition(2).End();
+		// The dismiss transition is ended at once in the same way.
+		panel.GetTransition((int)UIPanelManager.SHOW_MODE.DismissForward).End();
 	}
 	
 	private void ResourcesRelease()

@@ -128,7 +128,7 @@ public partial class MenuControl : MonoBehaviour {
 		}
 
 		if (gs.exp > 0) {
-			se.Play(6, true);
+			se.Play((int)MenuSE.COUNTUP, true);
 		}
 		// The loop counts up to UI_RESULT_ANIMATION_TIME. The last frame snaps every value to its
 		// final number and handles at most one more level-up before leaving.
@@ -204,7 +204,7 @@ public partial class MenuControl : MonoBehaviour {
 				}
 				socialplatform_achievementunlock(mt, rec);
 				
-				bgm.PlauSubSound(5);
+				bgm.PlauSubSound((int)BGMIndex.ME_UP);
 				yield return StartCoroutine(viewCutinMovie("achievement_unlock", "achi_unlock_ssa", 0, false));
 				
 				yield return StartCoroutine(tabpanel_gameresult_snsdialog(pl, mt, rec,
@@ -300,7 +300,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// adds the bonus for levels 4 and 5.
 	/// </summary>
 	private IEnumerator tabpanel_levlup_dialog(int stageStartLevel, int currentLevel) {
-		bgm.PlauSubSound(5);
+		bgm.PlauSubSound((int)BGMIndex.ME_UP);
 		yield return StartCoroutine(viewCutinMovie("level_up", "level_up_ssa", 0, false));
 		
 		MasterPlayerLevelUp mplu_f = MasterPlayerLevelUp.Get(stageStartLevel);

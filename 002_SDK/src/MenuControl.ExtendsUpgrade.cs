@@ -531,7 +531,7 @@ public partial class MenuControl : MonoBehaviour {
 						GameStatusText.ChildsRefresh(pnTabPages[1].gameObject);
 						GameStatusSprite.ChildsRefresh(pnTabPages[1].gameObject);
 						
-						bgm.PlauSubSound(5);
+						bgm.PlauSubSound((int)BGMIndex.ME_UP);
 						yield return StartCoroutine(viewCutinMovie("level_up", "level_up_ssa", 0, false));
 						
 						tabpanel_bringprepare_upgrade_private(pnTabPages[1], 0, false);

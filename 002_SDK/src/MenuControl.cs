@@ -367,7 +367,7 @@ public partial class MenuControl : MonoBehaviour {
 	/// </summary>
 	private IEnumerator scene_proc() {
 		if (bgm != null) {
-			bgm.Load(0, false, true);
+			bgm.Load((int)BGMIndex.BGM_TITLE, false, true);
 		}
 		yield return null;
 		
@@ -552,7 +552,7 @@ public partial class MenuControl : MonoBehaviour {
 						yield return new WaitForSeconds(1);
 						yield return null;
 						
-						bgm.PlauSubSound(5);
+						bgm.PlauSubSound((int)BGMIndex.ME_UP);
 						yield return null;
 						yield return StartCoroutine(viewCutinMovie("login_bonus", string.Format("login{0}_ssa", day), 0, false));
 						
@@ -674,19 +674,19 @@ public partial class MenuControl : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Transition 0 is the bring-in. Ending it at once skips the animation.
+	/// Ending the bring-in transition at once skips the animation.
 	/// </summary>
 	private void bringinImmidiate(UIPanel panel) {
 		panel.BringIn();
-		panel.GetTransition(0).End();
+		panel.GetTransition((int)UIPanelManager.SHOW_MODE.BringInForward).End();
 	}
 
 	/// <summary>
-	/// Transition 2 is the dismiss. Ending it at once hides the panel with no animation.
+	/// Ending the dismiss transition at once hides the panel with no animation.
 	/// </summary>
 	private void dismissImmidiate(UIPanel panel) {
 		panel.Dismiss();
-		panel.GetTransition(2).End();
+		panel.GetTransition((int)UIPanelManager.SHOW_MODE.DismissForward).End();
 	}
 
 	/// <summary>

@@ -930,7 +930,7 @@ while_getpostitemlist:
     private void dismissImmidiate(UIPanel panel)
     {
         panel.Dismiss();
-        panel.GetTransition(2).End();
+        panel.GetTransition((int)UIPanelManager.SHOW_MODE.DismissForward).End();
     }
 
     private void viewInviteButton()
@@ -978,7 +978,7 @@ while_getpostitemlist:
         dismissImmidiate(pnInvite);
         
         if (bgm != null){
-            bgm.Load(0, false, true);
+            bgm.Load((int)BGMIndex.BGM_TITLE, false, true);
         }
         
         while(back2d.isDone == false){
