@@ -71,10 +71,10 @@ public class AdvertiseUI : MonoBehaviour {
 			ignorePlane.SetActive(false);
 			AppGoogleAnalytics.SendEvent ("広告", "非表示操作", string.Empty, 0);
 			// Also hides every plane tagged "AdvertiseIgnorePlane", not just this one.
-			GameObject[] nativepluginList=GameObject.FindGameObjectsWithTag("AdvertiseIgnorePlane");
-			if(nativepluginList!=null){
-				for(int i=0;i<nativepluginList.Length;++i){
-					nativepluginList[i].SetActive(false);
+			GameObject[] ignorePlanes=GameObject.FindGameObjectsWithTag("AdvertiseIgnorePlane");
+			if(ignorePlanes!=null){
+				for(int i=0;i<ignorePlanes.Length;++i){
+					ignorePlanes[i].SetActive(false);
 				}
 			}
 

@@ -27,7 +27,7 @@ public class AdvertiseView : MonoBehaviour {
 		private set;
 	}
 
-	private bool amazonAdPause;
+	private bool amazonAutoRefresh;
 
 	private float autoRefreshTime;
 
@@ -48,7 +48,7 @@ public class AdvertiseView : MonoBehaviour {
 
 		currentSetting=null;
 
-		amazonAdPause=false;
+		amazonAutoRefresh=false;
 
 	}
 
@@ -101,7 +101,7 @@ public class AdvertiseView : MonoBehaviour {
 		int width=600;
 		int height=90;
 
-		amazonAdPause=false;
+		amazonAutoRefresh=false;
 
 		amazonad=new AmazonAd();
 
@@ -165,7 +165,7 @@ public class AdvertiseView : MonoBehaviour {
 				amazonad.Pause();
 
 				// Clearing this stops the Update countdown while Amazon is paused.
-				amazonAdPause=false;
+				amazonAutoRefresh=false;
 
 			}
 		}
@@ -222,8 +222,8 @@ public class AdvertiseView : MonoBehaviour {
 			
 			this.autoRefreshTime=AUTOREFRESH_TIME;
 			
-			// Setting this to true arms the countdown in Update. It does not mean paused.
-			this.amazonAdPause=true;
+			// Setting this to true arms the countdown in Update.
+			this.amazonAutoRefresh=true;
 			
 			this.IsAdView=true;
 
@@ -283,7 +283,7 @@ public class AdvertiseView : MonoBehaviour {
 			
 			amazonad.Pause();
 			
-			this.amazonAdPause=false;
+			this.amazonAutoRefresh=false;
 			
 			this.IsAdView=false;
 		}
@@ -339,7 +339,7 @@ public class AdvertiseView : MonoBehaviour {
 				amazonad.NextAd();
 				
 				// Re-arms the automatic rotation after a manual or timed skip.
-				this.amazonAdPause=true;
+				this.amazonAutoRefresh=true;
 
 			}
 		}else if(this.currentSetting.type==AdType.SAMSUNGADHUB){
@@ -379,7 +379,7 @@ public class AdvertiseView : MonoBehaviour {
 		}
 
 		if(amazonad!=null){
-			if(amazonAdPause==true){
+			if(amazonAutoRefresh==true){
 				this.autoRefreshTime-=Time.deltaTime;
 
 				if(this.autoRefreshTime<0){

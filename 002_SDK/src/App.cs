@@ -1929,7 +1929,7 @@ public static class App
 		// Every field starts empty, so Format never receives a missing player value.
 		string	userid			=	string.Empty;
 		// Name field.
-		string	fayname			=	string.Empty;
+		string	nameinfo			=	string.Empty;
 		// Secret field.
 		string	secretinfo		=	string.Empty;
 		// Language field.
@@ -1966,7 +1966,7 @@ public static class App
 		if ((App.currentPlayer != null) && (App.currentPlayer.name != null))
 		{
 			// Escapes the name for use in the URL.
-			fayname			=	WWW.EscapeURL(App.currentPlayer.name);
+			nameinfo			=	WWW.EscapeURL(App.currentPlayer.name);
 		}
 
 		// Fills the secret field.
@@ -1986,7 +1986,7 @@ public static class App
 		}
 
 		// The template must use only {0}..{4}; a higher index makes String.Format throw.
-		string URL =	String.Format(url_format, userid, fayname, languageinfo, regionlinfo, secretinfo);
+		string URL =	String.Format(url_format, userid, nameinfo, languageinfo, regionlinfo, secretinfo);
 		// Opens the built URL.
 		Application.OpenURL(URL);
 	}

@@ -66,8 +66,8 @@ public class AsciiMasterParser  {
 	public bool ReadLine() {
 		// Keeps reading lines until one fills every maxFieldCol column, so lines with fewer
 		// columns are skipped. Column is 0 when the data ends first.
-		int   prevline = -1;
-		while( (prevline < maxFieldCol) ) {
+		int   prevcolumn = -1;
+		while( (prevcolumn < maxFieldCol) ) {
 			if(IsEnd()) {
 				Column = 0;
 				return false;
@@ -77,7 +77,7 @@ public class AsciiMasterParser  {
 			if(Column > maxFieldCol) {
 				Column = maxFieldCol;
 			}
-			prevline = Column;
+			prevcolumn = Column;
 			NextLine();
 		}
 		return true;

@@ -40,8 +40,8 @@ public class CameraTransition : MonoBehaviour
 		
 		while (tim < duration) {
 			float sc = Mathf.Lerp(scale, 0f, tim / duration);
-			var depth = Mathf.Cos(ang) * sc;
-			transform.position = ip + new Vector3(depth, 0f, 0f);
+			var offsetX = Mathf.Cos(ang) * sc;
+			transform.position = ip + new Vector3(offsetX, 0f, 0f);
 			yield return null;
 			tim += Time.deltaTime;
 			ang += Time.deltaTime * speed * SIDEQUAKE_RADSPEED;

@@ -258,7 +258,7 @@ public static class ConvServerTable
 		using (StringReader sr = new StringReader(kvstr))
 		{
 			string value;
-			string skip;
+			string key;
 			int pos;
 			string s = sr.ReadLine();
 			while (s != null)
@@ -277,10 +277,10 @@ public static class ConvServerTable
 					s = sr.ReadLine();
 					continue;
 				}
-				skip = s.Substring(0, pos);
+				key = s.Substring(0, pos);
 				value = s.Substring(pos+1);
 				if (value == null) value = string.Empty;
-				list.Add(new KeyValuePair<string, string>(skip, value));
+				list.Add(new KeyValuePair<string, string>(key, value));
 				s = sr.ReadLine();
 			}
 		}

@@ -278,9 +278,9 @@ public class GObject {
 		return;
 	}
 
-	public static void Release(GameStatusProgress unit) {
-        unit.gameObject.SetActive(false);
-        smProgressPoolStack.Push(unit);
+	public static void Release(GameStatusProgress progress) {
+        progress.gameObject.SetActive(false);
+        smProgressPoolStack.Push(progress);
 		return;
 	}
 

@@ -25,7 +25,7 @@ public partial class GameCtrl : MonoBehaviour
 		LinkedListNode<GameArrow> next;
 		bool releaseArrow;
 		bool hitArrow;
-		bool isGamePause = this.isGamePauseUnit;
+		bool isUnitPause = this.isGamePauseUnit;
 
 		// The next node is read before any Remove, so removing the current node mid-loop never
 		// breaks the walk.
@@ -36,7 +36,7 @@ public partial class GameCtrl : MonoBehaviour
 
 			// While units are paused, only arrows flagged pauseIgnore keep moving. All other
 			// arrows freeze in place.
-			if( isGamePause && !arrow.pauseIgnore ) {
+			if( isUnitPause && !arrow.pauseIgnore ) {
 				sel = next;
 				continue;
 			}
@@ -182,12 +182,12 @@ public partial class GameCtrl : MonoBehaviour
 					// its current vertical sign.
 					if( Vector2.Dot( new Vector2( -1, 0 ), arrow.direction.normalized ) < 0.95f ) {
 
-						float rotyy = 230;
+						float rotspeed = 230;
 						if( arrow.direction.y < 0 ) {
-							rotyy = -rotyy;
+							rotspeed = -rotspeed;
 						}
 		
-						Quaternion q = Quaternion.Euler( 0, 0, rotyy * gs.deltaTime );
+						Quaternion q = Quaternion.Euler( 0, 0, rotspeed * gs.deltaTime );
 						Vector2 desiredVelocity = q * arrow.direction;
 		
 						arrow.direction = desiredVelocity;
@@ -350,7 +350,7 @@ public partial class GameCtrl : MonoBehaviour
 		int fieldUnitCount;
 		GameUnit unit;
 
-		bool isGamePause = this.isGamePauseUnit;
+		bool isUnitPause = this.isGamePauseUnit;
 		// This is the inverse of the gate line's height, used to map a y value to 0..1 along the
 		// wall. A zero height would divide by zero.
 		lerp = 1.0f / (posGateLineTop.y - posGateLineBottom.y );
@@ -363,7 +363,7 @@ public partial class GameCtrl : MonoBehaviour
 			arrow = sel.Value;
 			next = sel.Next;
 
-			if( isGamePause && !arrow.pauseIgnore ) {
+			if( isUnitPause && !arrow.pauseIgnore ) {
 				sel = next;
 				continue;
 			}

@@ -919,7 +919,7 @@ public partial class GameCtrl : MonoBehaviour
 				}
 				else {
 					// 発動
-					bool idechoose = true;
+					bool canActivate = true;
 					for( int i = 0; i < gs.skillDeck.Length; i++ ) {
 						if( i == gs.frameSkillBegin ) {
 							continue;
@@ -931,13 +931,13 @@ public partial class GameCtrl : MonoBehaviour
 						// A skill with the same skill_id that is already active in another slot
 						// blocks this one. The request is cleared without spending MP.
 						if( gs.skillDeck[i].skill_id == gs.skillDeck[ gs.frameSkillBegin ].skill_id && gs.skillDeck[i].isActive ) {
-							idechoose = false;
+							canActivate = false;
 							gs.frameSkillBegin = -1;
 							break;
 						}
 					}
 					
-					if( idechoose ) {
+					if( canActivate ) {
 						gs.mp -= gs.skillDeck[ gs.frameSkillBegin ].mpRequire;
 						update_mprecovery = true;
 						gamemain_skill_update_skillgauge( gs, gs.frameSkillBegin );

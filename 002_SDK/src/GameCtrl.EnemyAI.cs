@@ -636,7 +636,7 @@ public partial class GameCtrl : MonoBehaviour {
                 int i;
                 int lidx;
                 int ct;
-                int killct = 0;
+                int survivorct = 0;
 
                 for (lidx = 0; lidx < fieldUnitEnemy.Length; lidx++)
                 {
@@ -659,12 +659,12 @@ public partial class GameCtrl : MonoBehaviour {
                         u.SetupFormationBonus(null);
 
                         gamemain_enemy_ai_initialize(UnitAIPattern.PANIC, u);
-                        killct++;
+                        survivorct++;
                     }
                 }
                 
                 gs.statistics.defeatFormation += 1;
-                if(killct <= 0) gs.statistics.defeatFormationComplete += 1;
+                if(survivorct <= 0) gs.statistics.defeatFormationComplete += 1;
             }
 
             gs.statistics.defeatUnit += 1;

@@ -27,7 +27,7 @@ public sealed class MasterPlayerLevelUp
 									dic;
 
 		private static Comparison<MasterPlayerLevelUp>
-									fu = delegate( MasterPlayerLevelUp mca1, MasterPlayerLevelUp mca2 )
+									compareByLevel = delegate( MasterPlayerLevelUp mca1, MasterPlayerLevelUp mca2 )
 									{
 											return ( mca1.level - mca2.level );
 									};
@@ -130,7 +130,7 @@ public sealed class MasterPlayerLevelUp
 				}
 				// Sorting by level makes dic[0] the lowest level, which FirstLevel, Get and
 				// GetLevelExp all rely on.
-				list.Sort( fu );
+				list.Sort( compareByLevel );
 				dic = list.ToArray();  list.Clear();  list = null;
 
 				LevelMax = mxlv;

@@ -61,7 +61,7 @@ public sealed class MasterSkillLevelUp
 		private static Dictionary<String,MasterSkillLevelUp>
 									dic;
 		private static Comparison<Parameter>
-									fw = delegate( Parameter mca1, Parameter mca2 ) { return mca1.level - mca2.level; };
+									compareByLevel = delegate( Parameter mca1, Parameter mca2 ) { return mca1.level - mca2.level; };
 
 		// 読み込み済み状態
 		public static bool
@@ -262,7 +262,7 @@ public sealed class MasterSkillLevelUp
 						int				i;
 
 						for ( i = 0; i < all.Length; i++ ) {
-								all[i].load_work.Sort( fw );
+								all[i].load_work.Sort( compareByLevel );
 								all[i].parameter = all[i].load_work.ToArray();
 								all[i].load_work.Clear();  all[i].load_work = null;
 						}

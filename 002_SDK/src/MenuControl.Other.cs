@@ -30,13 +30,13 @@ public partial class MenuControl : MonoBehaviour {
 		
 		int maxrow = other_help_page_baseobject.Length;
 		int maxrowindex = other_help_page_cursor * maxrow;
-		int achievementNum = ms.pages.Count - maxrowindex;
-		if (achievementNum > maxrow) {
-			achievementNum = maxrow;
+		int entryNum = ms.pages.Count - maxrowindex;
+		if (entryNum > maxrow) {
+			entryNum = maxrow;
 		}
 		
 		for (int ix = 0; ix < maxrow; ix++) {
-			if (ix < achievementNum) {
+			if (ix < entryNum) {
 				MasterHelp.Page mh = ms.pages[maxrowindex + baseobj[ix].index];
 				baseobj[ix].id = mh.id;
 				baseobj[ix].gameObject.SetActive(true);

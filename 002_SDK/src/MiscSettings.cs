@@ -110,111 +110,111 @@ public static class MiscSettings
 		TextReader textReader = new StringReader(text);
 		try
 		{
-			string text2;
-			while ((text2 = textReader.ReadLine()) != null)
+			string line;
+			while ((line = textReader.ReadLine()) != null)
 			{
 				// Lines starting with '#' are comments; empty lines fall through and are dropped
 				// because they contain no '='.
-				if (text2.Length <= 0 || text2[0] != '#')
+				if (line.Length <= 0 || line[0] != '#')
 				{
 					// Only the first '=' splits key from value, so a value may itself contain '='.
-					int num = text2.IndexOf('=');
-					if (num >= 0)
+					int index = line.IndexOf('=');
+					if (index >= 0)
 					{
-						string a = text2.Substring(0, num);
-						string text3 = text2.Substring(num + 1);
-						if (text3 == null)
+						string name = line.Substring(0, index);
+						string value = line.Substring(index + 1);
+						if (value == null)
 						{
-							text3 = string.Empty;
+							value = string.Empty;
 						}
 						// Array keys with an empty value are ignored and keep their previous
 						// contents, while the plain string keys below accept an empty value.
-						if (a == "ARCHER_UPGRADEID" && text3.Length > 0)
+						if (name == "ARCHER_UPGRADEID" && value.Length > 0)
 						{
-							MiscSettings.ArcherUpgradeID = text3.Split(separator);
+							MiscSettings.ArcherUpgradeID = value.Split(separator);
 						}
-						else if (a == "ARCHER_NAME" && text3.Length > 0)
+						else if (name == "ARCHER_NAME" && value.Length > 0)
 						{
-							MiscSettings.ArcherNeme = text3.Split(separator);
+							MiscSettings.ArcherNeme = value.Split(separator);
 						}
-						else if (a == "ARCHER_UPGRADEDESCRIPTION" && text3.Length > 0)
+						else if (name == "ARCHER_UPGRADEDESCRIPTION" && value.Length > 0)
 						{
-							MiscSettings.ArcherUpgradeDescription = text3.Split(separator);
+							MiscSettings.ArcherUpgradeDescription = value.Split(separator);
 						}
-						else if (a == "ARCHER_LVMAXDESCRIPTION" && text3.Length > 0)
+						else if (name == "ARCHER_LVMAXDESCRIPTION" && value.Length > 0)
 						{
-							MiscSettings.ArcherLvMaxDescription = text3.Split(separator);
+							MiscSettings.ArcherLvMaxDescription = value.Split(separator);
 						}
-						else if (a == "ARCHER_POWER_ID")
+						else if (name == "ARCHER_POWER_ID")
 						{
-							MiscSettings.ArcherPowerID = text3;
+							MiscSettings.ArcherPowerID = value;
 						}
-						else if (a == "ARCHER_SPEED_ID")
+						else if (name == "ARCHER_SPEED_ID")
 						{
-							MiscSettings.ArcherSpeedID = text3;
+							MiscSettings.ArcherSpeedID = value;
 						}
-						else if (a == "ARCHER_CORPS_ID")
+						else if (name == "ARCHER_CORPS_ID")
 						{
-							MiscSettings.ArcherCorpsID = text3;
+							MiscSettings.ArcherCorpsID = value;
 						}
-						else if (a == "ARCHER_CASTLEHP_ID")
+						else if (name == "ARCHER_CASTLEHP_ID")
 						{
-							MiscSettings.ArcherCastleHPID = text3;
+							MiscSettings.ArcherCastleHPID = value;
 						}
-						else if (a == "ARCHER_MORALE_ID")
+						else if (name == "ARCHER_MORALE_ID")
 						{
-							MiscSettings.ArcherMoraleID = text3;
+							MiscSettings.ArcherMoraleID = value;
 						}
-						else if (a == "ARCHER_ATTACKRATE_BASEID")
+						else if (name == "ARCHER_ATTACKRATE_BASEID")
 						{
-							MiscSettings.ArcherAttackRateBaseID = text3;
+							MiscSettings.ArcherAttackRateBaseID = value;
 						}
-						else if (a == "SKILL_UPGRADEID" && text3.Length > 0)
+						else if (name == "SKILL_UPGRADEID" && value.Length > 0)
 						{
-							MiscSettings.SkillUpgradeID = text3.Split(separator);
+							MiscSettings.SkillUpgradeID = value.Split(separator);
 						}
-						else if (a == "SKILL_DECKSETDESCRIPTION" && text3.Length > 0)
+						else if (name == "SKILL_DECKSETDESCRIPTION" && value.Length > 0)
 						{
-							MiscSettings.SkillDeckSetDescription = text3.Split(separator);
+							MiscSettings.SkillDeckSetDescription = value.Split(separator);
 						}
-						else if (a == "SKILL_LVMAXDESCRIPTION" && text3.Length > 0)
+						else if (name == "SKILL_LVMAXDESCRIPTION" && value.Length > 0)
 						{
-							MiscSettings.SkillLvMaxDescription = text3.Split(separator);
+							MiscSettings.SkillLvMaxDescription = value.Split(separator);
 						}
-						else if (a == "SKILL_HELP_DIALOG" && text3.Length > 0)
+						else if (name == "SKILL_HELP_DIALOG" && value.Length > 0)
 						{
-							MiscSettings.SkillHelpDialog = text3.Split(separator);
+							MiscSettings.SkillHelpDialog = value.Split(separator);
 						}
-						else if (a == "SKILL_HELP_URL" && text3.Length > 0)
+						else if (name == "SKILL_HELP_URL" && value.Length > 0)
 						{
-							MiscSettings.SkillHelpURL = text3.Split(separator);
+							MiscSettings.SkillHelpURL = value.Split(separator);
 						}
-						else if (a == "SKILL_REGION" && text3.Length > 0)
+						else if (name == "SKILL_REGION" && value.Length > 0)
 						{
 							// Every element must be an integer; "1, 2" has a leading space that
 							// Convert.ToInt32 tolerates, but an empty element such as "1,,2"
 							// throws.
-							string[] array = text3.Split(separator);
+							string[] array = value.Split(separator);
 							MiscSettings.SkillRegion = new int[array.Length];
 							for (int i = 0; i < array.Length; i++)
 							{
 								MiscSettings.SkillRegion[i] = Convert.ToInt32(array[i]);
 							}
 						}
-						else if (a == "SKILL_GUIDELINE" && text3.Length > 0)
+						else if (name == "SKILL_GUIDELINE" && value.Length > 0)
 						{
-							string[] array2 = text3.Split(separator);
+							string[] array2 = value.Split(separator);
 							MiscSettings.SkillGuideLine = new int[array2.Length];
 							for (int j = 0; j < array2.Length; j++)
 							{
 								MiscSettings.SkillGuideLine[j] = Convert.ToInt32(array2[j]);
 							}
 						}
-						else if (a == "SKILL_EXT_FORMATION" && text3.Length > 0)
+						else if (name == "SKILL_EXT_FORMATION" && value.Length > 0)
 						{
 							// Format is TYPE,n1,n2,...; the first element names the boss skill and
 							// the rest become its offsets, e.g. "X,0,2,-2" gives {0,2,-2}.
-							string[] array3 = text3.Split(separator);
+							string[] array3 = value.Split(separator);
 							BossSkillType bossSkillType = GameTypeHelper.ToBossSkillType(array3[0]);
 							if (bossSkillType != BossSkillType.INVALID)
 							{
@@ -228,50 +228,50 @@ public static class MiscSettings
 								MiscSettings.BossSkillExtFormation.Add(bossSkillType, array4);
 							}
 						}
-						else if (a == "TUTORIALSTAGE" && text3.Length > 0)
+						else if (name == "TUTORIALSTAGE" && value.Length > 0)
 						{
-							MiscSettings.TutorialStage = Convert.ToInt32(text3);
+							MiscSettings.TutorialStage = Convert.ToInt32(value);
 						}
-						else if (a == "INITIAL_SKILL" && text3.Length > 0)
+						else if (name == "INITIAL_SKILL" && value.Length > 0)
 						{
-							MiscSettings.InitialSkills = text3.Split(separator);
+							MiscSettings.InitialSkills = value.Split(separator);
 						}
-						else if (a == "HUGESHIP_EFXDIRECTORYNAME")
+						else if (name == "HUGESHIP_EFXDIRECTORYNAME")
 						{
-							MiscSettings.HugeShipEfxDirectoryName = text3;
+							MiscSettings.HugeShipEfxDirectoryName = value;
 						}
-						else if (a == "FORWARDJUMPGROUP" && text3.Length > 0)
+						else if (name == "FORWARDJUMPGROUP" && value.Length > 0)
 						{
-							MiscSettings.ForwardJumpGroup = text3.Split(separator);
+							MiscSettings.ForwardJumpGroup = value.Split(separator);
 						}
-						else if (a == "REGIONJUMPGROUP" && text3.Length > 0)
+						else if (name == "REGIONJUMPGROUP" && value.Length > 0)
 						{
-							MiscSettings.RegionJumpGroup = text3.Split(separator);
+							MiscSettings.RegionJumpGroup = value.Split(separator);
 						}
-						else if (a == "SAKUGROUP" && text3.Length > 0)
+						else if (name == "SAKUGROUP" && value.Length > 0)
 						{
-							MiscSettings.SakuGroup = text3.Split(separator);
+							MiscSettings.SakuGroup = value.Split(separator);
 						}
-						else if (a == "HOUHEI_EFXDIRECTORYNAME")
+						else if (name == "HOUHEI_EFXDIRECTORYNAME")
 						{
-							MiscSettings.HouheiEfxDirectoryName = text3;
+							MiscSettings.HouheiEfxDirectoryName = value;
 						}
-						else if (a == "BOSSGROUP_NORMAL")
+						else if (name == "BOSSGROUP_NORMAL")
 						{
 							// Unlike the other array keys, an empty value is accepted here and
 							// yields a one-element array holding an empty string.
-							string[] array5 = text3.Split(separator);
+							string[] array5 = value.Split(separator);
 							MiscSettings.BossGroupNormal = new string[array5.Length];
 							for (int l = 0; l < array5.Length; l++)
 							{
 								MiscSettings.BossGroupNormal[l] = array5[l];
 							}
 						}
-						else if (a == "BOSSGROUP_WEEK")
+						else if (name == "BOSSGROUP_WEEK")
 						{
 							// Format is key,group; lines with fewer than two elements are skipped,
 							// and a repeated key throws from Dictionary.Add.
-							string[] array6 = text3.Split(separator);
+							string[] array6 = value.Split(separator);
 							if (array6.Length >= 2)
 							{
 								int key = Convert.ToInt32(array6[0]);

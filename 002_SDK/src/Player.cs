@@ -652,15 +652,15 @@ public sealed class Player
 	/// </summary>
 	public int IncreaseExp(long incexp)
 	{
-		int num = this.level;
-		int num2 = 0;
-		long num3 = this.exp + incexp;
-		ValueClip.Clip(ref num3, 0L, App.EXP_MAX);
-		this.exp = num3;
+		int startLevel = this.level;
+		int upLevel = 0;
+		long newExp = this.exp + incexp;
+		ValueClip.Clip(ref newExp, 0L, App.EXP_MAX);
+		this.exp = newExp;
 		MasterPlayerLevelUp masterPlayerLevelUp;
-		while ((masterPlayerLevelUp = MasterPlayerLevelUp.Get(num + num2 + 1)) != null)
+		while ((masterPlayerLevelUp = MasterPlayerLevelUp.Get(startLevel + upLevel + 1)) != null)
 		{
-			long requireExp = this.GetRequireExp(num + num2 + 1);
+			long requireExp = this.GetRequireExp(startLevel + upLevel + 1);
 			// A zero or negative requirement ends the loop, so a table entry with no requirement
 			// acts as the level cap.
 			if (requireExp <= 0L)
@@ -671,14 +671,14 @@ public sealed class Player
 			{
 				this.level++;
 				this.energyMax = masterPlayerLevelUp.energyMax;
-				num2++;
+				upLevel++;
 			}
 			else
 			{
 				break;
 			}
 		}
-		if (num2 > 0)
+		if (upLevel > 0)
 		{
 			Upgrade[] skill = this.Skill;
 			if (skill != null)
@@ -689,7 +689,7 @@ public sealed class Player
 				}
 			}
 		}
-		return num2;
+		return upLevel;
 	}
 
 	/// <summary>

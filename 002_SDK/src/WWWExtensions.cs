@@ -13,16 +13,16 @@ public static class WWWExtensions
 			return false;
 		}
 		
-		byte[] pngHeader = www.bytes;
-		if (pngHeader.Length > 10) {
-			if (pngHeader[0] == 0xFF) {
-				if (pngHeader[1] == 0xD8 && pngHeader[6] == 'J' && pngHeader[7] == 'F' &&
-				    pngHeader[8] == 'I' && pngHeader[9] == 'F') {
+		byte[] data = www.bytes;
+		if (data.Length > 10) {
+			if (data[0] == 0xFF) {
+				if (data[1] == 0xD8 && data[6] == 'J' && data[7] == 'F' &&
+				    data[8] == 'I' && data[9] == 'F') {
 					return(true);
 				}
 			}
-			else if (pngHeader[0] == 0x89) {
-				if (pngHeader[1] == 'P' && pngHeader[2] == 'N' && pngHeader[3] == 'G') {
+			else if (data[0] == 0x89) {
+				if (data[1] == 'P' && data[2] == 'N' && data[3] == 'G') {
 					return(true);
 				}
 			}

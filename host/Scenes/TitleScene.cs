@@ -30,15 +30,15 @@ static partial class Scenes
 		for (int i = 0; i < 4; i++) tc.btnFlagArray[i] = Kit.Button(flags[i], back).gameObject;
 		tc.btnSocial = Kit.Button("btnSocial", back).gameObject;
 
-		GameObject name = tc.pmStart.transform.GetChild(1).gameObject;
-		Kit.Button("btnNIField", name);
-		tc.stNIField = Kit.Text("stNIField", name);
-		GameObject icon = Kit.GO("icMakePlayerName", name);
+		GameObject nameInput = tc.pmStart.transform.GetChild(1).gameObject;
+		Kit.Button("btnNIField", nameInput);
+		tc.stNIField = Kit.Text("stNIField", nameInput);
+		GameObject icon = Kit.GO("icMakePlayerName", nameInput);
 		icon.AddComponent<Renderer>();
 		tc.icMakePlayerName = icon.AddComponent<SysFontText>();
 		tc.icMakePlayerName.stText = Kit.Text("stText", icon);
-		Kit.Button("btnNISubmit", name);
-		Kit.Button("btnMigration", name);
+		Kit.Button("btnNISubmit", nameInput);
+		Kit.Button("btnMigration", nameInput);
 
 		GameObject mig = tc.pmStart.transform.GetChild(2).gameObject;
 		Kit.Button("btnMigrationField", mig);
