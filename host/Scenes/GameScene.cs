@@ -121,8 +121,8 @@ static partial class Scenes
 		Gui(Kit.Button("btnPause", status).gameObject, 920, 600);
 
 		gc.pnSkill = Kit.Panel("pnSkill", gc.refObjects, true).GetComponent<UIPanel>();
-		gc.skillGauge = new GameSkillGauge[3];
-		for (int i = 0; i < 3; i++) {
+		gc.skillGauge = new GameSkillGauge[App.DECKSET_NUM];
+		for (int i = 0; i < App.DECKSET_NUM; i++) {
 			GameObject b = Kit.Button("btnSkill" + i, gc.pnSkill.gameObject, 0, ButtonFlowBase.Mode.DRAG_AND_DROP).gameObject;
 			Gui(b, 60 + 90 * i, 60);
 			b.AddComponent<Renderer>();

@@ -112,7 +112,7 @@ static partial class Scenes
 		PagePanel set = MenuTab("pnSet", s, 2, "pnCommonSetPage0", "pnCommonSetPage1");
 		p = set.pages[0].gameObject;
 		GameObject slots = Kit.GO("deck", p);
-		for (int i = 0; i < 3; i++) MenuRadio("btnSet" + i, slots, null);
+		for (int i = 0; i < App.DECKSET_NUM; i++) MenuRadio("btnSet" + i, slots, null);
 		foreach (string[] k in new[] { new[] { "Reinforce", "skill_reinforce" }, new[] { "General", "skill_general" }, new[] { "Ninja", "skill_kunoichi" },
 			new[] { "Engineer", "skill_engineer" }, new[] { "Carpenter", "skill_carpenter" }, new[] { "Gunner", "skill_teppouhei" }, new[] { "Artilleryman", "skill_artilleryman" } })
 			Kit.Button("btnSet" + k[0], p).UI_name = k[1];
