@@ -10,7 +10,6 @@ namespace UnityEngine {
 		Transform tr;
 		[ThreadStatic] internal static GameObject building;
 
-		public GameObject() : this("New Game Object") {}
 		public GameObject(string name) {
 			this.name = name;
 			tr = (Transform)Attach(typeof(Transform));
@@ -32,7 +31,6 @@ namespace UnityEngine {
 			activeSelf = value;
 			Engine.Refresh(this);
 		}
-		public bool CompareTag(string t) { return tag == t; }
 
 		internal Component Attach(Type type) {
 			building = this;
@@ -101,13 +99,10 @@ namespace UnityEngine {
 		public GameObject gameObject { get { return go; } internal set { go = value; } }
 		public Transform transform { get { return go.transform; } }
 		public override string name { get { return go.name; } set { go.name = value; } }
-		public string tag { get { return go.tag; } set { go.tag = value; } }
 		public bool CompareTag(string t) { return go.tag == t; }
 		public Renderer renderer { get { return GetComponent<Renderer>(); } }
 		public Animation animation { get { return GetComponent<Animation>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
-		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
 		public T[] GetComponents<T>() where T : Component { return go.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() where T : Component { return go.GetComponentInChildren<T>(); }

@@ -89,7 +89,6 @@ namespace UnityEngine {
 		public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
 		public Vector3 origin { get { return o; } set { o = value; } }
 		public Vector3 direction { get { return d; } set { d = value.normalized; } }
-		public Vector3 GetPoint(float distance) { return o + d * distance; }
 	}
 
 	public struct Bounds {
@@ -97,7 +96,6 @@ namespace UnityEngine {
 		public Bounds(Vector3 center, Vector3 size) { c = center; ext = size * 0.5f; }
 		public Vector3 center { get { return c; } set { c = value; } }
 		public Vector3 size { get { return ext * 2f; } set { ext = value * 0.5f; } }
-		public Vector3 extents { get { return ext; } }
 		public Vector3 min { get { return c - ext; } }
 		public Vector3 max { get { return c + ext; } }
 		public bool Contains(Vector3 p) {

@@ -31,7 +31,6 @@ namespace UnityEngine {
 	// Game time: 1/60 s a frame.
 	public static class Time {
 		public static float deltaTime { get { return 1f / 60f; } }
-		public static float time { get { return (float)Engine.now; } }
 		public static float realtimeSinceStartup { get { return (float)Engine.now; } }
 	}
 
@@ -109,7 +108,6 @@ namespace UnityEngine {
 		}
 
 		public static int GetInt(string key, int defaultValue) { string v = Get("i:", key); return v != null ? int.Parse(v) : defaultValue; }
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static string GetString(string key, string defaultValue) { return Get("s:", key) ?? defaultValue; }
 		public static string GetString(string key) { return GetString(key, ""); }
 		public static void SetInt(string key, int value) { Set("i:", key, value.ToString()); }
@@ -228,7 +226,6 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
 		public float distance { get; internal set; }
 	}
 
@@ -247,7 +244,7 @@ namespace UnityEngine {
 					b.size = new Vector3(Math.Abs(b.size.x), Math.Abs(b.size.y), Math.Abs(b.size.z));
 					if (b.IntersectRay(ray, out float d) && d >= 0f && d <= distance && (!any || d < hitInfo.distance)) {
 						any = true;
-						hitInfo = new RaycastHit { collider = box, point = ray.GetPoint(d), distance = d };
+						hitInfo = new RaycastHit { collider = box, distance = d };
 					}
 				}
 			}

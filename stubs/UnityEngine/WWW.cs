@@ -16,12 +16,10 @@ namespace UnityEngine {
 
 		public WWW(string url) : this(url, null, null) {}
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) {
-			this.url = url;
 			task = Task.Run(() => Fetch(url, postData, headers));
 			Engine.requests.Add(this);
 		}
 
-		public string url { get; private set; }
 		public bool isDone { get; private set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return err; } }
