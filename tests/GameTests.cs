@@ -108,8 +108,8 @@ public class GameTests
 	{
 		string folder = HostRun.NewFolder();
 		HostRun.Run(folder, HostRun.ToMenu);
-		// A player who has cleared nine stages: the Menu offers stage 10, a boss stage.
-		HostRun.Saved(folder, pl => pl.stageProgress = 9);
+		// A player who has cleared nine stages, with the princess: the Menu offers stage 10, a boss stage.
+		HostRun.Saved(folder, pl => { pl.stageProgress = 9; pl.currentCharacter = App.PLAYER_ANIMATION_HIMEBC[0]; });
 		string[] s = Screens(HostRun.Run(folder, HostRun.Relaunch + ";screen;tap btnStageStart;wait 5;" +
 			"touch 700 360;wait 8;touch 700 450;wait 4;touch 700 270;wait 5;screen;touch 700 360;wait 30;screen"));
 		Assert.Contains("stage: Stage 10", s[1]);
@@ -175,5 +175,18 @@ public class GameRulesTests
 		Assert.True(sds.IsUse());
 		gs.mp = 19;
 		Assert.False(sds.IsUse());
+	}
+
+	[Fact]
+	public void ThePrincessRecoversMoraleByHerMoraleBoost()
+	{
+		Player pl = NewPlayer();
+		pl.currentCharacter = App.PLAYER_ANIMATION_HIMEBC[0];
+		// As a PLAYER_HIMEBC_MP_RECOVERY_BOOST row in the app settings sets it.
+		App.PLAYER_HIMEBC_MP_RECOVERY_BOOST = 1.5f;
+		App.gameSession.StageBegin(pl);
+		App.PLAYER_HIMEBC_MP_RECOVERY_BOOST = 1.0f;
+		Assert.Equal(1.5f, App.gameSession.archerModMPRecovery);
+		Assert.Equal(1f, App.gameSession.archerModSkillRecovery);
 	}
 }

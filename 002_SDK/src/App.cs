@@ -95,17 +95,17 @@ public static class App
 	/// Base folder for patch downloads. The list and hash URLs below sit under the same folder and
 	/// must move with it.
 	/// </summary>
-	public static string URL_DOWNLOAD_BASE                      = "http://patch.game.example/patch/android/";
+	public static string URL_DOWNLOAD_BASE                      = "https://patch.game.example/patch/android/";
 
 	/// <summary>
 	/// パッチリスト
 	/// </summary>
-	public static string URL_DOWNLOAD_LIST                      = "http://patch.game.example/patch/android/original.txt";
+	public static string URL_DOWNLOAD_LIST                      = "https://patch.game.example/patch/android/original.txt";
 
 	/// <summary>
 	/// パッチリストハッシュ値
 	/// </summary>
-	public static string URL_DOWNLOAD_HASH                      = "http://patch.game.example/patch/android/original.sha";
+	public static string URL_DOWNLOAD_HASH                      = "https://patch.game.example/patch/android/original.sha";
 
 	public static string URL_NEWSFEED                           = "http://patch.game.example/res/";
 

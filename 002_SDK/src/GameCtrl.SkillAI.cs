@@ -373,8 +373,7 @@ public partial class GameCtrl : MonoBehaviour
 			gamemain_skill_ai_initialize(UnitAIPattern.DEATH, unit);
 			unit.ResetPoisonCondition();
 			unit.ResetFlameCondition();
-			// Death is counted here, and gamemain_skill_ai_death counts the same unit again when
-			// it is removed.
+			// Death is counted here, once; gamemain_skill_ai_death only removes the unit.
 			gs.statistics.lostReinforceUnit++;
 		}else{
 			gamemain_skill_ai_initialize(UnitAIPattern.DAMAGE, unit);
@@ -588,7 +587,6 @@ public partial class GameCtrl : MonoBehaviour
 			// フィールドから消すのは死亡アニメーションが終了してから
 			return;
 		}
-		gs.statistics.lostReinforceUnit++;
 		listUnitDestoy.Add(unit);
 	}
 

@@ -775,7 +775,7 @@ public sealed class GameSession
 			} else if ( pl.currentCharacter == App.PLAYER_ANIMATION_HIMEBC[0] ) {
 				charaAnimationId = App.PLAYER_ANIMATION_HIMEBC;
 				archerWeapon = WeaponType.KODACHI;
-				archerModMPRecovery = App.PLAYER_HIMEBC_SKILL_RECOVERY_BOOST;
+				archerModMPRecovery = App.PLAYER_HIMEBC_MP_RECOVERY_BOOST;
 				archerModSkillRecoveryView = App.PLAYER_HIMEBC_SKILL_RECOVERY_BOOST;
 				archerModSoftCurrency = App.PLAYER_HIMEBC_SOFTCURRENCY_BOOST;
 				archerModSkillRecovery = 1.0f / archerModSkillRecoveryView;
